@@ -1,0 +1,266 @@
+/// <summary>
+/// CM codes go from client to server and SM codes come back as the reply, usually the CM value plus
+/// 1. NM codes are sent by the server with no request.
+/// </summary>
+public enum PacketType {
+    CM_LOGIN = 1,
+    SM_LOGIN = 2,
+    NM_CASTLEINFO = 3,
+    CM_MODIFYNAME = 4,
+    SM_MODIFYNAME = 5,
+    CM_MODIFYINTRODUCE = 6,
+    SM_MODIFYINTRODUCE = 7,
+    CM_SELECTELEMENTAL = 8,
+    SM_SELECTELEMENTAL = 9,
+    CM_AVAILMONLIST = 10,
+    SM_AVAILMONLIST = 11,
+
+    CM_OWNMONLIST = 12,
+    SM_OWNMONLIST = 13,
+    CM_BUILDINGINFO = 14,
+    SM_BUILDINGINFO = 15,
+    CM_STARTBUILDING = 16,
+    SM_STARTBUILDING = 17,
+    NM_BUILDINGINFO = 18,
+    CM_RESEARCHINFO = 19,
+    SM_RESEARCHINFO = 20,
+
+    CM_STARTRESEARCH = 21,
+    SM_STARTRESEARCH = 22,
+    NM_RESEARCHINFO = 23,
+    CM_SUMMON = 24,
+    SM_SUMMON = 25,
+    CM_MONSTERINFO = 26,
+    SM_MONSTERINFO = 27,
+    CM_STARTEXPLORE = 28,
+    SM_STARTEXPLORE = 29,
+
+    /// <summary>
+    /// There is no SM reply here; the result arrives later as NM_ENDEXPLORE.
+    /// </summary>
+    CM_ENDEXPLORE = 30,
+    NM_ENDEXPLORE = 31,
+    NM_EXPLORE = 32,
+    CM_MARKETINFO = 33,
+    SM_MARKETINFO = 34,
+    CM_REFRESHMARKET = 35,
+    SM_REFRESHMARKET = 36,
+    CM_BUYGOODS = 37,
+    SM_BUYGOODS = 38,
+
+    NM_NEWMAIL = 39,
+    CM_MAILLIST = 40,
+    SM_MAILLIST = 41,
+    CM_MAILCONTENTS = 42,
+    SM_MAILCONTENTS = 43,
+    CM_REPORTLIST = 44,
+    SM_REPORTLIST = 45,
+    CM_REPORTCONTENTS = 46,
+    SM_REPORTCONTENTS = 47,
+
+    CM_SENDMAIL = 48,
+    SM_SENDMAIL = 49,
+    CM_BATTLELIST = 50,
+    SM_BATTLELIST = 51,
+    CM_CARDLIST = 52,
+    SM_CARDLIST = 53,
+    CM_ATTACK = 54,
+    SM_ATTACK = 55,
+    CM_COLLECT = 56,
+    SM_COLLECT = 57,
+
+    CM_GETCASTLEINFO = 58,
+    SM_GETCASTLEINFO = 59,
+    CM_SETFREE = 60,
+    SM_SETFREE = 61,
+    /// <summary>
+    /// These schedule-end requests get no direct reply.
+    /// </summary>
+    CM_ENDBUILDINGSCHEDULE = 62,
+    CM_ENDRESEARCHSCHEDULE = 63,
+    CM_ENDEXPLORINGSCHEDULE = 64,
+    CM_SELL = 65,
+    SM_SELL = 66,
+    NM_BATTLENOTIFY = 67,
+
+    CM_SYNCAP = 68,
+    SM_SYNCAP = 69,
+    CM_STARTARMAGEDDON = 70,
+    SM_STARTARMAGEDDON = 71,
+    NM_STARTEDARMAGEDDON = 72,
+    NM_INTERRUPTEDARMAGEDDON = 73,
+    NM_WORLDDESTROYED = 74,
+    NM_OCCUPIEDLOST = 75,
+    CM_INVITEALLY = 76,
+    SM_INVITEALLY = 77,
+
+    CM_ALLYLIST = 78,
+    SM_ALLYLIST = 79,
+    NM_HELPALLY = 80,
+    CM_ACCEPTALLY = 81,
+    SM_ACCEPTALLY = 82,
+    CM_DENYALLY = 83,
+    SM_DENYALLY = 84,
+    CM_DISMISSALLY = 85,
+    SM_DISMISSALLY = 86,
+    NM_CHANGEALLY = 87,
+
+    CM_GETACHIEVEMENT = 88,
+    SM_GETACHIEVEMENT = 89,
+    CM_COMPLETEACHIEVEMENT = 90,
+    SM_COMPLETEACHIEVEMENT = 91,
+    CM_GETWALL = 92,
+    SM_GETWALL = 93,
+    CM_WRITEWALL = 94,
+    SM_WRITEWALL = 95,
+    /// <summary>
+    /// No SM reply exists for this request.
+    /// </summary>
+    CM_GETBATTLENOTIFY = 96,
+    /// <summary>
+    /// The reply code comes after the blank line, so the pairs do not line up with the grouping.
+    /// </summary>
+    CM_RECHARGEAP = 97,
+
+    SM_RECHARGEAP = 98,
+    NM_NEWPOST = 99,
+    CM_OCCUPIEDLIST = 100,
+    SM_OCCUPIEDLIST = 101,
+    CM_BUYRESOURCE = 102,
+    SM_BUYRESOURCE = 103,
+    CM_SERVERLIST = 104,
+    SM_SERVERLIST = 105,
+    CM_GETPROPERTY = 106,
+    SM_GETPROPERTY = 107,
+
+    CM_CREATECASTLE = 108,
+    SM_CREATECASTLE = 109,
+    CM_RANKING = 110,
+    SM_RANKING = 111,
+    CM_DELETECASTLE = 112,
+    SM_DELETECASTLE = 113,
+    CM_ARMAGEDDONSTATE = 114,
+    SM_ARMAGEDDONSTATE = 115,
+    NM_ENDARMAGEDDON = 116,
+    NM_ANNOUNCEMENT = 117,
+
+    CM_CASHLIST = 118,
+    SM_CASHLIST = 119,
+    CM_PURCHASE = 120,
+    SM_PURCHASE = 121,
+    NM_ARMAGEDDONREWARD = 122,
+    NM_UPDATEFINANCE = 123,
+    CM_PURCHASEANDROID_GLOBALGOOGLEMARKET = 124,
+    SM_PURCHASEANDROID_GLOBALGOOGLEMARKET = 125,
+    CM_CHECKPURCHASESTATE = 126,
+    SM_CHECKPURCHASESTATE = 127,
+
+    /// <summary>
+    /// Each store has its own prepare, purchase and cancel codes. A cancel may have no reply.
+    /// </summary>
+    CM_PREPAREPURCHASE_MOBILIANCE = 128,
+    SM_PREPAREPURCHASE_MOBILIANCE = 129,
+    NM_PURCHASESUCCESS_MOBILIANCE = 130,
+    CM_COLLECTALLALLIANCE = 131,
+    SM_COLLECTALLALLIANCE = 132,
+    NM_MONSTER = 133,
+
+    NM_ERRORMESSAGE = 134,
+    CM_PREPAREPURCHASE_TSTORE = 135,
+    SM_PREPAREPURCHASE_TSTORE = 136,
+    CM_PURCHASEANDROID_TSTORE = 137,
+    SM_PURCHASEANDROID_TSTORE = 138,
+    CM_PURCHASECANCELLED_TSTORE = 139,
+    CM_GETRAIDSTATE = 140,
+    SM_GETRAIDSTATE = 141,
+    CM_GETBUFFS = 142,
+    SM_GETBUFFS = 143,
+
+    CM_PREPAREPURCHASE_OZSTORE = 144,
+    SM_PREPAREPURCHASE_OZSTORE = 145,
+    CM_PURCHASEANDROID_OZSTORE = 146,
+    SM_PURCHASEANDROID_OZSTORE = 147,
+    CM_PURCHASECANCELLED_OZSTORE = 148,
+    CM_PREPAREPURCHASE_GLOBALGOOGLEMARKET = 149,
+    SM_PREPAREPURCHASE_GLOBALGOOGLEMARKET = 150,
+    CM_TAPJOYEARNED = 151,
+    SM_TAPJOYEARNED = 152,
+    CM_PURCHASEANDROID_MOBAGE = 153,
+
+    SM_PURCHASEANDROID_MOBAGE = 154,
+    NM_CANVOTE = 155,
+    CM_VOTE = 156,
+    CM_GETEULA = 157,
+    SM_GETEULA = 158,
+    CM_AGREEEULA = 159,
+    SM_AGREEEULA = 160,
+    CM_PREPAREPURCHASE_OLLEH = 161,
+    SM_PREPAREPURCHASE_OLLEH = 162,
+    CM_PURCHASEANDROID_OLLEH = 163,
+
+    SM_PURCHASEANDROID_OLLEH = 164,
+    CM_PURCHASECANCELLED_OLLEH = 165,
+    CM_GETMATCHINGALLY = 166,
+    SM_GETMATCHINGALLY = 167,
+    NM_CHANGEDRANKININFO = 168,
+    CM_PREPAREASYLUM = 169,
+    SM_PREPAREASYLUM = 170,
+    CM_SEEKASYLUM = 171,
+    SM_SEEKASYLUM = 172,
+    CM_RALRATIAGIFT = 173,
+
+    SM_RALRATIAGIFT = 174,
+    CM_GETNEWMAILCOUNTS = 175,
+    SM_GETNEWMAILCOUNTS = 176,
+    NM_RESEARCHMAXLV = 177,
+    CM_BUYCASHBUFF = 178,
+    SM_BUYCASHBUFF = 179,
+    NM_CASHBUFFINFO = 180,
+    CM_GETCASHBUFFLIST = 181,
+    SM_GETCASHBUFFLIST = 182,
+    CM_PURCHASECANCELLED_GLOBALGOOGLEMARKET = 183,
+
+    SM_PURCHASECANCELLED_GLOBALGOOGLEMARKET = 184,
+    NM_WEAKNATION = 185,
+    CM_GETARMARANK = 186,
+    SM_GETARMARANK = 187,
+    CM_GETNATIONWALL = 188,
+    SM_GETNATIONWALL = 189,
+    CM_WRITENATIONWALL = 190,
+    SM_WRITENATIONWALL = 191,
+    CM_GETPOSITIONINFO = 192,
+    SM_GETPOSITIONINFO = 193,
+
+    CM_BUYCASTLEPOSITION = 194,
+    SM_BUYCASTLEPOSITION = 195,
+    CM_GETCASHCARDLIST = 196,
+    SM_GETCASHCARDLIST = 197,
+    CM_BUYCASHCARD = 198,
+    SM_BUYCASHCARD = 199,
+    CM_COLLECTCAPITAL = 200,
+    SM_COLLECTCAPITAL = 201,
+    CM_GETCAPITALINFO = 202,
+    SM_GETCAPITALINFO = 203,
+
+    /// <summary>
+    /// This is the highest code. New codes must use values above 205, and the server must agree on
+    /// them, because the number is what goes over the wire.
+    /// </summary>
+    CM_CHECKVER = 204,
+    SM_CHECKVER = 205,
+};
+
+/// <summary>
+/// Called with each packet that comes in from the game server.
+/// </summary>
+public delegate void PacketReceiver(Packet p);
+
+/// <summary>
+/// Read and Write should handle the fields in the same order so that a packet can be read back as
+/// it was written.
+/// </summary>
+public interface Packable
+{
+	void Read(ref Packet p);
+	void Write(ref Packet p);
+};

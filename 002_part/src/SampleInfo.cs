@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class SampleInfo : MonoBehaviour {
+	
+	/// <summary>
+	/// OnGUI runs several times per frame, so the labels are redrawn every call and the button
+	/// fires only on the frame it is clicked.
+	/// </summary>
+	void OnGUI () {
+		GUILayout.Label ("iTween can spin, shake, punch, move, handle audio, fade color and transparency \nand much more with each task needing only one line of code.");
+		// The label and the button sit on one row until EndHorizontal closes it.
+		GUILayout.BeginHorizontal();
+		GUILayout.Label ("iTween works with C#, JavaScript and Boo. For full documentation and examples visit:");
+		if(GUILayout.Button("http://itween.pixelplacement.com")) {
+			Application.OpenURL("http://itween.pixelplacement.com");
+		}
+		GUILayout.EndHorizontal();
+	}
+}
