@@ -3,7 +3,6 @@ using UnityEngine;
 
 #if UNITY_ANDROID
 using System.Web;
-using P31.JsonOrg;
 #endif
 
 public class UnityToAndroid

@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Raid boss status page: army remaining, rank, score, boss image and result stamp.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PacketStruct;
+using iGUI;
 
 /// <summary>
 /// Castle info popup. Shows the selected castle's stats, fills them in only when it is the player's

@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Kingdom change screen. The player picks one of three elements, and the old and new element

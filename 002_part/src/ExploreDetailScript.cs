@@ -31,7 +31,7 @@ public class ExploreDetailScript : MonoBehaviour {
 	{
 		// When exploring is complete, the remaining time is left as last written and the AP cost
 		// is dropped from the button.
-		if(UserInfoScript.exploringState == ExploringState.EXPLORE_COMPLETE)
+		if(UserInfoScript.exploringState == UserInfoScript.WorkState.WAITING)
 		{
 			completeBtn.label.text = Language.Get("Complete");
 		}else

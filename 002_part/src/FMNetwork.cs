@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SBLib;
 using System.Net.Sockets;
 using iGUI;
 
@@ -685,7 +684,7 @@ public class FMNetwork : MonoBehaviour
             for (int i = 0; i < UserInfoScript.researchInfo.Length; i++)
             {
                 UserInfoScript.researchInfo[i].Read(ref p);
-                UserInfoScript.researchingState[i] = (UserInfoScript.researchInfo[i].GetRemainTime() != 0) ? UserInfoScript.WorkState.WORKING : UserInfoScript.WorkState.STOP;
+                UserInfoScript.researchingState[i] = (UserInfoScript.researchInfo[i].GetRemainTime() != 0) ? UserInfoScript.WorkState.WORKING : UserInfoScript.WorkState.IDLE;
             }
             user.SetResearchInfo();
         }
@@ -798,7 +797,7 @@ public class FMNetwork : MonoBehaviour
         UserInfoScript.exploreInfo.Read(ref p);
         UserInfoScript.bUpdateEndExplore = true;
         UserInfoScript.exploringState = UserInfoScript.exploreInfo.bExplore ? 
-            UserInfoScript.WorkState.WORKING : UserInfoScript.WorkState.STOP;
+            UserInfoScript.WorkState.WORKING : UserInfoScript.WorkState.IDLE;
         Debug.Log("UserInfoScript.exploringState: " + UserInfoScript.exploringState);
     }
     void SM_MAILLIST(Packet p)

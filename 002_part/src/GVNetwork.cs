@@ -8,7 +8,7 @@ public class GVNetwork : MonoBehaviour
 {
     const byte ENCODE_FLAG = 0x02;
     bool TestServerConnection = false;
-    private string COMMERCIAL_IP = "live.purchaselog.example";
+    public string COMMERCIAL_IP = "live.purchaselog.example";
     private string TEST_IP = "test.purchaselog.example";
     
     public string IP

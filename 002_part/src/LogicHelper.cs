@@ -40,6 +40,7 @@ public enum PropertyIdx
 		ARMAGEDDON_SCORE_DEF_WIN,
 		ARMAGEDDON_SCORE_DEF_LOSE,
 		ARMAGEDDON_SCORE_ATK_TOPNATION,
+		REARCH_DIAMOND,
     	/// <summary>
     	/// PPT_MAX is set to 100 explicitly, so it stays apart from the listed entries.
     	/// </summary>

@@ -354,7 +354,7 @@ public class MainScript : MonoBehaviour
 		} else if(name.Equals(ExploreBtn.name)) {
 			// While an exploration is in progress, the button opens its detail view instead of the
 			// map list.
-			if(UserInfoScript.exploringState == UserInfoScript.WorkState.NONE) {
+			if(UserInfoScript.exploringState == UserInfoScript.WorkState.IDLE) {
 				StateChange.getInst().setNext(ExploreView.gameObject, false);
 			} else {
 				ExploreDetail.GetComponent<ExploreDetailScript>().init();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 using System;
 
 public class MarketDetailScript : MonoBehaviour {

@@ -4,6 +4,14 @@ using UnityEngine;
 using iGUI;
 
 /// <summary>
+/// Error codes named by the code, as setError shows them.
+/// </summary>
+public enum NETWORK_ERROR
+{
+	NEED_MORE_CRYSTAL = 3,
+}
+
+/// <summary>
 /// Popup that shows queued messages one at a time; the head of the queue is what is on screen, and
 /// each confirm click removes it and acts on its error code.
 /// </summary>

@@ -1,19 +1,4 @@
 /// <summary>
-/// Holds the client platform and its store. eClientOS_MAX is a count, so new entries go before it.
-/// </summary>
-public enum eClientOS
-{
-	eClientOS_iOS,
-	eClientOS_Android_Google,
-	eClientOS_Android_TStore,
-	eClientOS_Android_Olleh,
-	eClientOS_Android_OZ,
-	eClientOS_Android_Mobiliance,
-	eClientOS_Android_Mobage,
-	eClientOS_MAX
-}
-
-/// <summary>
 /// These are the text length limits shared with the server. Limits and buffers should follow these
 /// values so that text lines up with what the server expects.
 /// </summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 /// <summary>
 /// Intro story page. Loads the localized prologue text into its textarea, and any click moves on to

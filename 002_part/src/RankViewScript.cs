@@ -4,6 +4,14 @@ using System.Linq;
 using iGUI;
 
 /// <summary>
+/// What CM_RANKING asks for besides a page number (pages start at 1): the page holding the player's own rank.
+/// </summary>
+public enum RankingType
+{
+	eRANKING_USER = 0,
+}
+
+/// <summary>
 /// Ranking screen: shows one page of player rankings sent by the server and requests other pages or
 /// a player's castle info on click.
 /// </summary>

@@ -69,7 +69,7 @@ public class ResearchViewScript : MonoBehaviour {
 		
 		iGUITextarea ta = list.addElement<iGUITextarea>();
 		ta.setPositionAndSize(LScr.Get(new Rect(5, 0, 310, 65)));
-		ta.value = string.Format(Language.Get("ResearchDesc"), UserInfoScript.PPT.prop[((int)PptProp.REARCH_DIAMOND)]);
+		ta.value = string.Format(Language.Get("ResearchDesc"), UserInfoScript.PPT.prop[((int)PropertyIdx.REARCH_DIAMOND)]);
 		ta.style.normal.background = CommonTexture.Get("paper_01");
 		ta.style.font = null;
 		ta.style.alignment = TextAnchor.MiddleCenter;

@@ -7,6 +7,11 @@ using iGUI;
 /// </summary>
 public class ResetPopupScript : MonoBehaviour
 {
+	// Kinds passed to Open by name.
+	public static class RESETPOPUPTYPE {
+		public const int REQUEST_REVOKE = 2;
+	}
+	
     public iGUI.iGUIPanel wnd;
     public iGUI.iGUIScrollView sv;
     public iGUI.iGUIButton okBtn;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MiniJSON;
 
 /// <summary>
 /// Splash screen that lays out the startup art, picks a title image for the system language and

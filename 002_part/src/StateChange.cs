@@ -119,7 +119,7 @@ public class StateChange
 	/// Pushes obj as the new main screen. If obj is already on top it is only re-enabled, so the
 	/// same screen is never pushed twice in a row. The bForced flag is not used.
 	/// </summary>
-	public void setNext(GameObject obj, bool bForced)
+	public void setNext(GameObject obj, bool bForced = false)
 	{
 		if(stateStack.Count > 0)
 		{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using iGUI;
-using FamilySdk;
 
 /// <summary>
 /// The numeric value is packed into the upper bits of the version, so the order of the entries must
@@ -14,6 +13,8 @@ public enum eClientOS
 	eClientOS_Android_OZ,
 	eClientOS_Android_Olleh,
 	eClientOS_Android_Google,
+	eClientOS_Android_Mobiliance,
+	eClientOS_Android_GoogleAmazon,
 }
 
 public class TitleScript : MonoBehaviour

@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 public class TutorialPopupScript : MonoBehaviour 
 {
@@ -10,6 +11,10 @@ public class TutorialPopupScript : MonoBehaviour
 	bool recalcRect;
 	// 어떤 튜토리얼인지
 	public static int tutorial_step;
+	// Steps compared by name; 9 is the alliance window step of TutorialScript.
+	public static class TUTORIAL_STEP {
+		public const int TUTORIAL_STEP_CONQUEREWINDOW = 9;
+	}
 	// 시작설명 다 했는지
 	public bool tutorial_step_finish;
 	

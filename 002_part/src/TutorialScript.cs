@@ -1,4 +1,5 @@
 using UnityEngine;
+using iGUI;
 
 public class TutorialScript : MonoBehaviour {
 	

@@ -1021,7 +1021,7 @@ public class UserInfoScript : MonoBehaviour {
 	{
 		main.CrystalShop.GetComponent<CrystalShopScript>().UpdateBuffList();
 	}
-	public void SetPurchase(int result, int crystal){
+	public void SetPurchase(int result, int crystal = 0){
 		main.CrystalShop.GetComponent<CrystalShopScript>().CompletePurchase(result, crystal);
 	}
 	

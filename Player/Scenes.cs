@@ -1,0 +1,300 @@
+// The host's part: the scenes the game loads by name, built as object graphs in code, as the
+// Unity scenes held them (shared/scene-objects.md). Objects the scripts find by name and the
+// screens the scripts' fields point at come from the table below; every other element field a
+// script leaves unassigned is filled by one generic pass with a child element named after it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using iGUI;
+
+static class Scenes
+{
+	/// <summary>Root objects of the scene last built.</summary>
+	public static List<GameObject> Roots = new List<GameObject>();
+	/// <summary>Address GVNetwork's COMMERCIAL_IP gets, as its inspector field would.</summary>
+	public static string PurchaseLogAddress = "127.0.0.1";
+
+	// What starts a scene object: its name, parent, element type, scripts, whether its GameObject
+	// starts active (screens start inactive: StateChange activates them and sends their OnInit) and
+	// whether its element starts enabled, and which of iGUI's actions the scene gave it.
+	class Spec
+	{
+		public string name, parent;
+		public Type element;
+		public Type[] scripts;
+		public bool active = true, enabled = true, init, complete, enable;
+	}
+
+	static Spec S(string name, string parent, Type element, params Type[] scripts)
+	{
+		return new Spec { name = name, parent = parent, element = element, scripts = scripts };
+	}
+
+	const string R = "iGUI Root";
+
+	// The DWt1 scene: objects by name, and the screens that public fields point at.
+	static List<Spec> Dwt1()
+	{
+		List<Spec> l = new List<Spec>();
+		l.Add(S(R, null, typeof(iGUIRoot), typeof(MainScript), typeof(FMNetwork), typeof(iGUICode_DWt1)));
+		l.Add(S("USER", null, null, typeof(UserInfoScript)));
+		l.Add(S("AndroidToUnity", null, null, typeof(AndroidToUnity), typeof(Initializer)));
+		l.Add(S("BGMSound", null, null, typeof(AudioSource), typeof(BGMSoundScript)));
+		l.Add(S("ScreenShotObj", null, null, typeof(ScreenShotScript)));
+		l.Add(S("GVNetwork", null, null, typeof(GVNetwork), typeof(FMPluginManager), typeof(CommonTexture)));
+		l.Add(S("Title", R, typeof(iGUIContainer), typeof(TitleScript)));
+		l.Add(S("ServerSelect", R, typeof(iGUIContainer), typeof(ServerSelectScript)));
+		l.Last().enabled = false;
+		l.Add(S("backgroundTop", R, typeof(iGUIImage)));
+		l.Add(S("MainTopMenu", R, typeof(iGUIContainer), typeof(TopMenuScript), typeof(TutorialScript)));
+		l.Last().enabled = false; l.Last().init = true;
+		l.Add(S("MenuName", "MainTopMenu", typeof(iGUILabel)));
+		l.Add(S("mainTab_Container", R, typeof(iGUIContainer), typeof(MainTabScript)));
+		l.Last().enabled = false; l.Last().init = true;
+		l.Add(S("Android_Top_field", R, typeof(top_fieldScript)));
+		l.Last().enabled = false;
+		foreach(string[] s in new string[][] {
+			new[] { "Prologue", "PrologueScript" }, new[] { "Create Castle", "CreateCastleScript" },
+			new[] { "MonsterWarz", "HomeViewScript" }, new[] { "Monster List", "ArmyViewScript" },
+			new[] { "UnitDetail", "UnitDetailScript" }, new[] { "Explore View", "MapViewScript" },
+			new[] { "Explore Detail", "ExploreDetailScript" }, new[] { "Build View", "BuildViewScript" },
+			new[] { "Research View", "ResearchViewScript" }, new[] { "Research Detail", "ResearchDetailScript" },
+			new[] { "Hero CardView", "HeroCardViewScript" }, new[] { "Mission View", "MissionViewScript" },
+			new[] { "Wall View", "WallViewScript" }, new[] { "Nation Wall", "WallView_Nation_Script" },
+			new[] { "Armageddon Rank", "ArmageddonRankviewScript" }, new[] { "Official View", "OfficialViewScript" },
+			new[] { "Castle", "CastleInfoScript" }, new[] { "Market View", "MarketViewScript" },
+			new[] { "Market Detail", "MarketDetailScript" }, new[] { "Battle", "BattleViewScript" },
+			new[] { "BattleResult", "BattleResultView" }, new[] { "ArmageddonState", "ArmageddonInfoScript" },
+			new[] { "Raid State", "RaidStateScript" }, new[] { "Alliance View", "ConquerViewScript" },
+			new[] { "Ranking View", "RankViewScript" }, new[] { "Colony List", "ConqueredListScript" },
+			new[] { "Help View", "OptionViewScript" }, new[] { "Mail View", "MailViewScript" },
+			new[] { "MailContents", "MailContentsScript" }, new[] { "MailWrite", null },
+			new[] { "CrystalShop", "CrystalShopScript" } }) {
+			l.Add(S(s[0], R, typeof(iGUIContainer), s[1] == null ? new Type[0] : new[] { Type.GetType(s[1] + ", Assembly-CSharp", true) }));
+			l.Last().active = false;
+		}
+		l.Last().active = true; l.Last().enabled = false;	// CrystalShop is found by name
+		l.Find(s => s.name == "Help View").active = true;
+		l.Find(s => s.name == "Help View").enabled = false;
+		l.Find(s => s.name == "Alliance View").active = true;
+		l.Find(s => s.name == "Alliance View").enabled = false;
+		l.Find(s => s.name == "MonsterWarz").init = true;
+		l.Add(S("ChangeNation", R, typeof(iGUIContainer), typeof(ChangeNationScript)));
+		l.Last().enabled = false;
+		foreach(string[] s in new string[][] {
+			new[] { "MsgPopup", "MsgPopupScript", "iGUIWindow" }, new[] { "ArtifactPopup", "ArtifactPopupScript", "iGUIPanel" },
+			new[] { "ResetPopup", "ResetPopupScript", "iGUIPanel" }, new[] { "RecommandAliencepopup", "RecommandPopupScript", "iGUIPanel" },
+			new[] { "APChargePopup", "APChargePopupScript", "iGUIPanel" }, new[] { "BattleNotifyPopup", "BattleNotifyPopupScript", "iGUIPanel" },
+			new[] { "ResourceBuyPopup", "ResourceBuyPopupScript", "iGUIPanel" }, new[] { "AttackStandby", "AttackStandbyScript", "iGUIContainer" },
+			new[] { "Explore Notify", "ExploreResultScript", "iGUIPanel" }, new[] { "Tutorial_popup", "TutorialPopupScript", "iGUIPanel" },
+			new[] { "BattleNotify", "BattleNotifyScript", "iGUIContainer" }, new[] { "ScheduleNotify", "ScheduleNotifyScript", "iGUIContainer" },
+			new[] { "DeleteConfirm", "DeleteConfirm", "iGUIPanel" } }) {
+			l.Add(S(s[0], R, Type.GetType("iGUI." + s[2] + ", Assembly-CSharp", true), Type.GetType(s[1] + ", Assembly-CSharp", true)));
+			l.Last().enabled = false;
+			l.Last().init = s[0] != "ArtifactPopup" && s[0] != "Explore Notify" && s[0] != "Tutorial_popup" && s[0] != "AttackStandby" && s[0] != "RecommandAliencepopup";
+		}
+		l.Find(s => s.name == "BattleNotify").complete = true;
+		l.Find(s => s.name == "ScheduleNotify").complete = true;
+		l.Find(s => s.name == "DeleteConfirm").enable = true;
+		l.Find(s => s.name == "DeleteConfirm").init = false;
+		l.Add(S("SummonPopup", "UnitDetail", typeof(iGUIPanel), typeof(SummonPopupScript)));
+		l.Last().enabled = false;
+		l.Add(S("SellPopup", "UnitDetail", typeof(iGUIPanel), typeof(SellPopupScript)));
+		l.Last().enabled = false;
+		l.Add(S("HeroSellPopup", "Hero CardView", typeof(iGUIPanel), typeof(SellPopupScript)));
+		l.Last().enabled = false;
+		l.Add(S("touchbox_draft", R, typeof(iGUIProgressBar)));
+		l.Last().enabled = false;
+		l.Add(S("touchbox_unit_detail", R, typeof(iGUIProgressBar)));
+		l.Last().enabled = false;
+		return l;
+	}
+
+	// Fields that point at a scene object rather than at a child of their own: "Class.field" or
+	// "field" -> object name.
+	static readonly Dictionary<string, string> Links = new Dictionary<string, string> {
+		{ "root", R }, { "uiroot", R }, { "Prologue", "Prologue" }, { "prologue", "Prologue" },
+		{ "HomeView", "MonsterWarz" }, { "ArmyView", "Monster List" }, { "ArmyDetail", "UnitDetail" },
+		{ "ExploreView", "Explore View" }, { "ExploreDetail", "Explore Detail" }, { "BuildView", "Build View" },
+		{ "ResearchView", "Research View" }, { "researchView", "Research View" }, { "ResearchDetail", "Research Detail" },
+		{ "detailView", "Research Detail" }, { "HeroView", "Hero CardView" }, { "cardSelView", "Hero CardView" },
+		{ "MissionView", "Mission View" }, { "WallView", "Wall View" }, { "Wall_nationView", "Nation Wall" },
+		{ "Armageddon_Rankview", "Armageddon Rank" }, { "Official_view", "Official View" },
+		{ "InfoView", "Castle" }, { "MarketView", "Market View" }, { "marketDetail", "Market Detail" },
+		{ "BattleView", "Battle" }, { "battleListView", "Battle" }, { "BattleResultView", "BattleResult" },
+		{ "ConquerView", "Alliance View" }, { "ConquerList", "Colony List" }, { "OptionView", "Help View" },
+		{ "MailView", "Mail View" }, { "mailView", "Mail View" }, { "mailListView", "Mail View" },
+		{ "MailContents", "MailContents" }, { "MailWriteView", "MailWrite" }, { "CrystalShop", "CrystalShop" },
+		{ "crystalshop", "CrystalShop" }, { "TabContainer", "mainTab_Container" }, { "TopMenu", "MainTopMenu" },
+		{ "topMenu", "MainTopMenu" }, { "main_top", "MainTopMenu" }, { "APChargePopup", "APChargePopup" },
+		{ "ServerListView", "ServerSelect" }, { "serverlist", "ServerSelect" }, { "createCastle", "Create Castle" },
+		{ "createcastle", "Create Castle" }, { "armaState", "ArmageddonState" }, { "raidState", "Raid State" },
+		{ "rankView", "Ranking View" }, { "TutorialView", "Tutorial_popup" }, { "top_field", "Android_Top_field" },
+		{ "change_nation", "ChangeNation" }, { "changenation_con", "ChangeNation" }, { "ChangeNation", "ChangeNation" },
+		{ "UnitDetailScript.summonPopup", "SummonPopup" }, { "UnitDetailScript.sellPopup", "SellPopup" },
+		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
+		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" },
+	};
+
+	// Sizes of the element arrays the scene filled: "Class.field" -> count.
+	static readonly Dictionary<string, int> Sizes = new Dictionary<string, int> {
+		{ "ArmageddonInfoScript.rankTribe", 4 }, { "ArmageddonInfoScript.user", 4 }, { "ArmageddonInfoScript.score", 4 },
+		{ "ArmageddonInfoScript.img_nation", 4 }, { "ArmageddonInfoScript.user_text", 4 }, { "ArmageddonInfoScript.score_text", 4 },
+		{ "ArmageddonInfoScript.btn_rank", 4 }, { "ArmageddonRankviewScript.btn_search_rank", 4 },
+		{ "ArmageddonRankviewScript.uitable", 20 }, { "RecommandPopupScript.uitable", 5 },
+		{ "ArmyViewScript.availMons", 12 }, { "ArmyViewScript.availNames", 12 },
+		{ "ChangeNationScript.eleBtn", 4 }, { "ChangeNationScript.users", 4 },
+		{ "CreateCastleScript.eleBtn", 4 }, { "CreateCastleScript.users", 4 }, { "MapViewScript.childBtn", 8 },
+		{ "MissionViewScript.mission_btn", 4 }, { "MissionViewScript.mission_desc", 4 },
+		{ "MissionViewScript.mission_reward", 4 }, { "MissionViewScript.mission_status", 4 },
+	};
+
+	/// <summary>Builds the scene of that name (EngineHost.SceneBuilder).</summary>
+	public static void Build(string scene)
+	{
+		Roots = new List<GameObject>();
+		List<Spec> specs;
+		if(scene == "GradeMark")
+			specs = new List<Spec> { S("GradeMark", null, null, typeof(GradeMark)) };
+		else if(scene == "StartUp")
+			specs = new List<Spec> { S("StartUp", null, null, typeof(StartUp)) };
+		else if(scene == "DWt1")
+			specs = Dwt1();
+		else
+			throw new ArgumentException("no scene " + scene);
+
+		Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+		foreach(Spec s in specs) {
+			GameObject go = new GameObject(s.name);
+			if(s.parent != null)
+				go.SetParent(objects[s.parent]);
+			else
+				Roots.Add(go);
+			objects[s.name] = go;
+			if(s.element != null)
+				((iGUIElement)go.AddComponent(s.element)).enabled = s.enabled;
+			foreach(Type t in s.scripts)
+				go.AddComponent(t);
+			iGUIElement el = go.GetComponent<iGUIElement>();
+			if(s.init)
+				el.initAction = go.AddComponent<OnInit>();
+			if(s.complete)
+				el.completeAction = go.AddComponent<OnComplete>();
+			if(s.enable)
+				el.enableAction = go.AddComponent<OnEnable>();
+		}
+		foreach(Spec s in specs)
+			foreach(MonoBehaviour mb in objects[s.name].GetComponents<MonoBehaviour>())
+				if(IsScript(mb.GetType()))
+					Fill(mb, mb.gameObject, objects);
+		GVNetwork gv = specs.Count > 1 ? objects["GVNetwork"].GetComponent<GVNetwork>() : null;
+		if(gv != null)
+			gv.COMMERCIAL_IP = PurchaseLogAddress;
+		foreach(GameObject root in Roots)
+			Wire(root, null);
+		foreach(Spec s in specs)
+			if(!s.active)
+				objects[s.name].active = false;
+	}
+
+	static bool IsScript(Type t)
+	{
+		return t.Assembly == typeof(MainScript).Assembly && t.Namespace != "iGUI" && !typeof(iGUIAction).IsAssignableFrom(t);
+	}
+
+	// The generic pass: unassigned fields the scene filled.
+	static void Fill(object target, GameObject owner, Dictionary<string, GameObject> objects)
+	{
+		string cls = target.GetType().Name;
+		foreach(FieldInfo f in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			if(!IsScript(f.DeclaringType) && f.DeclaringType != target.GetType())
+				continue;
+			Type t = f.FieldType;
+			object v = f.GetValue(target);
+			string link;
+			if(!Links.TryGetValue(cls + "." + f.Name, out link))
+				Links.TryGetValue(f.Name, out link);
+			if(t == typeof(GameObject)) {
+				if(v == null && link != null)
+					f.SetValue(target, objects[link]);
+			} else if(typeof(Component).IsAssignableFrom(t)) {
+				if(v != null)
+					continue;
+				if(link != null && objects[link].GetComponent(t) != null)
+					f.SetValue(target, objects[link].GetComponent(t));
+				else if(IsScript(t))
+					f.SetValue(target, objects.Values.Select(o => o.GetComponent(t)).FirstOrDefault(c => c != null));
+				else
+					f.SetValue(target, Make(t, f.Name, owner));
+			} else if(t.IsArray) {
+				int n;
+				Array a = (Array)v;
+				if(a == null && Sizes.TryGetValue(cls + "." + f.Name, out n))
+					a = Array.CreateInstance(t.GetElementType(), n);
+				if(a == null)
+					continue;
+				Type et = t.GetElementType();
+				for(int i = 0; i < a.Length; i++) {
+					if(a.GetValue(i) != null)
+						continue;
+					if(typeof(iGUIElement).IsAssignableFrom(et))
+						a.SetValue(Make(et, f.Name + i, owner), i);
+					else if(et.IsClass && IsScript(et) && et.GetConstructor(Type.EmptyTypes) != null) {
+						object row = Activator.CreateInstance(et);
+						foreach(FieldInfo rf in et.GetFields())
+							if(typeof(iGUIElement).IsAssignableFrom(rf.FieldType))
+								rf.SetValue(row, Make(rf.FieldType, f.Name + i + "_" + rf.Name, owner));
+						a.SetValue(row, i);
+					}
+				}
+				f.SetValue(target, a);
+			}
+		}
+	}
+
+	// A child element (or other component) named after the field that points at it.
+	static Component Make(Type t, string name, GameObject owner)
+	{
+		if(t == typeof(iGUIElement))
+			t = typeof(iGUIContainer);
+		GameObject go = new GameObject(name);
+		go.SetParent(owner);
+		Component c = go.AddComponent(t);
+		iGUIElement el = c as iGUIElement;
+		// Popups and row templates start hidden, as the scene held them.
+		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn"))
+			el.enabled = false;
+		return c;
+	}
+
+	// Click actions: a button tells the screen it lies on (the nearest object carrying a game
+	// script); number fields report value changes, and the ranking page field its Enter key.
+	static void Wire(GameObject go, iGUIElement screen)
+	{
+		iGUIElement el = go.GetComponent<iGUIElement>();
+		if(el != null && go.GetComponents<MonoBehaviour>().Any(m => IsScript(m.GetType())))
+			screen = el;
+		if(el is iGUIButton && el.onClick == null && screen != null) {
+			OnClickScript click = go.AddComponent<OnClickScript>();
+			click.comp = screen;
+			el.onClick = click;
+		}
+		if(el is iGUINumberField && screen != null) {
+			if(screen.GetComponent<RankViewScript>() != null) {
+				OnEnterKey enter = go.AddComponent<OnEnterKey>();
+				enter.t = screen;
+				el.enterKeyAction = enter;
+			} else {
+				OnValueChangeScript change = go.AddComponent<OnValueChangeScript>();
+				change.comp = screen;
+				el.valueChangeAction = change;
+			}
+		}
+		if(el is iGUIIntHorizontalSlider)
+			el.valueChangeAction = go.AddComponent<SliderHorzScript>();
+		foreach(GameObject c in go.children.ToArray())
+			Wire(c, screen);
+	}
+}
