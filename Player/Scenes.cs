@@ -38,12 +38,12 @@ static class Scenes
 	static List<Spec> Dwt1()
 	{
 		List<Spec> l = new List<Spec>();
-		l.Add(S(R, null, typeof(iGUIRoot), typeof(MainScript), typeof(FMNetwork), typeof(iGUICode_DWt1)));
-		l.Add(S("USER", null, null, typeof(UserInfoScript)));
-		l.Add(S("AndroidToUnity", null, null, typeof(AndroidToUnity), typeof(Initializer)));
 		l.Add(S("BGMSound", null, null, typeof(AudioSource), typeof(BGMSoundScript)));
-		l.Add(S("ScreenShotObj", null, null, typeof(ScreenShotScript)));
+		l.Add(S("AndroidToUnity", null, null, typeof(AndroidToUnity), typeof(Initializer)));
 		l.Add(S("GVNetwork", null, null, typeof(GVNetwork), typeof(FMPluginManager), typeof(CommonTexture)));
+		l.Add(S("USER", null, null, typeof(UserInfoScript)));
+		l.Add(S("ScreenShotObj", null, null, typeof(ScreenShotScript)));
+		l.Add(S(R, null, typeof(iGUIRoot), typeof(MainScript), typeof(FMNetwork), typeof(iGUICode_DWt1)));
 		l.Add(S("Title", R, typeof(iGUIContainer), typeof(TitleScript)));
 		l.Add(S("ServerSelect", R, typeof(iGUIContainer), typeof(ServerSelectScript)));
 		l.Last().enabled = false;
@@ -53,6 +53,8 @@ static class Scenes
 		l.Add(S("MenuName", "MainTopMenu", typeof(iGUILabel)));
 		l.Add(S("mainTab_Container", R, typeof(iGUIContainer), typeof(MainTabScript)));
 		l.Last().enabled = false; l.Last().init = true;
+		l.Add(S("middleCon", "mainTab_Container", typeof(iGUIContainer)));
+		l.Add(S("bottomCon", "mainTab_Container", typeof(iGUIContainer)));
 		l.Add(S("Android_Top_field", R, typeof(top_fieldScript)));
 		l.Last().enabled = false;
 		foreach(string[] s in new string[][] {
@@ -105,6 +107,14 @@ static class Scenes
 		l.Last().enabled = false;
 		l.Add(S("HeroSellPopup", "Hero CardView", typeof(iGUIPanel), typeof(SellPopupScript)));
 		l.Last().enabled = false;
+		// Children the scripts take with GetComponentInChildren rather than through a field.
+		l.Add(S("version", "Title", typeof(iGUILabel)));
+		l.Add(S("MsgScroll", "MsgPopup", typeof(iGUIScrollView)));
+		l.Add(S("MsgText", "MsgScroll", typeof(iGUITextarea)));
+		l.Add(S("Result", "BattleNotify", typeof(iGUIButton)));
+		l.Add(S("BattleNotifyText", "BattleNotify", typeof(iGUITextarea)));
+		l.Add(S("ScheduleNotifyBtn", "ScheduleNotify", typeof(iGUIButton)));
+		l.Add(S("ScheduleNotifyText", "ScheduleNotify", typeof(iGUITextarea)));
 		l.Add(S("touchbox_draft", R, typeof(iGUIProgressBar)));
 		l.Last().enabled = false;
 		l.Add(S("touchbox_unit_detail", R, typeof(iGUIProgressBar)));
@@ -135,8 +145,27 @@ static class Scenes
 		{ "change_nation", "ChangeNation" }, { "changenation_con", "ChangeNation" }, { "ChangeNation", "ChangeNation" },
 		{ "UnitDetailScript.summonPopup", "SummonPopup" }, { "UnitDetailScript.sellPopup", "SellPopup" },
 		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
-		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" },
+		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" },
+		{ "BattleNotifyScript.container", "BattleNotify" }, { "middleCon", "middleCon" }, { "bottomCon", "bottomCon" }, { "ScheduleNotifyScript.container", "ScheduleNotify" },
 	};
+
+	// Where the scene put elements that a script's field points at, when not under the script's
+	// own object: "Class.field" -> parent object name.
+	static readonly Dictionary<string, string> Places = new Dictionary<string, string>();
+
+	static Scenes()
+	{
+		foreach(string f in "BackBtn OptionBtn OptionImg MailBtn MailNewBtn MailNewLbl NewPost1 NewPost2 CrystalBtn2 CrystalImage APChargeBtn APChargeBtn2 goldPurchaseBtn nukePurchaseBtn Q2Image Q2Label".Split(' '))
+			Places["MainScript." + f] = "MainTopMenu";
+		foreach(string f in "ArmyBtn ExploreBtn BuildBtn ResBtn HeroBtn MissionBtn CrystalBtn Q1Image".Split(' '))
+			Places["MainScript." + f] = "middleCon";
+		foreach(string f in "HomeBtn InfoBtn MarketBtn BattleBtn ConquerBtn".Split(' '))
+			Places["MainScript." + f] = "bottomCon";
+		foreach(string f in "top_btnLogout top_CrystalBtn lbl_top_logout lbl_top_shop img_top_logo androidTopBanner".Split(' '))
+			Places["MainScript." + f] = "Android_Top_field";
+		foreach(string f in "gold nuke crystal APBar APVal APTimeRemain conqlist lbl_more".Split(' '))
+			Places["UserInfoScript." + f] = "MainTopMenu";
+	}
 
 	// Sizes of the element arrays the scene filled: "Class.field" -> count.
 	static readonly Dictionary<string, int> Sizes = new Dictionary<string, int> {
@@ -166,6 +195,7 @@ static class Scenes
 			throw new ArgumentException("no scene " + scene);
 
 		Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+		owners.Clear();
 		foreach(Spec s in specs) {
 			GameObject go = new GameObject(s.name);
 			if(s.parent != null)
@@ -192,8 +222,9 @@ static class Scenes
 		GVNetwork gv = specs.Count > 1 ? objects["GVNetwork"].GetComponent<GVNetwork>() : null;
 		if(gv != null)
 			gv.COMMERCIAL_IP = PurchaseLogAddress;
+		iGUIElement rootElement = objects.ContainsKey(R) ? objects[R].GetComponent<iGUIElement>() : null;
 		foreach(GameObject root in Roots)
-			Wire(root, null);
+			Wire(root, null, rootElement);
 		foreach(Spec s in specs)
 			if(!s.active)
 				objects[s.name].active = false;
@@ -211,6 +242,11 @@ static class Scenes
 		foreach(FieldInfo f in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
 			if(!IsScript(f.DeclaringType) && f.DeclaringType != target.GetType())
 				continue;
+			// iGUI's generated code holds every widget as a hidden field; the scripts use only container2.
+			if(f.IsDefined(typeof(HideInInspector), false) && f.Name != "container2")
+				continue;
+			string place;
+			GameObject under = Places.TryGetValue(cls + "." + f.Name, out place) ? objects[place] : owner;
 			Type t = f.FieldType;
 			object v = f.GetValue(target);
 			string link;
@@ -227,7 +263,7 @@ static class Scenes
 				else if(IsScript(t))
 					f.SetValue(target, objects.Values.Select(o => o.GetComponent(t)).FirstOrDefault(c => c != null));
 				else
-					f.SetValue(target, Make(t, f.Name, owner));
+					f.SetValue(target, Make(t, f.Name, under, owner));
 			} else if(t.IsArray) {
 				int n;
 				Array a = (Array)v;
@@ -240,12 +276,12 @@ static class Scenes
 					if(a.GetValue(i) != null)
 						continue;
 					if(typeof(iGUIElement).IsAssignableFrom(et))
-						a.SetValue(Make(et, f.Name + i, owner), i);
+						a.SetValue(Make(et, f.Name + i, under, owner), i);
 					else if(et.IsClass && IsScript(et) && et.GetConstructor(Type.EmptyTypes) != null) {
 						object row = Activator.CreateInstance(et);
 						foreach(FieldInfo rf in et.GetFields())
 							if(typeof(iGUIElement).IsAssignableFrom(rf.FieldType))
-								rf.SetValue(row, Make(rf.FieldType, f.Name + i + "_" + rf.Name, owner));
+								rf.SetValue(row, Make(rf.FieldType, f.Name + i + "_" + rf.Name, under, owner));
 						a.SetValue(row, i);
 					}
 				}
@@ -254,13 +290,17 @@ static class Scenes
 		}
 	}
 
+	// The script object each made element belongs to: its clicks go there.
+	static Dictionary<GameObject, GameObject> owners = new Dictionary<GameObject, GameObject>();
+
 	// A child element (or other component) named after the field that points at it.
-	static Component Make(Type t, string name, GameObject owner)
+	static Component Make(Type t, string name, GameObject under, GameObject owner)
 	{
 		if(t == typeof(iGUIElement))
 			t = typeof(iGUIContainer);
 		GameObject go = new GameObject(name);
-		go.SetParent(owner);
+		go.SetParent(under);
+		owners[go] = owner;
 		Component c = go.AddComponent(t);
 		iGUIElement el = c as iGUIElement;
 		// Popups and row templates start hidden, as the scene held them.
@@ -271,11 +311,14 @@ static class Scenes
 
 	// Click actions: a button tells the screen it lies on (the nearest object carrying a game
 	// script); number fields report value changes, and the ranking page field its Enter key.
-	static void Wire(GameObject go, iGUIElement screen)
+	static void Wire(GameObject go, iGUIElement screen, iGUIElement root)
 	{
 		iGUIElement el = go.GetComponent<iGUIElement>();
 		if(el != null && go.GetComponents<MonoBehaviour>().Any(m => IsScript(m.GetType())))
 			screen = el;
+		GameObject owner;
+		if(owners.TryGetValue(go, out owner))
+			screen = owner.GetComponent<iGUIElement>() ?? root;
 		if(el is iGUIButton && el.onClick == null && screen != null) {
 			OnClickScript click = go.AddComponent<OnClickScript>();
 			click.comp = screen;
@@ -295,6 +338,6 @@ static class Scenes
 		if(el is iGUIIntHorizontalSlider)
 			el.valueChangeAction = go.AddComponent<SliderHorzScript>();
 		foreach(GameObject c in go.children.ToArray())
-			Wire(c, screen);
+			Wire(c, screen, root);
 	}
 }
