@@ -24,7 +24,7 @@ static class Scenes
 		public string name, parent;
 		public Type element;
 		public Type[] scripts;
-		public bool active = true, enabled = true, init, complete, enable;
+		public bool active = true, enabled = true, init, complete, enable, click;
 	}
 
 	static Spec S(string name, string parent, Type element, params Type[] scripts)
@@ -76,13 +76,13 @@ static class Scenes
 			new[] { "CrystalShop", "CrystalShopScript" } }) {
 			l.Add(S(s[0], R, typeof(iGUIContainer), s[1] == null ? new Type[0] : new[] { Type.GetType(s[1] + ", Assembly-CSharp", true) }));
 			l.Last().active = false;
+			l.Last().enabled = false;
 		}
-		l.Last().active = true; l.Last().enabled = false;	// CrystalShop is found by name
+		l.Last().active = true;	// CrystalShop is found by name
 		l.Find(s => s.name == "Help View").active = true;
-		l.Find(s => s.name == "Help View").enabled = false;
 		l.Find(s => s.name == "Alliance View").active = true;
-		l.Find(s => s.name == "Alliance View").enabled = false;
 		l.Find(s => s.name == "MonsterWarz").init = true;
+		l.Find(s => s.name == "MonsterWarz").active = true;	// the home screen is shown by enabling it
 		l.Add(S("ChangeNation", R, typeof(iGUIContainer), typeof(ChangeNationScript)));
 		l.Last().enabled = false;
 		foreach(string[] s in new string[][] {
@@ -109,6 +109,9 @@ static class Scenes
 		l.Last().enabled = false;
 		// Children the scripts take with GetComponentInChildren rather than through a field.
 		l.Add(S("version", "Title", typeof(iGUILabel)));
+		l.Add(S("scrollv", "Prologue", typeof(iGUIScrollView)));
+		l.Add(S("PrologueText", "scrollv", typeof(iGUITextarea)));
+		l.Find(s => s.name == "Prologue").click = true;	// a tap anywhere moves on
 		l.Add(S("MsgScroll", "MsgPopup", typeof(iGUIScrollView)));
 		l.Add(S("MsgText", "MsgScroll", typeof(iGUITextarea)));
 		l.Add(S("Result", "BattleNotify", typeof(iGUIButton)));
@@ -125,7 +128,7 @@ static class Scenes
 	// Fields that point at a scene object rather than at a child of their own: "Class.field" or
 	// "field" -> object name.
 	static readonly Dictionary<string, string> Links = new Dictionary<string, string> {
-		{ "root", R }, { "uiroot", R }, { "Prologue", "Prologue" }, { "prologue", "Prologue" },
+		{ "root", R }, { "uiroot", R }, { "container2", "MonsterWarz" }, { "Prologue", "Prologue" }, { "prologue", "Prologue" },
 		{ "HomeView", "MonsterWarz" }, { "ArmyView", "Monster List" }, { "ArmyDetail", "UnitDetail" },
 		{ "ExploreView", "Explore View" }, { "ExploreDetail", "Explore Detail" }, { "BuildView", "Build View" },
 		{ "ResearchView", "Research View" }, { "researchView", "Research View" }, { "ResearchDetail", "Research Detail" },
@@ -145,7 +148,7 @@ static class Scenes
 		{ "change_nation", "ChangeNation" }, { "changenation_con", "ChangeNation" }, { "ChangeNation", "ChangeNation" },
 		{ "UnitDetailScript.summonPopup", "SummonPopup" }, { "UnitDetailScript.sellPopup", "SellPopup" },
 		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
-		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" },
+		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "scrollv", "scrollv" },
 		{ "BattleNotifyScript.container", "BattleNotify" }, { "middleCon", "middleCon" }, { "bottomCon", "bottomCon" }, { "ScheduleNotifyScript.container", "ScheduleNotify" },
 	};
 
@@ -214,6 +217,11 @@ static class Scenes
 				el.completeAction = go.AddComponent<OnComplete>();
 			if(s.enable)
 				el.enableAction = go.AddComponent<OnEnable>();
+			if(s.click) {
+				OnClickScript click = go.AddComponent<OnClickScript>();
+				click.comp = el;
+				el.onClick = click;
+			}
 		}
 		foreach(Spec s in specs)
 			foreach(MonoBehaviour mb in objects[s.name].GetComponents<MonoBehaviour>())
@@ -297,14 +305,16 @@ static class Scenes
 	static Component Make(Type t, string name, GameObject under, GameObject owner)
 	{
 		if(t == typeof(iGUIElement))
-			t = typeof(iGUIContainer);
+			t = name.Contains("Btn") || name.Contains("btn") ? typeof(iGUIButton) : typeof(iGUIContainer);
 		GameObject go = new GameObject(name);
 		go.SetParent(under);
 		owners[go] = owner;
 		Component c = go.AddComponent(t);
 		iGUIElement el = c as iGUIElement;
-		// Popups and row templates start hidden, as the scene held them.
-		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn"))
+		// Popups and row templates start hidden, as the scene held them, and so do the tutorial's
+		// copies of the buttons it highlights.
+		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn"
+			|| (owner.GetComponent<TutorialScript>() != null && under == owner && name != "touch_box_con")))
 			el.enabled = false;
 		return c;
 	}

@@ -44,7 +44,7 @@ public class PacketTests
 		Packet a = new Packet(PacketType.NM_ANNOUNCEMENT);
 		a.WriteString("서버 점검 안내");
 		Packet b = new Packet((ushort)PacketType.SM_SYNCAP);
-		b.WriteInt(-7); b.WriteLong(1L << 40); b.WriteULong(ulong.MaxValue); b.WriteUint(4000000000u);
+		b.WriteInt(-7); b.WriteLong(1L << 40); b.Write(BitConverter.GetBytes(ulong.MaxValue)); b.Write(BitConverter.GetBytes(4000000000u));
 		b.WriteShort(0x4040); b.WriteByte(200); b.WriteChar('가'); b.WriteBool(true);
 		List<byte> stream = new List<byte>();
 		foreach (Packet body in new[] { a, b })
@@ -83,7 +83,7 @@ public class PacketTests
 		Assert.Equal(1L << 40, r.ReadLong());
 		Assert.Equal(ulong.MaxValue, r.ReadULong());
 		Assert.Equal(4000000000u, r.ReadUint());
-		Assert.Equal((short)0x4040, r.ReadShort());
+		Assert.Equal(0x4040, r.ReadByte() | r.ReadByte() << 8);
 		Assert.Equal((byte)200, r.ReadByte());
 		Assert.Equal('가', r.ReadChar());
 		Assert.True(r.ReadBool());

@@ -33,6 +33,54 @@ static class PlayerRun
 		return Process.Start(si);
 	}
 
+	/// <summary>The server stand-in on free loopback ports; Dispose stops it.</summary>
+	public sealed class Server : IDisposable
+	{
+		public readonly int Lobby = FreePort(), Game = FreePort(), Purchase = FreePort();
+		readonly Process process;
+		readonly StringWriter log = new StringWriter();
+
+		public Server(int tickSeconds = 2, int purchasePort = 0)
+		{
+			if(purchasePort != 0)
+				Purchase = purchasePort;
+			process = Start("stubs/GameServer", "--lobby " + Lobby + " --game " + Game + " --purchase " + Purchase + " --tick-seconds " + tickSeconds);
+			process.OutputDataReceived += (s, e) => { lock(log) log.WriteLine(e.Data); };
+			process.BeginOutputReadLine();
+			for(int i = 0; i < 100 && !Log.Contains("listening"); i++)
+				Thread.Sleep(100);
+		}
+
+		public string Log { get { lock(log) return log.ToString(); } }
+
+		/// <summary>Runs the player against this server with that live id.</summary>
+		public string Player(string liveId, string script, string more = "")
+		{
+			return PlayerRun.Player("--server 127.0.0.1 --port " + Lobby + " --live-id " + liveId + " " + more, script);
+		}
+
+		public void Dispose()
+		{
+			process.Kill(true);
+			process.WaitForExit();
+		}
+	}
+
+	/// <summary>Typed taps from the title to the home screen; a new live id also makes its castle.</summary>
+	public static string Login(string castleName = null, int nation = 1)
+	{
+		string s = "wait 7\ntap btn_touch_screen\nwait 2\ntap server0\nwait 3\n";
+		if(castleName != null)
+			s += "tap Prologue\nwait 1\ntype nameField " + castleName + "\ntap eleBtn" + nation + "\ntap createBtn\nwait 3\n";
+		return s;
+	}
+
+	/// <summary>The part of the log after the last "show" command.</summary>
+	public static string LastShow(string log)
+	{
+		return log.Substring(log.LastIndexOf("> show"));
+	}
+
 	/// <summary>Runs the player on a typed script; returns all it printed.</summary>
 	public static string Player(string args, string script, int timeoutSeconds = 120)
 	{

@@ -405,6 +405,8 @@ public class FMNetwork : MonoBehaviour
         }
         catch (Exception ex)
         {
+            // A receive still pending when Shutdown closed the socket ends here: no retry.
+            if (sock == null) return;
             Debug.Log("Exception: " + ex.Message + sock.Connected);
             retryConnect();
         }

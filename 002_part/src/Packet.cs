@@ -132,8 +132,6 @@ public class Packet : PacketBuffer
 
 	public void WriteInt(int v)		{ PutLE((ulong)v, 4); }
 	public void WriteLong(long v)	{ PutLE((ulong)v, 8); }
-	public void WriteULong(ulong v)	{ PutLE(v, 8); }
-	public void WriteUint(uint v)	{ PutLE(v, 4); }
 	public void WriteShort(short v)	{ PutLE((ulong)v, 2); }
 	public void WriteByte(byte v)	{ PutLE(v, 1); }
 	public void WriteChar(char v)	{ PutLE(v, 2); }
@@ -143,7 +141,6 @@ public class Packet : PacketBuffer
 	public long ReadLong()			{ return (long)TakeLE(8); }
 	public ulong ReadULong()		{ return TakeLE(8); }
 	public uint ReadUint()			{ return (uint)TakeLE(4); }
-	public short ReadShort()		{ return (short)TakeLE(2); }
 	public byte ReadByte()			{ return (byte)TakeLE(1); }
 	public char ReadChar()			{ return (char)TakeLE(2); }
 	public bool ReadBool()			{ return TakeLE(1) != 0; }
