@@ -56,18 +56,7 @@ public class GVPacket : PacketBuffer
 		Put(p.buf, 0, p.len);
 	}
 
-	public void Write(byte[] data)
-	{
-		Put(data, 0, data.Length);
-	}
-
-	public void WriteShort(short v)	{ PutLE((ulong)v, 2); }
-	public void WriteInt(int v)		{ PutLE((ulong)v, 4); }
-	public void WriteByte(byte v)	{ PutLE(v, 1); }
-
 	public short ReadShort()		{ return (short)TakeLE(2); }
-	public int ReadInt()			{ return (int)TakeLE(4); }
-	public byte ReadByte()			{ return (byte)TakeLE(1); }
 
 	// Exactly width bytes: one byte a character (other than ASCII becomes '?'), cut to fit, then zeros.
 	public void WriteString(string s, int width)

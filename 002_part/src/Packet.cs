@@ -79,6 +79,17 @@ public abstract class PacketBuffer
 		return v;
 	}
 
+	public void Write(byte[] data)
+	{
+		Put(data, 0, data.Length);
+	}
+
+	public void WriteInt(int v)		{ PutLE((ulong)v, 4); }
+	public void WriteShort(short v)	{ PutLE((ulong)v, 2); }
+	public void WriteByte(byte v)	{ PutLE(v, 1); }
+	public int ReadInt()			{ return (int)TakeLE(4); }
+	public byte ReadByte()			{ return (byte)TakeLE(1); }
+
 	// Fixed width: clears width bytes and writes the encoded text at their start.
 	protected int ReserveCleared(int width)
 	{
@@ -125,23 +136,13 @@ public class Packet : PacketBuffer
 		Put(p.buf, 0, p.len);
 	}
 
-	public void Write(byte[] data)
-	{
-		Put(data, 0, data.Length);
-	}
-
-	public void WriteInt(int v)		{ PutLE((ulong)v, 4); }
 	public void WriteLong(long v)	{ PutLE((ulong)v, 8); }
-	public void WriteShort(short v)	{ PutLE((ulong)v, 2); }
-	public void WriteByte(byte v)	{ PutLE(v, 1); }
 	public void WriteChar(char v)	{ PutLE(v, 2); }
 	public void WriteBool(bool v)	{ PutLE(v ? 1UL : 0UL, 1); }
 
-	public int ReadInt()			{ return (int)TakeLE(4); }
 	public long ReadLong()			{ return (long)TakeLE(8); }
 	public ulong ReadULong()		{ return TakeLE(8); }
 	public uint ReadUint()			{ return (uint)TakeLE(4); }
-	public byte ReadByte()			{ return (byte)TakeLE(1); }
 	public char ReadChar()			{ return (char)TakeLE(2); }
 	public bool ReadBool()			{ return TakeLE(1) != 0; }
 
