@@ -8,7 +8,7 @@
 //   --lang NAME     system language (English, Korean, Japanese, Chinese)
 //   --live-id ID    the live id the sign-in stand-in answers with
 //   --prefs FILE    keep PlayerPrefs in this file (default: in memory)
-// Commands: tap NAME | type NAME TEXT | enter NAME | escape | wait SECONDS | show | quit
+// Commands: tap NAME | type NAME TEXT | enter NAME | escape | android METHOD [ARG] | wait SECONDS | show | quit
 // NAME is an element's name, or PARENT/NAME where several elements share the name.
 using System;
 using System.Collections.Concurrent;
@@ -103,6 +103,9 @@ static class Program
 		case "escape":
 			EngineHost.KeysDown.Add(KeyCode.Escape);
 			break;
+		case "android":	// what the Java side sends to the game's listener (UnitySendMessage)
+			AndroidSide.Send(w.Length > 1 ? w[1] : "", w.Length > 2 ? w[2] : "");
+			break;
 		case "wait":
 			return double.Parse(w[1], CultureInfo.InvariantCulture);
 		case "show":
@@ -112,7 +115,7 @@ static class Program
 			Application.Quit();
 			break;
 		default:
-			Console.WriteLine("? commands: tap NAME | type NAME TEXT | enter NAME | escape | wait SECONDS | show | quit");
+			Console.WriteLine("? commands: tap NAME | type NAME TEXT | enter NAME | escape | android METHOD [ARG] | wait SECONDS | show | quit");
 			break;
 		}
 		return 0;

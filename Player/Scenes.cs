@@ -21,7 +21,7 @@ static class Scenes
 	// whether its element starts enabled, and which of iGUI's actions the scene gave it.
 	class Spec
 	{
-		public string name, parent;
+		public string name, parent, owner;	// owner: the object its clicks go to, when not the screen it lies on
 		public Type element;
 		public Type[] scripts;
 		public bool active = true, enabled = true, init, complete, enable, click;
@@ -39,8 +39,10 @@ static class Scenes
 	{
 		List<Spec> l = new List<Spec>();
 		l.Add(S("BGMSound", null, null, typeof(AudioSource), typeof(BGMSoundScript)));
-		l.Add(S("AndroidToUnity", null, null, typeof(AndroidToUnity), typeof(Initializer)));
-		l.Add(S("GVNetwork", null, null, typeof(GVNetwork), typeof(FMPluginManager), typeof(CommonTexture)));
+		// FMPluginManager sits on the listener Initializer names to the Java side, whose messages
+		// (AndroidEscape, AlertButtonClicked ...) go to that object.
+		l.Add(S("AndroidToUnity", null, null, typeof(AndroidToUnity), typeof(Initializer), typeof(FMPluginManager)));
+		l.Add(S("GVNetwork", null, null, typeof(GVNetwork), typeof(CommonTexture)));
 		l.Add(S("USER", null, null, typeof(UserInfoScript)));
 		l.Add(S("ScreenShotObj", null, null, typeof(ScreenShotScript)));
 		l.Add(S(R, null, typeof(iGUIRoot), typeof(MainScript), typeof(FMNetwork), typeof(iGUICode_DWt1)));
@@ -78,7 +80,8 @@ static class Scenes
 			l.Last().active = false;
 			l.Last().enabled = false;
 		}
-		l.Last().active = true;	// CrystalShop is found by name
+		// CrystalShop starts inactive too: its Awake, run when first shown, picks the billing
+		// events by TitleScript.clientOS, which TitleScript.Start sets after the scene's Awakes.
 		l.Find(s => s.name == "Help View").active = true;
 		l.Find(s => s.name == "Alliance View").active = true;
 		l.Find(s => s.name == "MonsterWarz").init = true;
@@ -95,23 +98,61 @@ static class Scenes
 			new[] { "DeleteConfirm", "DeleteConfirm", "iGUIPanel" } }) {
 			l.Add(S(s[0], R, Type.GetType("iGUI." + s[2] + ", Assembly-CSharp", true), Type.GetType(s[1] + ", Assembly-CSharp", true)));
 			l.Last().enabled = false;
-			l.Last().init = s[0] != "ArtifactPopup" && s[0] != "Explore Notify" && s[0] != "Tutorial_popup" && s[0] != "AttackStandby" && s[0] != "RecommandAliencepopup";
+			l.Last().init = s[0] != "ArtifactPopup" && s[0] != "Explore Notify" && s[0] != "AttackStandby" && s[0] != "RecommandAliencepopup";
 		}
 		l.Find(s => s.name == "BattleNotify").complete = true;
 		l.Find(s => s.name == "ScheduleNotify").complete = true;
 		l.Find(s => s.name == "DeleteConfirm").enable = true;
 		l.Find(s => s.name == "DeleteConfirm").init = false;
-		l.Add(S("SummonPopup", "UnitDetail", typeof(iGUIPanel), typeof(SummonPopupScript)));
+		l.Add(S("SummonPopup", R, typeof(iGUIPanel), typeof(SummonPopupScript)));
 		l.Last().enabled = false;
-		l.Add(S("SellPopup", "UnitDetail", typeof(iGUIPanel), typeof(SellPopupScript)));
+		l.Add(S("SellPopup", R, typeof(iGUIPanel), typeof(SellPopupScript)));
 		l.Last().enabled = false;
-		l.Add(S("HeroSellPopup", "Hero CardView", typeof(iGUIPanel), typeof(SellPopupScript)));
+		l.Add(S("HeroSellPopup", R, typeof(iGUIPanel), typeof(SellPopupScript)));
 		l.Last().enabled = false;
+		// Popup buttons with no field: the handlers compare their names.
+		foreach(string p in new[] { "SummonPopup", "SellPopup", "HeroSellPopup" }) {
+			if(p != "SummonPopup")
+				l.Add(S("Sell", p, typeof(iGUIButton)));
+			l.Add(S("Cancel", p, typeof(iGUIButton)));
+		}
+		foreach(string p in new[] { "APChargePopup", "ResourceBuyPopup" }) {
+			l.Add(S("OK", p, typeof(iGUIButton)));
+			l.Add(S("Cancel", p, typeof(iGUIButton)));
+		}
+		l.Add(S("Cancel", "ResetPopup", typeof(iGUIButton)));
+		l.Add(S("nfield", "ResourceBuyPopup", typeof(iGUINumberField)));
+		// BattleNotifyPopup's panel only marks it open (UserInfoScript's Escape); its script shows
+		// and hides a window of its own, which the scene kept beside the panel.
+		l.Add(S("BattleNotifyWindow", R, typeof(iGUIWindow)));
+		l.Last().enabled = false; l.Last().owner = "BattleNotifyPopup";
+		l.Add(S("notifyList", "BattleNotifyWindow", typeof(iGUIScrollView)));
+		l.Add(S("OK", "BattleNotifyWindow", typeof(iGUIButton)));
+		l.Add(S("availView", "Monster List", typeof(iGUIContainer)));
+		l.Add(S("OK", "Explore Notify", typeof(iGUIButton)));	// closes the explore result
+		l.Add(S("OK", "ArtifactPopup", typeof(iGUIButton)));	// closes the artifact popup
+		l.Add(S("ArmyThumb", "MonsterWarz", typeof(iGUIButton)));	// the home's army picture opens the army (MainScript)
+		l.Last().owner = R;
+		// Castle buttons the tutorial highlights (TutorialScript.collect_btn, depend_more_btn).
+		l.Add(S("collectBtn", "Castle", typeof(iGUIButton)));
+		l.Add(S("conqlist_btn", "Castle", typeof(iGUIButton)));
+		// The walls take their text field (and the castle wall its write button) with GetComponentInChildren.
+		l.Add(S("ta", "Wall View", typeof(iGUITextarea)));
+		l.Add(S("writebtn", "Wall View", typeof(iGUIButton)));
+		l.Add(S("ta", "Nation Wall", typeof(iGUITextarea)));
+		foreach(string b in new[] { "RankingBtn", "BatchCollectBtn" })	// ConquerViewScript looks for these words in the names
+			l.Add(S(b, "Alliance View", typeof(iGUIButton)));
+		foreach(string b in new[] { "btnPrevPage", "btnNextPage" })	// ConqueredListScript compares these names only
+			l.Add(S(b, "Colony List", typeof(iGUIButton)));
+		foreach(string b in new[] { "modifyIntroBtn", "commentBtn", "ArtifactBtn" })	// CastleInfoScript compares these names only
+			l.Add(S(b, "Castle", typeof(iGUIButton)));
 		// Children the scripts take with GetComponentInChildren rather than through a field.
 		l.Add(S("version", "Title", typeof(iGUILabel)));
 		l.Add(S("scrollv", "Prologue", typeof(iGUIScrollView)));
 		l.Add(S("PrologueText", "scrollv", typeof(iGUITextarea)));
 		l.Find(s => s.name == "Prologue").click = true;	// a tap anywhere moves on
+		l.Find(s => s.name == "BattleResult").click = true;	// so does a tap on the battle result
+		l.Add(S("revengeBtn", "MailContents", typeof(iGUIButton)));	// MailContentsScript compares its name only
 		l.Add(S("MsgScroll", "MsgPopup", typeof(iGUIScrollView)));
 		l.Add(S("MsgText", "MsgScroll", typeof(iGUITextarea)));
 		l.Add(S("Result", "BattleNotify", typeof(iGUIButton)));
@@ -122,6 +163,8 @@ static class Scenes
 		l.Last().enabled = false;
 		l.Add(S("touchbox_unit_detail", R, typeof(iGUIProgressBar)));
 		l.Last().enabled = false;
+		// The FPS counter and iTween's sample scripts, on an object of their own.
+		l.Add(S("Samples", R, typeof(iGUIContainer), typeof(FPSScript), typeof(MoveSample), typeof(RotateSample), typeof(SampleInfo)));
 		return l;
 	}
 
@@ -147,9 +190,16 @@ static class Scenes
 		{ "rankView", "Ranking View" }, { "TutorialView", "Tutorial_popup" }, { "top_field", "Android_Top_field" },
 		{ "change_nation", "ChangeNation" }, { "changenation_con", "ChangeNation" }, { "ChangeNation", "ChangeNation" },
 		{ "UnitDetailScript.summonPopup", "SummonPopup" }, { "UnitDetailScript.sellPopup", "SellPopup" },
+		{ "SummonPopupScript.parent", "" }, { "SellPopupScript.parent", "" }, { "ExploreResultScript.parent", "" },
+		{ "ArtifactPopupScript.wnd", "" }, { "RecommandPopupScript.wnd", "" }, { "ArmyViewScript.availView", "availView" },
 		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
-		{ "revokeConfirm", "ResetPopup" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "scrollv", "scrollv" },
+		{ "revokeConfirm", "ResetPopup" }, { "armaPopup", "ResetPopup" }, { "AttackStandbyScript.resultView", "BattleResult" }, { "AttackStandbyScript.mainTab", "mainTab_Container" }, { "CastleInfoScript.cardSel", "Hero CardView" }, { "CastleInfoScript.official_view", "Official View" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "scrollv", "scrollv" },
 		{ "BattleNotifyScript.container", "BattleNotify" }, { "middleCon", "middleCon" }, { "bottomCon", "bottomCon" }, { "ScheduleNotifyScript.container", "ScheduleNotify" },
+		{ "TutorialPopupScript.wnd", "Tutorial_popup" }, { "ResetPopupScript.wnd", "ResetPopup" }, { "ResetPopupScript.confirmPopup", "DeleteConfirm" },
+		{ "DeleteConfirm.pnl", "DeleteConfirm" }, { "MsgPopupScript.wnd", "MsgPopup" }, { "APChargePopupScript.wnd", "" },
+		{ "BattleNotifyPopupScript.wnd", "BattleNotifyWindow" }, { "BattleNotifyPopupScript.sv", "notifyList" },
+		{ "CastleInfoScript.collectBtn", "collectBtn" }, { "TutorialScript.collect_btn", "collectBtn" },
+		{ "CastleInfoScript.conqlist_btn", "conqlist_btn" }, { "TutorialScript.depend_more_btn", "conqlist_btn" },
 	};
 
 	// Where the scene put elements that a script's field points at, when not under the script's
@@ -168,6 +218,7 @@ static class Scenes
 			Places["MainScript." + f] = "Android_Top_field";
 		foreach(string f in "gold nuke crystal APBar APVal APTimeRemain conqlist lbl_more".Split(' '))
 			Places["UserInfoScript." + f] = "MainTopMenu";
+		Places["ArmyViewScript.availMons"] = Places["ArmyViewScript.availNames"] = "availView";
 	}
 
 	// Sizes of the element arrays the scene filled: "Class.field" -> count.
@@ -175,13 +226,35 @@ static class Scenes
 		{ "ArmageddonInfoScript.rankTribe", 4 }, { "ArmageddonInfoScript.user", 4 }, { "ArmageddonInfoScript.score", 4 },
 		{ "ArmageddonInfoScript.img_nation", 4 }, { "ArmageddonInfoScript.user_text", 4 }, { "ArmageddonInfoScript.score_text", 4 },
 		{ "ArmageddonInfoScript.btn_rank", 4 }, { "ArmageddonRankviewScript.btn_search_rank", 4 },
-		{ "ArmageddonRankviewScript.uitable", 20 }, { "RecommandPopupScript.uitable", 5 },
-		{ "ArmyViewScript.availMons", 12 }, { "ArmyViewScript.availNames", 12 },
-		{ "ChangeNationScript.eleBtn", 4 }, { "ChangeNationScript.users", 4 },
+		{ "ArmageddonRankviewScript.uitable", 20 }, { "RankViewScript.uitable", 20 }, { "RecommandPopupScript.uitable", 10 },
+		{ "ArmyViewScript.availMons", 20 }, { "ArmyViewScript.availNames", 20 },
+		{ "ChangeNationScript.eleBtn", 3 }, { "ChangeNationScript.users", 3 },
 		{ "CreateCastleScript.eleBtn", 4 }, { "CreateCastleScript.users", 4 }, { "MapViewScript.childBtn", 8 },
 		{ "MissionViewScript.mission_btn", 4 }, { "MissionViewScript.mission_desc", 4 },
 		{ "MissionViewScript.mission_reward", 4 }, { "MissionViewScript.mission_status", 4 },
 	};
+
+	// Names the scene gave elements that the handlers compare, where they differ from the field:
+	// "Class.field" -> name ({0} the array index, {1} the index from 1).
+	static readonly Dictionary<string, string> Names = new Dictionary<string, string> {
+		{ "ArmyViewScript.availBtn", "AvailableBtn" }, { "ArmyViewScript.ownBtn", "OwnBtn" },
+		{ "ArmyViewScript.availMons", "monThumb{1}" }, { "SummonPopupScript.summon_btn", "OK" },
+		{ "HeroCardViewScript.btnOrder", "btnStart" }, { "ExploreDetailScript.completeBtn", "CompleteBtn" }, { "MarketDetailScript.buyGoldbtn", "BuyGold" },
+		{ "RankViewScript.uitable.btn", "btn{0}" },	// RankViewScript reads the row after a three-letter prefix
+	};
+
+	// Textures the scene gave element arrays: "Class.field" -> the normal background.
+	static readonly Dictionary<string, string> Backgrounds = new Dictionary<string, string> {
+		{ "ArmyViewScript.availMons", "lock01" },
+	};
+
+	static string Name(string cls, string field, int i = -1)
+	{
+		string n;
+		if(!Names.TryGetValue(cls + "." + field, out n))
+			return i < 0 ? field : field + i;
+		return string.Format(n, i, i + 1);
+	}
 
 	/// <summary>Builds the scene of that name (EngineHost.SceneBuilder).</summary>
 	public static void Build(string scene)
@@ -206,6 +279,8 @@ static class Scenes
 			else
 				Roots.Add(go);
 			objects[s.name] = go;
+			if(s.owner != null)
+				owners[go] = objects[s.owner];
 			if(s.element != null)
 				((iGUIElement)go.AddComponent(s.element)).enabled = s.enabled;
 			foreach(Type t in s.scripts)
@@ -260,6 +335,8 @@ static class Scenes
 			string link;
 			if(!Links.TryGetValue(cls + "." + f.Name, out link))
 				Links.TryGetValue(f.Name, out link);
+			if(link == "")
+				link = owner.name;	// the script's own element
 			if(t == typeof(GameObject)) {
 				if(v == null && link != null)
 					f.SetValue(target, objects[link]);
@@ -271,7 +348,7 @@ static class Scenes
 				else if(IsScript(t))
 					f.SetValue(target, objects.Values.Select(o => o.GetComponent(t)).FirstOrDefault(c => c != null));
 				else
-					f.SetValue(target, Make(t, f.Name, under, owner));
+					f.SetValue(target, Make(t, Name(cls, f.Name), under, owner));
 			} else if(t.IsArray) {
 				int n;
 				Array a = (Array)v;
@@ -283,13 +360,17 @@ static class Scenes
 				for(int i = 0; i < a.Length; i++) {
 					if(a.GetValue(i) != null)
 						continue;
-					if(typeof(iGUIElement).IsAssignableFrom(et))
-						a.SetValue(Make(et, f.Name + i, under, owner), i);
-					else if(et.IsClass && IsScript(et) && et.GetConstructor(Type.EmptyTypes) != null) {
+					if(typeof(iGUIElement).IsAssignableFrom(et)) {
+						iGUIElement el = (iGUIElement)Make(et, Name(cls, f.Name, i), under, owner);
+						string tex;
+						if(Backgrounds.TryGetValue(cls + "." + f.Name, out tex))
+							el.style.normal.background = (Texture2D)Resources.Load(tex);
+						a.SetValue(el, i);
+					} else if(et.IsClass && IsScript(et) && et.GetConstructor(Type.EmptyTypes) != null) {
 						object row = Activator.CreateInstance(et);
 						foreach(FieldInfo rf in et.GetFields())
 							if(typeof(iGUIElement).IsAssignableFrom(rf.FieldType))
-								rf.SetValue(row, Make(rf.FieldType, f.Name + i + "_" + rf.Name, under, owner));
+								rf.SetValue(row, Make(rf.FieldType, Names.ContainsKey(cls + "." + f.Name + "." + rf.Name) ? Name(cls, f.Name + "." + rf.Name, i) : f.Name + i + "_" + rf.Name, under, owner));
 						a.SetValue(row, i);
 					}
 				}
@@ -312,8 +393,8 @@ static class Scenes
 		Component c = go.AddComponent(t);
 		iGUIElement el = c as iGUIElement;
 		// Popups and row templates start hidden, as the scene held them, and so do the tutorial's
-		// copies of the buttons it highlights.
-		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn"
+		// copies of the buttons it highlights and the menu's Back (the home has nothing to go back to).
+		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn" || (name == "BackBtn" && owner.GetComponent<MainScript>() != null)
 			|| (owner.GetComponent<TutorialScript>() != null && under == owner && name != "touch_box_con")))
 			el.enabled = false;
 		return c;

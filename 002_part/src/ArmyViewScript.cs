@@ -66,6 +66,8 @@ public class ArmyViewScript : MonoBehaviour {
 				Packet pack = new Packet(PacketType.CM_OWNMONLIST);
 				pack.WriteInt(1);
 				MainScript.net.SendData (pack);
+				// SetOwnMonList redraws the rows only when this screen waits for the reply.
+				StateChange.getInst().setNextWaiting(gameObject);
 			} else {
 				initOwnList ();
 			}

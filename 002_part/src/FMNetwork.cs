@@ -1019,7 +1019,7 @@ public class FMNetwork : MonoBehaviour
 			}else
 			{
 				int index = Array.FindIndex(UserInfoScript.Alliance, delegate(stAlly r){ return r.useridx == _useridx;});
-				UserInfoScript.Alliance[index].remainTime = remainTime;
+				UserInfoScript.Alliance[index].SetRemainTime(remainTime);
 			}
             user.SetCollect(gold,nuke);
         }
@@ -1983,6 +1983,10 @@ public class FMNetwork : MonoBehaviour
             UserInfoScript.userInfo.finance.Read(ref p);
             string message = Language.Get("Free Gem") + "\n" + cash.ToString() + " " + Language.Get("Crystal");
             MsgPopupScript.instance.setMessage(message);
+        }
+        else
+        {
+            UserInfoScript.SetError(result);
         }
     }
 

@@ -24,6 +24,7 @@ public class HeroCardViewScript : MonoBehaviour {
 
 	cardItem[] item;
 	iGUIContainer[] con;
+	iGUITextarea desc;
 
 	public iGUIImage btnBg;
 	public iGUIButton btnOrder;
@@ -80,6 +81,16 @@ public class HeroCardViewScript : MonoBehaviour {
 		for(int i = 0; i < MAX_CARD_KIND; i++) {
 			makeButtonHeroCard(i);
 		}
+
+		// The description box is made once here; initCardList only sets its text.
+		desc = cardList.addElement<iGUITextarea>();
+		desc.setPositionAndSize(LScr.Get(new Rect(5, 0, 310, 65)));
+		desc.style.normal.background = CommonTexture.Get("paper_01");
+		desc.style.font = null;
+		desc.style.alignment = TextAnchor.MiddleCenter;
+		desc.labelWidth = 0;
+		desc.readOnly = true;
+		desc.layer = 1;
 	}
 
 	// 상단 Label에 대한 Container높이 가산
@@ -90,16 +101,6 @@ public class HeroCardViewScript : MonoBehaviour {
 		btnBg.setEnabled ((kind > 0));
 		btnOrder.setEnabled ((kind > 0));
 
-		// Every call adds one more description textarea to the list, and earlier ones are never
-		// removed.
-		iGUITextarea desc = cardList.addElement<iGUITextarea>();
-		desc.setPositionAndSize(LScr.Get(new Rect(5, 0, 310, 65)));
-		desc.style.normal.background = CommonTexture.Get("paper_01");
-		desc.style.font = null;
-		desc.style.alignment = TextAnchor.MiddleCenter;
-		desc.labelWidth = 0;
-		desc.readOnly = true;
-		desc.layer = 1;
 		if (kind > 0) {
 			btnOrder.label.text = Language.Get (kind == 1 ? "Start" : "Attack");
 			if (kind == 1) {

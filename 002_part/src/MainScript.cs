@@ -254,9 +254,9 @@ public class MainScript : MonoBehaviour
 
 		bool valid = true;
 		// While the tutorial is incomplete, only the button named by TutorialScript.able_button is
-		// acted on. Every other click is dropped.
+		// acted on. Every other click is dropped, and all are while it is null (step 7's battle).
 		if(TutorialScript.tutorial_complete == false) {
-			if(!name.Equals(TutorialScript.able_button.name)) {
+			if(TutorialScript.able_button == null || !name.Equals(TutorialScript.able_button.name)) {
 				valid = false;
 			}
 		}

@@ -550,5 +550,8 @@ public class MsgPopupScript : MonoBehaviour
 	{
 		parent.setEnabled(false);
 		StateChange.getInst().setEnable(true);
+		// Help View's scroll view comes back as on OnClick (the support info hides it).
+		if(StateChange.getInst().getCur().name.Equals("Help View"))
+			GameObject.Find("Help View").GetComponent<OptionViewScript>().sv.setEnabled(true);
 	}
 }

@@ -382,9 +382,12 @@ public class OptionViewScript : MonoBehaviour {
 		}
 		else
 		{
-			// Any name not matched above is handled as the push toggle. Unlike sound, this branch
-			// does not write "PushOption" here.
+			// Any name not matched above is handled as the push toggle, kept in "PushOption" like
+			// sound so init reads it back.
 			bNoti = !bNoti;
+			UserInfoScript.bEnablePushNoti = bNoti;
+			PlayerPrefs.SetInt("PushOption", (bNoti ? 1 : 0));
+			PlayerPrefs.Save();
             UnityToAndroid.setUserAcceptC2dm(bNoti);
 			this.btnNoti.style.normal.background = (Texture2D)Resources.Load( bNoti ? "btn_s_brown_off" : "btn_s_black_off");
 			this.btnNoti.style.hover.background = (Texture2D)Resources.Load( bNoti ? "btn_s_brown_off" : "btn_s_black_off");

@@ -244,6 +244,11 @@ public class UserInfoScript : MonoBehaviour {
 					UnityToAndroid.GameExit(Language.Get("Are you sure you want to quit?"), Language.Get("Yes"), Language.Get("No"));
 				}else{
 					StateChange.getInst().setBack();
+					// As the Back button does: Back stays while there is more to go back to,
+					// and Option shows only without it.
+					main.BackBtn.setEnabled(StateChange.getInst().hasBack());
+					main.OptionBtn.setEnabled(!main.BackBtn.enabled);
+					main.OptionImg.setEnabled(!main.BackBtn.enabled);
 				}
 			}else{
 				// When StateChange is disabled a popup is assumed to be open. Only the first
@@ -553,6 +558,9 @@ public class UserInfoScript : MonoBehaviour {
 	}
 
 	public void SetStartBuilding(){
+		saveBuildInfo();
+		main.BuildView.GetComponent<BuildViewScript>().init();
+		StateChange.getInst().setEnable(true);
 	}
 	
 	public void SetResearchInfo(){
@@ -1310,6 +1318,10 @@ public class UserInfoScript : MonoBehaviour {
 		reconnectTimes = 0;
 
 		main.top_field.setEnabled(false);
+		// Back to home as the Home button does, so the next login shows Option and not Back.
+		main.BackBtn.setEnabled(false);
+		main.OptionBtn.setEnabled(true);
+		main.OptionImg.setEnabled(true);
 
 		bshake = false;
 

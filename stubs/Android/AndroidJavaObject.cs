@@ -146,6 +146,13 @@ namespace UnityEngine
 			go.SendMessage(method, arg);
 		}
 
+		// What the Java side sends on its own (a dialog's answer, a gift that arrived): the host
+		// delivers it to the registered listener as UnitySendMessage would.
+		public static void Send(string method, string arg)
+		{
+			SendMessage(com.unity3d.player.UnityPlayer.currentActivity.listener, method, arg);
+		}
+
 		internal static string GetLocale()
 		{
 			if(Locale != null)

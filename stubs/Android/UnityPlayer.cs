@@ -18,7 +18,7 @@ namespace com.unity3d.player
 	// The game's activity (its own subclass of Unity's player activity): the methods UnityToAndroid calls.
 	internal class GameActivity
 	{
-		string listener;		// object name UnitySendMessage answers go to
+		internal string listener;		// object name UnitySendMessage answers go to
 		bool liveLoginRequested;
 		bool acceptC2dm = true;
 

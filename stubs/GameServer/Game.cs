@@ -21,9 +21,9 @@ namespace GameServer
 			new[] { "gem1200", "1200 Crystals", "9.99", "USD", "1200" } };
 		// Cash buffs: group, item, value %, term seconds, crystals, name.
 		static readonly object[][] CashBuffs = {
-			new object[] { 1, 1, 10, 3600, 20, "Attack +10%" },
-			new object[] { 1, 2, 20, 3600, 40, "Attack +20%" },
-			new object[] { 2, 3, 10, 3600, 20, "Defense +10%" } };
+			new object[] { 1, 1, 10, 86400, 20, "Attack +10%" },
+			new object[] { 1, 2, 20, 86400, 40, "Attack +20%" },
+			new object[] { 2, 3, 10, 86400, 5, "Defense +10%" } };	// one a new castle's crystals can buy
 		public const string PublicKey = "STAND-IN-PUBLIC-KEY";
 
 		// ---- record writers ----
@@ -127,6 +127,9 @@ namespace GameServer
 
 		static Out Err(PacketType t, int code) { return Out.R(t, code); }
 
+		// The server's announcement (--announce), sent again at every login; none when not set.
+		static Out Announcement() { return Program.Announcement == null ? null : new Out(PacketType.NM_ANNOUNCEMENT).S(Program.Announcement); }
+
 		// ---- dispatcher ----
 		public void Handle(GameConn c, PacketType type, Packet p)
 		{
@@ -183,7 +186,8 @@ namespace GameServer
 				}
 				c.Send(Out.R(PacketType.SM_LOGIN, 0).I(WeakNation()));
 				c.Send(new Out(PacketType.NM_RESEARCHMAXLV).I(0).I(MaxResearch).I(MaxResearch).I(MaxResearch).I(MaxResearch));
-				return CastleInfo(acc);
+				c.Send(CastleInfo(acc));
+				return Announcement();
 			}
 			case PacketType.CM_CREATECASTLE:
 			{
@@ -198,7 +202,8 @@ namespace GameServer
 				MakeCastle(a, name, nation);
 				c.Send(Out.R(PacketType.SM_CREATECASTLE, 0));
 				c.Send(new Out(PacketType.NM_RESEARCHMAXLV).I(0).I(MaxResearch).I(MaxResearch).I(MaxResearch).I(MaxResearch));
-				return CastleInfo(a);
+				c.Send(CastleInfo(a));
+				return Announcement();
 			}
 			case PacketType.CM_GETNEWMAILCOUNTS:
 				return Out.R(PacketType.SM_GETNEWMAILCOUNTS, 0).I(a.reports.Count(r => !r.read));
@@ -260,7 +265,10 @@ namespace GameServer
 					HeroRow h = db.Hero(cd.id);
 					cd.count -= count;
 					if (cd.count == 0) a.cards.Remove(cd);
-					a.gold += (ulong)((h != null ? h.price : 100) * cd.star * count / 2);
+					// The price the client's sell popup shows: castle score / 1000 x the hero's price,
+					// kept between 10 and 1000 times that price, per card.
+					long price = h != null ? h.price : 100;
+					a.gold += (ulong)(Math.Min(Math.Max(a.score / 1000 * price, price * 10), price * 1000) * count);
 				}
 				return Fin(Out.R(PacketType.SM_SELL, 0).I(kind).L(id).I(count), a);
 			}
@@ -680,11 +688,11 @@ namespace GameServer
 			{
 				if (armaStatus == 1) return Err(PacketType.SM_STARTARMAGEDDON, 201);
 				int need = Prop(PropertyIdx.ARMAGEDDON_NEED_DRAGON);
-				int dragon = db.mons.OrderByDescending(m => m.rlv).First().id;
+				int dragon = db.mons.Where(m => m.rlv <= MaxResearch).OrderByDescending(m => m.rlv).First().id;	// the Dragon, not a monster no research reaches
 				if (!a.mons.ContainsKey(dragon) || a.mons[dragon] < need) return Err(PacketType.SM_STARTARMAGEDDON, 202);
 				a.mons[dragon] -= need;
 				armaStatus = 1; armaNation = a.nation; armaEnd = DateTime.Now.AddSeconds(tick * 12);
-				foreach (Account t in Castles.Where(t => t != a).ToList()) Push(t, new Out(PacketType.NM_STARTEDARMAGEDDON).I(1).I(Remain(armaEnd)));
+				foreach (Account t in Castles.ToList()) Push(t, new Out(PacketType.NM_STARTEDARMAGEDDON).I(1).I(Remain(armaEnd)));	// the lord who started it too: his battle button shows the countdown
 				return Out.R(PacketType.SM_STARTARMAGEDDON, 0);
 			}
 			case PacketType.CM_GETARMARANK:
@@ -928,7 +936,8 @@ namespace GameServer
 			string text = string.Format("{0} attacked {1}: {2}. Power {3} against {4}. Loot {5} gold.", a.name, t.name, win ? "victory" : "defeat", atk, def, loot);
 			AddReport(a, "Battle with " + t.name, t.name, t.idx, text);
 			AddReport(t, "Attacked by " + a.name, a.name, a.idx, text);
-			Notice n = new Notice { useridx = a.idx, name = a.name, defender = t.name, result = win ? 1 : 0, isAttack = 0, date = Now() };
+			// result is the notified castle's own outcome (1: the defender held, BattleNotifyPopupScript's battleResultWin).
+			Notice n = new Notice { useridx = a.idx, name = a.name, defender = t.name, result = win ? 0 : 1, isAttack = 0, date = Now() };
 			if (t.conn != null) Push(t, Out.R(PacketType.NM_BATTLENOTIFY, 0).I(1).L(n.useridx).S(n.name, StrLen.MAX_CASTLENAMELEN).S(n.defender, StrLen.MAX_CASTLENAMELEN).I(n.result).I(n.isAttack).S(n.date, StrLen.MAX_CASTLENAMELEN));
 			else t.notices.Add(n);
 

@@ -1,7 +1,8 @@
 // Stand-in for the game's lobby, game and purchase-log servers: entry point. Listens on 127.0.0.1
 // (lobby 13000, game 13001, purchase log 10111 by default), reads the client's frames (int32 length
 // that counts itself, int32 type, fields) and hands each request to the one shared world.
-// Usage: GameServer [--lobby N] [--game N] [--purchase N] [--tick-seconds N] [--data DIR]
+// Usage: GameServer [--lobby N] [--game N] [--purchase N] [--tick-seconds N] [--data DIR] [--announce TEXT]
+// (--announce: the announcement the game server sends each player after login, NM_ANNOUNCEMENT)
 using System;
 using System.IO;
 using System.Net;
@@ -14,6 +15,7 @@ namespace GameServer
 	{
 		public static int LobbyPort = 13000, GamePort = 13001, PurchasePort = 10111;
 		public static int TickSeconds = 5;
+		public static string Announcement;
 		static readonly object logLock = new object();
 
 		public static void Log(string line)
@@ -33,10 +35,11 @@ namespace GameServer
 				case "--purchase": PurchasePort = int.Parse(args[i + 1]); break;
 				case "--tick-seconds": TickSeconds = Math.Max(1, int.Parse(args[i + 1])); break;
 				case "--data": data = args[i + 1]; break;
+				case "--announce": Announcement = args[i + 1]; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 				}
 			}
-			if (args.Length % 2 != 0) { Console.Error.WriteLine("usage: GameServer [--lobby N] [--game N] [--purchase N] [--tick-seconds N] [--data DIR]"); return 2; }
+			if (args.Length % 2 != 0) { Console.Error.WriteLine("usage: GameServer [--lobby N] [--game N] [--purchase N] [--tick-seconds N] [--data DIR] [--announce TEXT]"); return 2; }
 			if (data == null) data = FindData();
 			if (data == null || !File.Exists(Path.Combine(data, "mon_info"))) { Console.Error.WriteLine("db tables not found; pass --data 002_part/Resources/db"); return 2; }
 

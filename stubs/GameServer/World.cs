@@ -167,7 +167,7 @@ namespace GameServer
 
 		void AddReport(Account a, string title, string sender, long senderId, string text)
 		{
-			a.reports.Insert(0, new Report { id = nextId++, title = title, date = Now(), sender = sender, senderId = senderId, contents = text, kind = 0 });
+			a.reports.Insert(0, new Report { id = nextId++, title = title, date = Now(), sender = sender, senderId = senderId, contents = text, kind = 1 });	// kind 1: a report (MailContentsScript finds its date in the report list)
 		}
 
 		public IEnumerable<Account> Castles { get { return byIdx.Values.Where(a => a.hasCastle); } }
@@ -249,7 +249,7 @@ namespace GameServer
 			p[(int)PropertyIdx.BUILD_DESTRUCT] = 10;
 			p[(int)PropertyIdx.GOLDSTAR_BUFF] = 10;
 			p[(int)PropertyIdx.SILVERSTAR_BUFF] = 5;
-			p[(int)PropertyIdx.MON_QUANTITY_MAX] = 999;
+			p[(int)PropertyIdx.MON_QUANTITY_MAX] = 9999;	// the client caps a summon at 9999 owned (UnitDetailScript, ArmyViewScript.MAX_MON_QTY)
 			p[(int)PropertyIdx.MAP_COUNT] = db.maps.Count;
 			p[(int)PropertyIdx.RANKSCORE_BATTLEWIN_COMBAT] = 10;
 			p[(int)PropertyIdx.RANKSCORE_BATTLEWIN_NOCOMBAT] = 5;
