@@ -239,7 +239,7 @@ public class Issue8JobsTests
 
 		string log = Play(server, "live-def", null, "show\ntap BattleNotifyWindow/OK\nshow");
 		string[] shows = log.Split("> show");
-		Assert.Matches("\\[popup\\] Window BattleNotifyWindow\n  ScrollView notifyList\n    Textarea iGUITextarea = \"(You held off an attack by Atk|Atk defeated your castle)\\.\"", shows[1]);
+		Assert.Matches("\\[popup\\] Window BattleNotifyWindow\n  ScrollView notifyList\n    Textarea iGUITextarea = \"Atk defeated your castle\\.\"", shows[1]);
 		Assert.DoesNotContain("[popup]", shows[2]);
 		Assert.DoesNotContain("Exception", log);
 	}
@@ -267,7 +267,7 @@ public class Issue8NoticeJobsTests
 	}
 
 	[Fact]
-	public void BannersWhilePlayingForResearchEndAndAnAttackWithItsResult()
+	public void BannersWhilePlayingForResearchEndAnAttackWithItsResultAndAnAllyAccepting()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
 		using Live def = new Live("Player", Args(server.Lobby, "live-bdef", Prefs()));
@@ -277,11 +277,14 @@ public class Issue8NoticeJobsTests
 		Assert.True(def.WaitFor("> wait 0\n"));
 		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2", "--prefs " + Prefs());
 		Assert.Contains("SendData:CM_ATTACK", attack);
+		Task<string> ally = Task.Run(() => server.Player("live-bally", PlayerRun.Login("Bally"), "--prefs " + Prefs()));
 		Assert.True(def.WaitFor("Packet Processed NM_BATTLENOTIFY", 2));
-		def.Write("wait 0.5\nshow\ntap Result\nshow\ntap Result\nshow\ntap ConquerBtn\nwait 1\ntype iGUITextfield Batk\ntap InviteBtn\nwait 1\ntap HomeBtn");
+		def.Write("wait 0.5\nshow\ntap Result\nshow\ntap Result\nshow");
+		Assert.Contains("SendData:CM_CREATECASTLE", ally.Result);
+		def.Write("tap ConquerBtn\nwait 1\ntype iGUITextfield Bally\ntap InviteBtn\nwait 1\ntap HomeBtn");
 		Assert.True(def.WaitFor("> tap HomeBtn", 2));
 		Assert.Contains("send SM_INVITEALLY result 0", server.Log);
-		server.Player("live-batk", PlayerRun.Login() + "tap ConquerBtn\nwait 1\ntap order_0\nwait 1", "--prefs " + Prefs());
+		server.Player("live-bally", PlayerRun.Login() + "tap ConquerBtn\nwait 1\ntap order_0\nwait 1", "--prefs " + Prefs());
 		Assert.True(def.WaitFor("Packet Processed NM_CHANGEALLY"));
 		def.Write("wait 0.5\nshow");
 		string log = def.Quit();
@@ -291,8 +294,75 @@ public class Issue8NoticeJobsTests
 		Assert.Contains("Container BattleNotify\n    Button Result \"Result\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has been invaded\"", banner[0]);
 		Assert.Contains("Button Result \"Close\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has defeated you\"", banner[1]);
 		Assert.DoesNotContain("BattleNotify", banner[2]);
-		Assert.Contains("Textarea ScheduleNotifyText = \"Batk has accepted the invitation\"", Show(log, 5));
-		File.WriteAllText("/tmp/h8/banner.log", log);
+		Assert.Contains("Textarea ScheduleNotifyText = \"Bally has accepted the invitation\"", Show(log, 5));
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void AnnouncementFromTheServerShowsAfterLogin()
+	{
+		int lobby = PlayerRun.FreePort();
+		using Live server = new Live("stubs/GameServer", "--lobby " + lobby + " --game " + PlayerRun.FreePort() + " --purchase " + PlayerRun.FreePort()
+			+ " --tick-seconds 2 --announce \"Maintenance at 12:00\"");
+		Assert.True(server.WaitFor("listening"));
+		string log = PlayerRun.Player(Args(lobby, "live-ann", Prefs()), PlayerRun.Login("Ann") + "show\ntap btn\nwait 0.5\nshow");
+		Assert.Contains("Packet Processed NM_ANNOUNCEMENT", log);
+		Assert.Contains("[popup] Window MsgPopup\n  ScrollView MsgScroll\n    Textarea MsgText = \"Maintenance at 12:00\"", Show(log, 1));
+		Assert.DoesNotContain("[popup]", Show(log, 2) + "\n> ");
+		Assert.Contains("send NM_ANNOUNCEMENT to live-ann", server.Log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void MusicFollowsTheScreenAndTheSoundOptionMutesIt()
+	{
+		using PlayerRun.Server server = new PlayerRun.Server();
+		string prefs = Prefs();
+		string log = server.Player("live-bgm", PlayerRun.Login("Bgm") + "tap BattleBtn\nwait 2\ntap InfoBtn\nwait 2\ntap HomeBtn\nwait 1\ntap OptionBtn\nwait 1\n"
+			+ "tap btnSound\ntap BattleBtn\nwait 2\ntap HomeBtn\nwait 1\ntap OptionBtn\nwait 1\ntap btnSound\ntap BattleBtn\nwait 2", "--prefs " + prefs);
+		string played = string.Join("\n", log.Split('\n').Where(l => l.StartsWith("AudioSource:") || l.StartsWith("bgm.Play") || l == "> tap btnSound"));
+		Assert.EndsWith("AudioSource: play Sound/prologue\nAudioSource: play Sound/main\nAudioSource: play Sound/readytobattle\nbgm.Play(cur) : Battle\n"
+			+ "AudioSource: play Sound/main\nbgm.Play(cur) : Castle\nbgm.Play(cur) : Help View\n> tap btnSound\nAudioSource: play Sound/readytobattle (muted)\n"
+			+ "bgm.Play(cur) : Battle\nAudioSource: play Sound/main (muted)\nbgm.Play(cur) : Help View\n> tap btnSound\nAudioSource: play Sound/readytobattle\nbgm.Play(cur) : Battle", played);
+		Assert.Contains("i\tSoundOption\t1", File.ReadAllText(prefs));
+		Assert.DoesNotContain("Exception", log);
+		// Saved off, the music starts muted.
+		log = server.Player("live-bgm", "wait 8", "--prefs " + Prefs("i\tSoundOption\t0\n"));
+		Assert.Contains("AudioSource: play Sound/main (muted)", log);
+	}
+
+	[Fact]
+	public void AndroidGiftIsSentOnTheNextHomeTapAndDialogAnswersReachTheGame()
+	{
+		using PlayerRun.Server server = new PlayerRun.Server();
+		// An empty gift, then one the server has no record of; the third collect asks for a review.
+		string prefs = Prefs("i\tCollectedNumber\t2\n");
+		string log = server.Player("live-gift", PlayerRun.Login("Gift") + "android onGetGift\ntap HomeBtn\nwait 1\nshow\ntap btn\n"
+			+ "android onGetGift {\"seq\":7,\"gift\":\"gem\"}\ntap CrystalBtn\nwait 2\nshow\ntap btn\ntap HomeBtn\nwait 1\ntap InfoBtn\nwait 1\ntap Collect\nwait 1\n"
+			+ "android AlertButtonClicked later\nandroid AlertButtonClicked Yes\nandroid AndroidEscape\nwait 1\nshow", "--prefs " + prefs);
+		Assert.Equal(2, log.Split("SendData:CM_RALRATIAGIFT").Length - 1);
+		Assert.Contains("send SM_RALRATIAGIFT result 600", server.Log);
+		Assert.Contains("send SM_RALRATIAGIFT result 602", server.Log);
+		Assert.Contains("Textarea MsgText = \"Jsondata is null\"", Show(log, 1));
+		Assert.Contains("Textarea MsgText = \"Ralratia list is not match\"", Show(log, 2));
+		Assert.Contains("Label crystal \"10\"", Show(log, 2));
+		Assert.Contains("[Android] alert: reviewTitle: reviewReward [Yes] [later]", log);
+		string answered = log.Substring(log.IndexOf("> android AlertButtonClicked later"));
+		Assert.StartsWith("> android AlertButtonClicked later\n> android AlertButtonClicked Yes\nRemind First\nOpenURL: market://", answered);
+		Assert.Contains("> android AndroidEscape\nApplication.Quit", answered);
+		Assert.Contains("i\tRemind\t-1", File.ReadAllText(prefs));
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void FpsCounterAndTweenSamplesRunOnTheirOwnObject()
+	{
+		using PlayerRun.Server server = new PlayerRun.Server();
+		// The scene with the samples comes after the splash; the label is rewritten every half second.
+		string log = server.Player("live-fps", "wait 7\nshow\nwait 1.5\nshow");
+		string fps = "Container Samples\n    Label text \"FPS : ([0-9]+\\.[0-9]{2})\"";
+		Assert.Matches(fps, Show(log, 1));
+		Assert.Matches(fps, Show(log, 2));
 		Assert.DoesNotContain("Exception", log);
 	}
 }

@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 
+// Each test runs real-time processes: one at a time keeps their timing on this 2-core machine.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 static class PlayerRun
 {
 	static readonly string Repo = FindRepo();

@@ -161,9 +161,11 @@ namespace UnityEngine
 
 		public bool mute { get; set; }
 
+		// Nothing sounds here: the player prints which clip starts and whether it is muted.
 		public void Play()
 		{
 			playing = true;
+			Console.WriteLine("AudioSource: play " + (current != null ? current.name : "nothing") + (mute ? " (muted)" : ""));
 		}
 
 		public void Stop()
