@@ -38,6 +38,7 @@ public class Issue5JobsTests
 		Assert.Contains("SendData:CM_AVAILMONLIST", log);
 		Assert.Contains("Container availView", avail);
 		Assert.Contains("Button monThumb20", avail);
+		Assert.Contains("Label availNames0 \"Water Sprite\"", avail);
 		Assert.Contains("Label availNames1 \"Req LV.4\"", avail);
 		Assert.DoesNotContain("ownMonster0", avail);
 		string back = PlayerRun.LastShow(log);
@@ -57,6 +58,8 @@ public class Issue5JobsTests
 		Assert.Contains("Label ownCount \"10\"", own);
 		Assert.Contains("Button summonBtn \"Sell\"", own);
 		Assert.Contains("Button summonBtn \"Summon\"", PlayerRun.LastShow(log));
+		// The first available slot opens the monster it shows.
+		Assert.Contains("Label monName \"Water Sprite\"", PlayerRun.LastShow(log));
 	}
 
 	[Fact]

@@ -94,12 +94,25 @@ public class Issue6BattleJobsTests
 	}
 
 	[Fact]
-	public void RaidButtonWithNoRaidSaysNotReady()
+	public void RaidIsNotReadyUntilTheBossAppearsThenItsPageShowsAttacksOnIt()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Issue6.Run(server, "Raid1", "tap BattleBtn\nwait 1\ntap raidBtn\nwait 0.5\nshow");
-		Assert.Contains("MsgText = \"raidnotready\"", PlayerRun.LastShow(log));
-		Assert.DoesNotContain("CM_GETRAIDSTATE", log);
+		// The boss is awaited for 15 ticks (30 s) from the server's start, then hunted.
+		string log = Issue6.Run(server, "Raid1", "tap BattleBtn\nwait 1\ntap raidBtn\nwait 0.5\nshow\ntap btn\nwait 16\n"
+			+ "tap BattleBtn\nwait 1\ntap raidBtn\nwait 1\nshow\ntap BattleBtn\nwait 1\ntap attack4\nwait 0.5\ntap btnStart\nwait 3.5\n"
+			+ "tap BattleResult\nwait 0.5\nshow\ntap btn\ntap raidBtn\nwait 1\nshow");
+		Assert.Contains("MsgText = \"raidnotready\"", Issue6.Show(log, 1));
+		Assert.Equal(2, Issue6.Count(log, "SendData:CM_GETRAIDSTATE"));
+		string page = Issue6.Show(log, 2);
+		Assert.Contains("Container Raid State", page);
+		Assert.Contains("Label remainHP \"3000 troops left\"", page);
+		Assert.Contains("Label rank \"0\"", page);
+		// The boss row is the last of the list; an attack takes the army's power from its troops.
+		Assert.Contains("MsgText = \"100 damage to the Dragon. 2900 troops left.\"", Issue6.Show(log, 3));
+		string after = Issue6.Show(log, 4);
+		Assert.Contains("Label remainHP \"2900 troops left\"", after);
+		Assert.Contains("Label rank \"1\"", after);
+		Assert.Contains("Label score \"100\"", after);
 	}
 
 	[Fact]
@@ -113,7 +126,7 @@ public class Issue6BattleJobsTests
 		Assert.Contains("SendData:CM_STARTARMAGEDDON", log);
 		// A new castle has no dragons: the server refuses and the client says why.
 		Assert.Contains("send SM_STARTARMAGEDDON result 202", server.Log);
-		Assert.Contains("MsgText = \"Armageddon needs 10 dragons.\"", Issue6.Show(log, 2));
+		Assert.Contains("MsgText = \"Armageddon needs 1 dragons.\"", Issue6.Show(log, 2));
 	}
 }
 
@@ -185,20 +198,29 @@ public class Issue6CastleJobsTests
 	}
 
 	[Fact]
-	public void RankPositionShowsNextPositionAndBuyingGoesToTheServer()
+	public void RankPositionBoughtWithGemsShowsTheNextAndRefusesWhatIsShort()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
 		string log = Issue6.Run(server, "Pos1", "tap InfoBtn\nwait 1\ntap official_btn\nwait 1\nshow\n"
-			+ "tap btn_buy_medal\nwait 1\nshow\ntap btn\ntap btn_buy_gem\nwait 1\nshow");
+			+ "tap btn_buy_medal\nwait 1\nshow\ntap btn\ntap btn_buy_gem\nwait 1\nshow\ntap btn_buy_gem\nwait 1\nshow");
 		string info = Issue6.Show(log, 1);
 		Assert.Contains("Label namek \"Pos1\"", info);
 		Assert.Contains("Label collectRate \"0% -> 5%\"", info);
-		Assert.Contains("Button btn_buy_medal \"Medal\\n5EA\"", info);
-		Assert.Contains("Button btn_buy_gem \"Gem\\n20EA\"", info);
-		// A new castle has no medals and 10 of the 20 crystals: the server refuses both.
+		Assert.Contains("Button btn_buy_medal \"Medal\\n1EA\"", info);
+		Assert.Contains("Button btn_buy_gem \"Gem\\n5EA\"", info);
+		// A new castle has no medals: refused.
 		Assert.Contains("MsgText = \"Not enough Medal\"", Issue6.Show(log, 2));
-		Assert.Contains("MsgText = \"Not enough Crystal\"", Issue6.Show(log, 3));
-		Assert.Equal(2, Issue6.Count(log, "SendData:CM_BUYCASTLEPOSITION"));
+		// 5 of its 10 crystals buy position 1; the next position is shown.
+		string bought = Issue6.Show(log, 3);
+		Assert.Contains("Label lbl_title \"Pos1(Pos1)\"", bought);
+		Assert.Contains("Label namek \"Pos2\"", bought);
+		Assert.Contains("Label collectRate \"5% -> 10%\"", bought);
+		Assert.Contains("Button btn_buy_gem \"Gem\\n10EA\"", bought);
+		Assert.Contains("Label crystal \"5\"", bought);
+		// Position 2 costs 10: refused.
+		Assert.Contains("MsgText = \"Not enough Crystal\"", Issue6.Show(log, 4));
+		Assert.Equal(3, Issue6.Count(log, "SendData:CM_BUYCASTLEPOSITION"));
+		Assert.Contains("send SM_BUYCASTLEPOSITION result 0", server.Log);
 	}
 }
 

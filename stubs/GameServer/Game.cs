@@ -218,7 +218,9 @@ namespace GameServer
 			case PacketType.CM_AVAILMONLIST:
 			{
 				int page = p.ReadInt();
-				List<MonRow> list = db.mons.Where(m => Available(a, m)).ToList();
+				// The grid shows the castle's element only (slot i is id nation + 4*i) and unlocks as many
+				// slots as the list holds, so the list holds that element's monsters, in id order.
+				List<MonRow> list = db.mons.Where(m => m.elemental == a.nation && Available(a, m)).OrderBy(m => m.id).ToList();
 				Out o = Out.R(PacketType.SM_AVAILMONLIST, 0).I(list.Count).I(list.Count).I(page);
 				foreach (MonRow m in list) o.I(m.id).I(m.elemental);
 				return o;
@@ -498,17 +500,26 @@ namespace GameServer
 			case PacketType.CM_BATTLELIST:
 			{
 				List<Account> list = Castles.Where(t => t != a && t.nation != a.nation && !a.colonies.Contains(t.idx)).OrderBy(t => Math.Abs(t.score - a.score)).Take(10).ToList();
-				Out o = Out.R(PacketType.SM_BATTLELIST, 0).I(list.Count);
-				o.I(armaStatus).I(armaStatus == 1 ? Remain(armaEnd) : 0).I(0).I(0);
+				int raidRemain, raid = RaidState(out raidRemain);
+				Out o = Out.R(PacketType.SM_BATTLELIST, 0).I(list.Count + (raid == 2 ? 1 : 0));
+				o.I(armaStatus).I(armaStatus == 1 ? Remain(armaEnd) : 0).I(raid).I(raidRemain);
 				foreach (Account t in list)
 				{
 					o.L(t.idx).S(t.name, StrLen.MAX_CASTLENAMELEN).S(Nations[t.nation], StrLen.MAX_ELEMENTALNAMELEN).I(Occupied(t).Sum());
 					if (!DefaultData) o.I(t.position);
 				}
+				if (raid == 2)	// the boss row, last: user 0, its name a language key
+				{
+					o.L(0).S(db.Mon(RaidBoss).name, StrLen.MAX_CASTLENAMELEN).S(Nations[db.Mon(RaidBoss).elemental], StrLen.MAX_ELEMENTALNAMELEN).I(0);
+					if (!DefaultData) o.I(0);
+				}
 				return o;
 			}
 			case PacketType.CM_ATTACK:
-				return Attack(a, p.ReadLong(), p.ReadLong());
+			{
+				long target = p.ReadLong(), cardIdx = p.ReadLong();
+				return target == 0 ? RaidAttack(a, cardIdx) : Attack(a, target, cardIdx);
+			}
 			case PacketType.CM_SYNCAP:
 				UpdateAp(a);
 				return Out.R(PacketType.SM_SYNCAP, 0).I(a.ap).I(ApRecovery(a)).I(Rank(a)).L(a.score);
@@ -648,8 +659,8 @@ namespace GameServer
 			{
 				int number = p.ReadInt(), how = p.ReadInt();
 				if (a.position >= 5 || number != a.position + 1) return Err(PacketType.SM_BUYCASTLEPOSITION, 903);
-				if (how == 0) { if (a.goldstar < number * 5) return Err(PacketType.SM_BUYCASTLEPOSITION, 901); a.goldstar -= number * 5; }
-				else { if (a.crystal < number * 20) return Err(PacketType.SM_BUYCASTLEPOSITION, 902); a.crystal -= number * 20; }
+				if (how == 0) { if (a.goldstar < number) return Err(PacketType.SM_BUYCASTLEPOSITION, 901); a.goldstar -= number; }
+				else { if (a.crystal < number * 5) return Err(PacketType.SM_BUYCASTLEPOSITION, 902); a.crystal -= number * 5; }
 				a.position = number;
 				return Fin(Out.R(PacketType.SM_BUYCASTLEPOSITION, 0), a);
 			}
@@ -676,7 +687,7 @@ namespace GameServer
 				return Out.R(PacketType.SM_DELETECASTLE, 0);
 			}
 			case PacketType.CM_GETRAIDSTATE:
-				return new Out(PacketType.SM_GETRAIDSTATE).I(0).I(0).L(0).I(0).I(0).I(0).L(0);
+				return RaidStateOut(a);
 			case PacketType.CM_ARMAGEDDONSTATE:
 			{
 				Out o = new Out(PacketType.SM_ARMAGEDDONSTATE).I(armaStatus == 0 ? armaNation : 0);
@@ -785,7 +796,7 @@ namespace GameServer
 
 		Out PositionOut(Out o, int n)
 		{
-			o.I(n).I(n * 5).I(n * 20).I(n * 5).I(n * 5).I(n * 5);
+			o.I(n).I(n).I(n * 5).I(n * 5).I(n * 5).I(n * 5);	// medals and gems: n and 5n for position n
 			if (DefaultData) o.S("Pos" + n, StrLen.MAX_COUNTRYCODELEN).S("Pos" + n, StrLen.MAX_COUNTRYCODELEN);
 			return o;
 		}

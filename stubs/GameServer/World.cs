@@ -238,7 +238,7 @@ namespace GameServer
 			p[(int)PropertyIdx.EXCHANGE_RATE] = 100;
 			p[(int)PropertyIdx.EXCHANGE_MIN] = 1000;
 			p[(int)PropertyIdx.EXCHANGE_MAX] = 100000;
-			p[(int)PropertyIdx.ARMAGEDDON_NEED_DRAGON] = 10;
+			p[(int)PropertyIdx.ARMAGEDDON_NEED_DRAGON] = 1;
 			p[(int)PropertyIdx.ARMAGEDDON_TIME] = 1;
 			p[(int)PropertyIdx.MARKET_REFRESH_TIME] = 1;
 			p[(int)PropertyIdx.COLLECT_TIME] = 1;
@@ -326,6 +326,8 @@ namespace GameServer
 				{
 					armaStatus = 0;
 					foreach (Account a in Castles.ToList()) Push(a, new Out(PacketType.NM_ENDARMAGEDDON).I(armaNation));
+					// The winning nation's lords get a medal (a gold star), which buys castle positions.
+					foreach (Account a in Castles.Where(t => t.nation == armaNation).ToList()) { a.goldstar++; Push(a, Fin(new Out(PacketType.NM_ARMAGEDDONREWARD).I(1).I(0), a)); }
 				}
 			}
 		}
