@@ -4,17 +4,6 @@ using Xunit;
 
 public class Issue5JobsTests
 {
-	// A new castle (Water) past the tutorial, then the taps; fails on any exception the game threw.
-	static string Run(PlayerRun.Server server, string name, string taps, int nation = 1)
-	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "i\tTutorial_complete\t1\n");
-		string log = server.Player("live-" + name, PlayerRun.Login(name, nation) + taps, "--prefs " + prefs);
-		File.Delete(prefs);
-		Assert.DoesNotContain("Exception:", log);
-		return log;
-	}
-
 	// What the first show after that command printed.
 	static string ShowAfter(string log, string cmd)
 	{
@@ -28,7 +17,7 @@ public class Issue5JobsTests
 	public void ArmyOwnListAndTabs()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Army", "tap ArmyThumb\nwait 2\nshow\ntap AvailableBtn\nwait 2\nshow\ntap OwnBtn\nwait 1\nshow");
+		string log = server.Play("Army", "tap ArmyThumb\nwait 2\nshow\ntap AvailableBtn\nwait 2\nshow\ntap OwnBtn\nwait 1\nshow");
 		string own = ShowAfter(log, "tap ArmyThumb");
 		Assert.Contains("Label MenuName \"Monster\"", own);
 		Assert.Contains("Label 1 \"Water Sprite\"", own);
@@ -50,7 +39,7 @@ public class Issue5JobsTests
 	public void UnitDetailFromBothTabs()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Detail", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\nshow\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\nshow");
+		string log = server.Play("Detail", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\nshow\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\nshow");
 		Assert.Contains("SendData:CM_MONSTERINFO", log);
 		string own = ShowAfter(log, "tap ownMonster0");
 		Assert.Contains("Container UnitDetail", own);
@@ -66,7 +55,7 @@ public class Issue5JobsTests
 	public void SummonCountZeroSendsNothingAndTheCapIsChecked()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Summon", "tap ArmyBtn\nwait 2\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\ntap summonBtn\nwait 1\n"
+		string log = server.Play("Summon", "tap ArmyBtn\nwait 2\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\ntap summonBtn\nwait 1\n"
 			+ "type summonCount 0\ntap OK\nwait 1\nshow\ntype summonCount 3\ntap OK\nwait 2\nshow\n"
 			+ "tap MsgPopup/btn\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\ntap summonBtn\nwait 1\ntype summonCount 10000\ntap OK\nwait 2\nshow");
 		string zero = ShowAfter(log, "tap OK");
@@ -84,7 +73,7 @@ public class Issue5JobsTests
 	public void SellMonstersClampedToOwned()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Sell", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\ntap summonBtn\nwait 1\ntype sellCount 50\nshow\ntap SellPopup/Sell\nwait 2\nshow");
+		string log = server.Play("Sell", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\ntap summonBtn\nwait 1\ntype sellCount 50\nshow\ntap SellPopup/Sell\nwait 2\nshow");
 		Assert.Contains("NumberField sellCount = 10", ShowAfter(log, "type sellCount 50"));
 		Assert.Contains("SendData:CM_SELL", log);
 		string sold = PlayerRun.LastShow(log);
@@ -97,7 +86,7 @@ public class Issue5JobsTests
 	public void BuildStartsThenCountsTheNewBuilding()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Build", "tap BuildBtn\nwait 2\ntap build_0\nwait 1\nshow\nwait 3\nshow\ntap build_8\nwait 1\nshow");
+		string log = server.Play("Build", "tap BuildBtn\nwait 2\ntap build_0\nwait 1\nshow\nwait 3\nshow\ntap build_8\nwait 1\nshow");
 		string started = ShowAfter(log, "tap build_0");
 		Assert.Contains("Packet Processed SM_STARTBUILDING", log);
 		Assert.Contains("Label gold \"4500\"", started);
@@ -112,7 +101,7 @@ public class Issue5JobsTests
 	public void ResearchStartsEndsAndUpdatesTheBadge()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Research", "tap ResBtn\nwait 2\ntap btnResearch1\nwait 1\ntap reshBtn\nwait 1\nshow\nwait 3\nshow");
+		string log = server.Play("Research", "tap ResBtn\nwait 2\ntap btnResearch1\nwait 1\ntap reshBtn\nwait 1\nshow\nwait 3\nshow");
 		string started = ShowAfter(log, "tap reshBtn");
 		Assert.Contains("SendData:CM_STARTRESEARCH", log);
 		Assert.Contains("Label iGUILabel \"Researching.", started);
@@ -128,7 +117,7 @@ public class Issue5JobsTests
 	public void ExploreWithACardAndItsChecks()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server(tickSeconds: 5);
-		string log = Run(server, "Explore", "tap ExploreBtn\nwait 1\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap childBtn0\ntap nextBtn\nwait 2\n"
+		string log = server.Play("Explore", "tap ExploreBtn\nwait 1\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap childBtn0\ntap nextBtn\nwait 2\n"
 			+ "tap herobtn0\nwait 1\nshow\ntap BackBtn\ntap BackBtn\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap ExploreBtn\ntap CompleteBtn\nwait 2\nshow\ntap OK\nwait 1\nshow");
 		Assert.Contains("Does not selected target area", ShowAfter(log, "tap ExploreBtn"));
 		Assert.Contains("SendData:CM_CARDLIST", log);
@@ -148,7 +137,7 @@ public class Issue5JobsTests
 	public void HeroCardListSellAndOneDescription()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Hero", "tap HeroBtn\nwait 2\ntap herobtn0\nwait 1\nshow\ntap HeroSellPopup/Sell\nwait 2\nshow\n"
+		string log = server.Play("Hero", "tap HeroBtn\nwait 2\ntap herobtn0\nwait 1\nshow\ntap HeroSellPopup/Sell\nwait 2\nshow\n"
 			+ "tap MsgPopup/btn\ntap ExploreBtn\nwait 1\ntap childBtn0\ntap nextBtn\nwait 2\nshow");
 		string popup = ShowAfter(log, "tap herobtn0");
 		Assert.Contains("Label child0 name \"Knight\"", popup);
@@ -165,7 +154,7 @@ public class Issue5JobsTests
 	public void MissionRewardAndBadge()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Mission", "tap BuildBtn\nwait 2\ntap build_0\nwait 4\ntap HomeBtn\nwait 1\nshow\ntap MissionBtn\nwait 2\n"
+		string log = server.Play("Mission", "tap BuildBtn\nwait 2\ntap build_0\nwait 4\ntap HomeBtn\nwait 1\nshow\ntap MissionBtn\nwait 2\n"
 			+ "tap childbtn0\ntap childbtn3\nwait 2\nshow\ntap MsgPopup/btn\ntap HomeBtn\nwait 1\nshow");
 		Assert.Contains("Image Q1Image", ShowAfter(log, "tap HomeBtn"));
 		Assert.Contains("? childbtn0 is not shown", log);	// an unfinished one has no action
@@ -180,7 +169,7 @@ public class Issue5JobsTests
 	public void TribeBuffArtifactPopup()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = Run(server, "Artifact", "tap InfoBtn\nwait 2\ntap ArtifactBtn\nwait 1\nshow\ntap OK\nwait 1\nshow");
+		string log = server.Play("Artifact", "tap InfoBtn\nwait 2\ntap ArtifactBtn\nwait 1\nshow\ntap OK\nwait 1\nshow");
 		Assert.Contains("SendData:CM_GETBUFFS", log);
 		string popup = ShowAfter(log, "tap ArtifactBtn");
 		Assert.Contains("[popup] Panel ArtifactPopup", popup);
@@ -192,9 +181,9 @@ public class Issue5JobsTests
 	public void OwnTabRedrawsAfterAnAttackMadeTheListStale()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		Task<string> defender = Task.Run(() => Run(server, "Def", "tap ArmyBtn\nwait 2\ntap AvailableBtn\nwait 28\ntap OwnBtn\nwait 2\nshow\ntap HomeBtn\nwait 1\ntap ArmyBtn\nwait 1\nshow"));
+		Task<string> defender = Task.Run(() => server.Play("Def", "tap ArmyBtn\nwait 2\ntap AvailableBtn\nwait 28\ntap OwnBtn\nwait 2\nshow\ntap HomeBtn\nwait 1\ntap ArmyBtn\nwait 1\nshow"));
 		Thread.Sleep(3000);
-		Run(server, "Atk", "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 3", 2);
+		server.Play("Atk", "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 3", 2);
 		string log = defender.Result;
 		Assert.Contains("Packet Processed NM_BATTLENOTIFY", log.Substring(log.IndexOf("> tap AvailableBtn")));
 		Assert.Contains("SendData:CM_OWNMONLIST", log.Substring(log.IndexOf("> tap OwnBtn")));

@@ -5,18 +5,6 @@ using Xunit;
 // Issue 7: tutorial, home screen, menu, options, log out, delete castle, change nation, escape.
 public class Issue7JobsTests
 {
-	static string Prefs(string lines)
-	{
-		string f = Path.GetTempFileName();
-		File.WriteAllText(f, lines);
-		return f;
-	}
-
-	static string Skip()
-	{
-		return Prefs("i\tTutorial_complete\t1\n");
-	}
-
 	static string Section(string show, string from)
 	{
 		int i = show.IndexOf(from);
@@ -27,7 +15,7 @@ public class Issue7JobsTests
 	public void TutorialStepsAdvanceAreKeptAndComplete()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string p0 = Prefs(""), p7 = Prefs("i\tTutorial_complete\t0\ni\tTutorial_step\t7\n"), p10 = Prefs("i\tTutorial_complete\t0\ni\tTutorial_step\t10\n");
+		string p0 = PlayerRun.Prefs(""), p7 = PlayerRun.Prefs("i\tTutorial_complete\t0\ni\tTutorial_step\t7\n"), p10 = PlayerRun.Prefs("i\tTutorial_complete\t0\ni\tTutorial_step\t10\n");
 		// Step 0 from a new castle; step 7 (the battle, where able_button is null) and the last step from kept prefs.
 		Task<string> first = Task.Run(() => server.Player("live-t0", PlayerRun.Login("Tut0") + "show\ntap okBtn\ntap InfoBtn\ntap BuildBtn\nwait 1\ntap build_0\nwait 1\ntap okBtn\nwait 1\nshow", "--prefs " + p0));
 		Task<string> battle = Task.Run(() => server.Player("live-t7", PlayerRun.Login("Tut7") + "tap okBtn\ntap BattleBtn\nwait 2\ntap HomeBtn\ntap BackBtn\ntap attack0\nwait 1\ntap herobtn0\nwait 4\ntap BattleResult\nwait 1\ntap okBtn\nwait 1\nshow", "--prefs " + p7));
@@ -55,7 +43,7 @@ public class Issue7JobsTests
 	public void HomeScreenShowsCastleAndHomeButtonReturns()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-home", PlayerRun.Login("Home1", 2) + "show\ntap BuildBtn\nwait 1\ntap HomeBtn\nwait 1\nshow", "--prefs " + Skip());
+		string log = server.Player("live-home", PlayerRun.Login("Home1", 2) + "show\ntap BuildBtn\nwait 1\ntap HomeBtn\nwait 1\nshow", "--prefs " + PlayerRun.Prefs());
 		string home = Section(log, "> show");
 		Assert.Matches("Label rank \"\\d+\"", home);
 		Assert.Contains("Label score \"0\"", home);
@@ -75,7 +63,7 @@ public class Issue7JobsTests
 	public void MenuBackAndHomeWalkTheStacks()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-menu", PlayerRun.Login("Menu1") + "show\ntap BuildBtn\nwait 1\ntap ResBtn\nwait 1\nshow\ntap BackBtn\nwait 1\nshow\ntap BackBtn\nwait 1\nshow", "--prefs " + Skip());
+		string log = server.Player("live-menu", PlayerRun.Login("Menu1") + "show\ntap BuildBtn\nwait 1\ntap ResBtn\nwait 1\nshow\ntap BackBtn\nwait 1\nshow\ntap BackBtn\nwait 1\nshow", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.DoesNotContain("Button BackBtn", shows[1]);	// home: Option, no Back
 		Assert.Contains("Button OptionBtn", shows[1]);
@@ -94,7 +82,7 @@ public class Issue7JobsTests
 	public void OptionsSwitchesHoldAcrossReopening()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string prefs = Skip();
+		string prefs = PlayerRun.Prefs();
 		string log = server.Player("live-opt", PlayerRun.Login("Opt1") + "tap OptionBtn\nwait 1\ntap btnSound\ntap btnNoti\ntap HomeBtn\nwait 1\ntap OptionBtn\nwait 1\nshow\ntap gotoCafe\nwait 1\nshow", "--prefs " + prefs);
 		string opts = Section(log, "> show");
 		Assert.Contains("Button btnSound \"OFF\"", opts);
@@ -111,7 +99,7 @@ public class Issue7JobsTests
 	public void LogOutGoesToServerListAndLogsInAgain()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-out", PlayerRun.Login("Out1") + "tap OptionBtn\nwait 1\ntap logout\nwait 1\nshow\ntap server0\nwait 3\nshow\ntap top_btnLogout\nwait 1\nshow", "--prefs " + Skip());
+		string log = server.Player("live-out", PlayerRun.Login("Out1") + "tap OptionBtn\nwait 1\ntap logout\nwait 1\nshow\ntap server0\nwait 3\nshow\ntap top_btnLogout\nwait 1\nshow", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.Contains("Container ServerSelect", shows[1]);
 		Assert.DoesNotContain("Container MonsterWarz", shows[1]);
@@ -126,7 +114,7 @@ public class Issue7JobsTests
 	public void DeleteCastleNeedsItsNameThenLogsOut()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-del", PlayerRun.Login("Del1") + "tap InfoBtn\nwait 2\ntap deleteBtn\ntap okBtn\ntype tf Del2\ntap DeleteConfirm/btn\nwait 1\nshow\ntap MsgPopup/btn\ntap deleteBtn\ntap okBtn\ntype tf Del1\ntap DeleteConfirm/btn\nwait 2\nshow\ntap MsgPopup/btn\nwait 1\nshow\ntap server0\nwait 3\nshow", "--prefs " + Skip());
+		string log = server.Player("live-del", PlayerRun.Login("Del1") + "tap InfoBtn\nwait 2\ntap deleteBtn\ntap okBtn\ntype tf Del2\ntap DeleteConfirm/btn\nwait 1\nshow\ntap MsgPopup/btn\ntap deleteBtn\ntap okBtn\ntype tf Del1\ntap DeleteConfirm/btn\nwait 2\nshow\ntap MsgPopup/btn\nwait 1\nshow\ntap server0\nwait 3\nshow", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.Contains("MsgText = \"Castle Name is incorrect\"", shows[1]);
 		Assert.DoesNotContain("CM_DELETECASTLE", shows[0]);
@@ -141,7 +129,7 @@ public class Issue7JobsTests
 	public void ChangeNationNeedsAPickThenLogsOut()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-nat", PlayerRun.Login("Nat1", 2) + "tap OptionBtn\nwait 1\ntap ChangeNation\ntap okBtn\nwait 1\ntap createBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap eleBtn0\ntap createBtn\nwait 2\nshow\ntap server0\nwait 3\ntap InfoBtn\nwait 2\nshow", "--prefs " + Skip());
+		string log = server.Player("live-nat", PlayerRun.Login("Nat1", 2) + "tap OptionBtn\nwait 1\ntap ChangeNation\ntap okBtn\nwait 1\ntap createBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap eleBtn0\ntap createBtn\nwait 2\nshow\ntap server0\nwait 3\ntap InfoBtn\nwait 2\nshow", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.Matches("Label users0 \"\\d+\"", shows[1]);
 		Assert.Contains("MsgText = \"Please Select Nation\"", shows[1]);	// error 503
@@ -156,7 +144,7 @@ public class Issue7JobsTests
 	public void EscapeClosesPopupGoesBackOrAsksToLeave()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-esc", PlayerRun.Login("Esc1") + "tap BuildBtn\nwait 1\nescape\nwait 1\nshow\ntap InfoBtn\nwait 2\ntap deleteBtn\nescape\nwait 1\nshow\ntap HomeBtn\nwait 1\nescape\nwait 1\nshow\nandroid AndroidEscape\nwait 1", "--prefs " + Skip());
+		string log = server.Player("live-esc", PlayerRun.Login("Esc1") + "tap BuildBtn\nwait 1\nescape\nwait 1\nshow\ntap InfoBtn\nwait 2\ntap deleteBtn\nescape\nwait 1\nshow\ntap HomeBtn\nwait 1\nescape\nwait 1\nshow\nandroid AndroidEscape\nwait 1", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.Contains("Label MenuName \"Home\"", shows[1]);
 		Assert.Contains("Button OptionBtn", shows[1]);

@@ -70,21 +70,7 @@ public class Issue8JobsTests
 	// A new castle (10 crystals, full AP) on the home screen, then the taps; returns all the player printed.
 	static string Play(PlayerRun.Server server, string liveId, string castle, string taps, int nation = 1)
 	{
-		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "i\tTutorial_complete\t1\n");
-		try
-		{
-			return server.Player(liveId, PlayerRun.Login(castle, nation) + taps, "--prefs " + prefs);
-		}
-		finally
-		{
-			File.Delete(prefs);
-		}
-	}
-
-	static int Count(string s, string part)
-	{
-		return s.Split(part).Length - 1;
+		return server.Player(liveId, PlayerRun.Login(castle, nation) + taps, "--prefs " + PlayerRun.Prefs());
 	}
 
 	[Fact]
@@ -116,7 +102,7 @@ public class Issue8JobsTests
 		Assert.Contains("Label 1 \"Defense +10%\"\n        Label 2 \"23h 59m\"", shows[4]);
 		Assert.DoesNotContain("Attack +10%", shows[4]);
 		Assert.DoesNotContain("[popup]", shows[4]);
-		Assert.Equal(2, Count(log, "SendData:CM_BUYCASHBUFF"));
+		Assert.Equal(2, PlayerRun.Count(log, "SendData:CM_BUYCASHBUFF"));
 		Assert.Contains("send SM_BUYCASHBUFF result 3", server.Log);
 		Assert.DoesNotContain("Exception", log);
 	}
@@ -204,7 +190,7 @@ public class Issue8JobsTests
 		Assert.Contains("Textarea MsgText = \"7000 Nuke\\nPurchased\"", shows[3]);
 		Assert.Contains("Label crystal \"0\"", shows[3]);
 		Assert.Contains("Textarea MsgText = \"Not enough Crystal\"", shows[4]);
-		Assert.Equal(2, Count(log, "SendData:CM_BUYRESOURCE"));
+		Assert.Equal(2, PlayerRun.Count(log, "SendData:CM_BUYRESOURCE"));
 		Assert.DoesNotContain("Exception", log);
 	}
 
@@ -224,7 +210,7 @@ public class Issue8JobsTests
 		Assert.Contains("Label crystal \"0\"", shows[3]);
 		Assert.Contains("Textarea MsgText = \"Not enough Crystal\"", shows[4]);
 		Assert.Contains("Label APVal \"29/30\"", shows[4]);
-		Assert.Equal(3, Count(log, "SendData:CM_RECHARGEAP"));
+		Assert.Equal(3, PlayerRun.Count(log, "SendData:CM_RECHARGEAP"));
 		Assert.DoesNotContain("Exception", log);
 	}
 
@@ -247,54 +233,40 @@ public class Issue8JobsTests
 
 public class Issue8NoticeJobsTests
 {
-	static string Prefs(string more = "")
-	{
-		string f = Path.GetTempFileName();
-		File.WriteAllText(f, "i\tTutorial_complete\t1\n" + more);
-		return f;
-	}
-
 	static string Args(int lobby, string liveId, string prefs)
 	{
 		return "--server 127.0.0.1 --port " + lobby + " --live-id " + liveId + " --prefs " + prefs;
-	}
-
-	// The part of a log printed by the n-th "show" (from 1).
-	static string Show(string log, int n)
-	{
-		string part = log.Split("> show")[n];
-		return part.Substring(0, part.IndexOf("\n> "));
 	}
 
 	[Fact]
 	public void BannersWhilePlayingForResearchEndAnAttackWithItsResultAndAnAllyAccepting()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		using Live def = new Live("Player", Args(server.Lobby, "live-bdef", Prefs()));
+		using Live def = new Live("Player", Args(server.Lobby, "live-bdef", PlayerRun.Prefs()));
 		def.Write(PlayerRun.Login("Bdef") + "tap ResBtn\nwait 2\ntap btnResearch1\nwait 1\ntap reshBtn\nwait 1\ntap HomeBtn");
 		Assert.True(def.WaitFor("> tap HomeBtn") && def.WaitFor("Packet Processed NM_RESEARCHINFO"));
 		def.Write("wait 0.5\nshow\nwait 0");
 		Assert.True(def.WaitFor("> wait 0\n"));
-		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2", "--prefs " + Prefs());
+		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2", "--prefs " + PlayerRun.Prefs());
 		Assert.Contains("SendData:CM_ATTACK", attack);
-		Task<string> ally = Task.Run(() => server.Player("live-bally", PlayerRun.Login("Bally"), "--prefs " + Prefs()));
+		Task<string> ally = Task.Run(() => server.Player("live-bally", PlayerRun.Login("Bally"), "--prefs " + PlayerRun.Prefs()));
 		Assert.True(def.WaitFor("Packet Processed NM_BATTLENOTIFY", 2));
 		def.Write("wait 0.5\nshow\ntap Result\nshow\ntap Result\nshow");
 		Assert.Contains("SendData:CM_CREATECASTLE", ally.Result);
 		def.Write("tap ConquerBtn\nwait 1\ntype iGUITextfield Bally\ntap InviteBtn\nwait 1\ntap HomeBtn");
 		Assert.True(def.WaitFor("> tap HomeBtn", 2));
 		Assert.Contains("send SM_INVITEALLY result 0", server.Log);
-		server.Player("live-bally", PlayerRun.Login() + "tap ConquerBtn\nwait 1\ntap order_0\nwait 1", "--prefs " + Prefs());
+		server.Player("live-bally", PlayerRun.Login() + "tap ConquerBtn\nwait 1\ntap order_0\nwait 1", "--prefs " + PlayerRun.Prefs());
 		Assert.True(def.WaitFor("Packet Processed NM_CHANGEALLY"));
 		def.Write("wait 0.5\nshow");
 		string log = def.Quit();
-		Assert.Contains("Container ScheduleNotify\n    Button ScheduleNotifyBtn\n    Textarea ScheduleNotifyText = \"\"\n    Label targetName \"Research Exploring\"\n    Label lbl \"Completed\"", Show(log, 1));
+		Assert.Contains("Container ScheduleNotify\n    Button ScheduleNotifyBtn\n    Textarea ScheduleNotifyText = \"\"\n    Label targetName \"Research Exploring\"\n    Label lbl \"Completed\"", PlayerRun.Show(log, 1));
 		// Ten Fire Imps against ten Water Sprites: equal power, the attacker wins.
-		string[] banner = { Show(log, 2), Show(log, 3), Show(log, 4) };
+		string[] banner = { PlayerRun.Show(log, 2), PlayerRun.Show(log, 3), PlayerRun.Show(log, 4) };
 		Assert.Contains("Container BattleNotify\n    Button Result \"Result\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has been invaded\"", banner[0]);
 		Assert.Contains("Button Result \"Close\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has defeated you\"", banner[1]);
 		Assert.DoesNotContain("BattleNotify", banner[2]);
-		Assert.Contains("Textarea ScheduleNotifyText = \"Bally has accepted the invitation\"", Show(log, 5));
+		Assert.Contains("Textarea ScheduleNotifyText = \"Bally has accepted the invitation\"", PlayerRun.Show(log, 5));
 		Assert.DoesNotContain("Exception", log);
 	}
 
@@ -305,10 +277,10 @@ public class Issue8NoticeJobsTests
 		using Live server = new Live("stubs/GameServer", "--lobby " + lobby + " --game " + PlayerRun.FreePort() + " --purchase " + PlayerRun.FreePort()
 			+ " --tick-seconds 2 --announce \"Maintenance at 12:00\"");
 		Assert.True(server.WaitFor("listening"));
-		string log = PlayerRun.Player(Args(lobby, "live-ann", Prefs()), PlayerRun.Login("Ann") + "show\ntap btn\nwait 0.5\nshow");
+		string log = PlayerRun.Player(Args(lobby, "live-ann", PlayerRun.Prefs()), PlayerRun.Login("Ann") + "show\ntap btn\nwait 0.5\nshow");
 		Assert.Contains("Packet Processed NM_ANNOUNCEMENT", log);
-		Assert.Contains("[popup] Window MsgPopup\n  ScrollView MsgScroll\n    Textarea MsgText = \"Maintenance at 12:00\"", Show(log, 1));
-		Assert.DoesNotContain("[popup]", Show(log, 2) + "\n> ");
+		Assert.Contains("[popup] Window MsgPopup\n  ScrollView MsgScroll\n    Textarea MsgText = \"Maintenance at 12:00\"", PlayerRun.Show(log, 1));
+		Assert.DoesNotContain("[popup]", PlayerRun.Show(log, 2) + "\n> ");
 		Assert.Contains("send NM_ANNOUNCEMENT to live-ann", server.Log);
 		Assert.DoesNotContain("Exception", log);
 	}
@@ -317,7 +289,7 @@ public class Issue8NoticeJobsTests
 	public void MusicFollowsTheScreenAndTheSoundOptionMutesIt()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string prefs = Prefs();
+		string prefs = PlayerRun.Prefs();
 		string log = server.Player("live-bgm", PlayerRun.Login("Bgm") + "tap BattleBtn\nwait 2\ntap InfoBtn\nwait 2\ntap HomeBtn\nwait 1\ntap OptionBtn\nwait 1\n"
 			+ "tap btnSound\ntap BattleBtn\nwait 2\ntap HomeBtn\nwait 1\ntap OptionBtn\nwait 1\ntap btnSound\ntap BattleBtn\nwait 2", "--prefs " + prefs);
 		string played = string.Join("\n", log.Split('\n').Where(l => l.StartsWith("AudioSource:") || l.StartsWith("bgm.Play") || l == "> tap btnSound"));
@@ -327,7 +299,7 @@ public class Issue8NoticeJobsTests
 		Assert.Contains("i\tSoundOption\t1", File.ReadAllText(prefs));
 		Assert.DoesNotContain("Exception", log);
 		// Saved off, the music starts muted.
-		log = server.Player("live-bgm", "wait 8", "--prefs " + Prefs("i\tSoundOption\t0\n"));
+		log = server.Player("live-bgm", "wait 8", "--prefs " + PlayerRun.Prefs("i\tTutorial_complete\t1\ni\tSoundOption\t0\n"));
 		Assert.Contains("AudioSource: play Sound/main (muted)", log);
 	}
 
@@ -336,16 +308,16 @@ public class Issue8NoticeJobsTests
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
 		// An empty gift, then one the server has no record of; the third collect asks for a review.
-		string prefs = Prefs("i\tCollectedNumber\t2\n");
+		string prefs = PlayerRun.Prefs("i\tTutorial_complete\t1\ni\tCollectedNumber\t2\n");
 		string log = server.Player("live-gift", PlayerRun.Login("Gift") + "android onGetGift\ntap HomeBtn\nwait 1\nshow\ntap btn\n"
 			+ "android onGetGift {\"seq\":7,\"gift\":\"gem\"}\ntap CrystalBtn\nwait 2\nshow\ntap btn\ntap HomeBtn\nwait 1\ntap InfoBtn\nwait 1\ntap Collect\nwait 1\n"
 			+ "android AlertButtonClicked later\nandroid AlertButtonClicked Yes\nandroid AndroidEscape\nwait 1\nshow", "--prefs " + prefs);
 		Assert.Equal(2, log.Split("SendData:CM_RALRATIAGIFT").Length - 1);
 		Assert.Contains("send SM_RALRATIAGIFT result 600", server.Log);
 		Assert.Contains("send SM_RALRATIAGIFT result 602", server.Log);
-		Assert.Contains("Textarea MsgText = \"Jsondata is null\"", Show(log, 1));
-		Assert.Contains("Textarea MsgText = \"Ralratia list is not match\"", Show(log, 2));
-		Assert.Contains("Label crystal \"10\"", Show(log, 2));
+		Assert.Contains("Textarea MsgText = \"Jsondata is null\"", PlayerRun.Show(log, 1));
+		Assert.Contains("Textarea MsgText = \"Ralratia list is not match\"", PlayerRun.Show(log, 2));
+		Assert.Contains("Label crystal \"10\"", PlayerRun.Show(log, 2));
 		Assert.Contains("[Android] alert: reviewTitle: reviewReward [Yes] [later]", log);
 		string answered = log.Substring(log.IndexOf("> android AlertButtonClicked later"));
 		Assert.StartsWith("> android AlertButtonClicked later\n> android AlertButtonClicked Yes\nRemind First\nOpenURL: market://", answered);
@@ -361,8 +333,8 @@ public class Issue8NoticeJobsTests
 		// The scene with the samples comes after the splash; the label is rewritten every half second.
 		string log = server.Player("live-fps", "wait 7\nshow\nwait 1.5\nshow");
 		string fps = "Container Samples\n    Label text \"FPS : ([0-9]+\\.[0-9]{2})\"";
-		Assert.Matches(fps, Show(log, 1));
-		Assert.Matches(fps, Show(log, 2));
+		Assert.Matches(fps, PlayerRun.Show(log, 1));
+		Assert.Matches(fps, PlayerRun.Show(log, 2));
 		Assert.DoesNotContain("Exception", log);
 	}
 }

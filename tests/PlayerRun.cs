@@ -56,6 +56,14 @@ static class PlayerRun
 
 		public string Log { get { lock(log) return log.ToString(); } }
 
+		/// <summary>A new castle of that name past the tutorial, then the taps; fails on any exception the game threw.</summary>
+		public string Play(string name, string taps, int nation = 1)
+		{
+			string log = Player("live-" + name, Login(name, nation) + taps, "--prefs " + Prefs());
+			Xunit.Assert.DoesNotContain("Exception:", log);
+			return log;
+		}
+
 		/// <summary>Runs the player against this server with that live id.</summary>
 		public string Player(string liveId, string script, string more = "")
 		{
@@ -67,6 +75,28 @@ static class PlayerRun
 			process.Kill(true);
 			process.WaitForExit();
 		}
+	}
+
+	/// <summary>A fresh PlayerPrefs file for --prefs holding these lines (by default: the tutorial done).</summary>
+	public static string Prefs(string lines = "i\tTutorial_complete\t1\n")
+	{
+		string f = Path.GetTempFileName();
+		File.WriteAllText(f, lines);
+		return f;
+	}
+
+	/// <summary>The part of a log printed by the n-th "show" (from 1).</summary>
+	public static string Show(string log, int n)
+	{
+		string part = log.Split("> show")[n];
+		int end = part.IndexOf("\n> ");
+		return end < 0 ? part : part.Substring(0, end);
+	}
+
+	/// <summary>How often the text stands in the log.</summary>
+	public static int Count(string log, string what)
+	{
+		return log.Split(what).Length - 1;
 	}
 
 	/// <summary>Typed taps from the title to the home screen; a new live id also makes its castle.</summary>
