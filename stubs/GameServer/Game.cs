@@ -893,6 +893,20 @@ namespace GameServer
 			return sum * (100 + bonus) / 100;
 		}
 
+		// What every attack needs and takes, a castle's or the raid boss's: an army, the AP, a usable
+		// card. Null when it may go on.
+		Out PayAttack(Account a, long cardIdx, out Card card)
+		{
+			card = cardIdx > 0 ? a.cards.Find(x => x.idx == cardIdx) : null;
+			if (a.mons.Values.Sum() == 0) return Err(PacketType.SM_ATTACK, 88);
+			UpdateAp(a);
+			int apCost = Prop(PropertyIdx.BATTLE_AP);
+			if (a.ap < apCost) return Err(PacketType.SM_ATTACK, 5);
+			if (cardIdx > 0 && (card == null || card.id > 114)) return Err(PacketType.SM_ATTACK, 13);
+			a.ap -= apCost;
+			return null;
+		}
+
 		Out Attack(Account a, long target, long cardIdx)
 		{
 			Account t;
@@ -900,13 +914,9 @@ namespace GameServer
 			if (t == a) return Err(PacketType.SM_ATTACK, 402);
 			if (t.nation == a.nation) return Err(PacketType.SM_ATTACK, 403);
 			if (a.colonies.Contains(t.idx)) return Err(PacketType.SM_ATTACK, 401);
-			if (a.mons.Values.Sum() == 0) return Err(PacketType.SM_ATTACK, 88);
-			UpdateAp(a);
-			int apCost = Prop(PropertyIdx.BATTLE_AP);
-			if (a.ap < apCost) return Err(PacketType.SM_ATTACK, 5);
-			Card card = cardIdx > 0 ? a.cards.Find(x => x.idx == cardIdx) : null;
-			if (cardIdx > 0 && (card == null || card.id > 114)) return Err(PacketType.SM_ATTACK, 13);
-			a.ap -= apCost;
+			Card card;
+			Out refused = PayAttack(a, cardIdx, out card);
+			if (refused != null) return refused;
 
 			var mine = a.mons.Where(kv => kv.Value > 0).Take(7).ToList();
 			var theirs = t.mons.Where(kv => kv.Value > 0).Take(7).ToList();

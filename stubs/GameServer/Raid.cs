@@ -46,13 +46,9 @@ namespace GameServer
 		{
 			int remain;
 			if (RaidState(out remain) != 2) return Err(PacketType.SM_ATTACK, 60);
-			if (a.mons.Values.Sum() == 0) return Err(PacketType.SM_ATTACK, 88);
-			UpdateAp(a);
-			int apCost = Prop(PropertyIdx.BATTLE_AP);
-			if (a.ap < apCost) return Err(PacketType.SM_ATTACK, 5);
-			Card card = cardIdx > 0 ? a.cards.Find(x => x.idx == cardIdx) : null;
-			if (cardIdx > 0 && (card == null || card.id > 114)) return Err(PacketType.SM_ATTACK, 13);
-			a.ap -= apCost;
+			Card card;
+			Out refused = PayAttack(a, cardIdx, out card);
+			if (refused != null) return refused;
 			long atk = Power(a, a.mons, 2);
 			int cardId = 0, cardStar = 0;
 			if (card != null)
