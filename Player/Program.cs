@@ -9,7 +9,8 @@
 //   --live-id ID    the live id the sign-in stand-in answers with
 //   --prefs FILE    keep PlayerPrefs in this file (default: in memory)
 // Commands: tap NAME | type NAME TEXT | enter NAME | escape | android METHOD [ARG] | wait SECONDS | show | quit
-// NAME is an element's name, or PARENT/NAME where several elements share the name.
+// NAME is an element's name, or PARENT/NAME where several elements share the name; tap also takes
+// the text of a GUILayout button shown.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -91,8 +92,9 @@ static class Program
 		Console.WriteLine("> " + cmd);
 		string[] w = cmd.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		switch(w[0]) {
-		case "tap":
-			Act(w, e => iGUIInput.Tap(e));
+		case "tap":	// an element, or else a GUILayout button by its text
+			if(w.Length < 2 || !EngineHost.Click(cmd.Substring(4).Trim()))
+				Act(w, e => iGUIInput.Tap(e));
 			break;
 		case "enter":
 			Act(w, e => iGUIInput.Enter(e));

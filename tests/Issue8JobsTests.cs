@@ -1,8 +1,10 @@
 // Issue 8: crystal shop and purchases, AP and resource buying, notices, music, native callbacks, the
 // FPS counter and iTween samples (one test a job), through the player's scene and the server stand-in.
 using System.Diagnostics;
+using System.Globalization;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // A process of the repo's (the player or the server stand-in) fed line by line while it runs, so a
@@ -331,10 +333,24 @@ public class Issue8NoticeJobsTests
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
 		// The scene with the samples comes after the splash; the label is rewritten every half second.
-		string log = server.Player("live-fps", "wait 7\nshow\nwait 1.5\nshow");
+		// SampleInfo's labels and link follow it; the link's tap opens the address on the next OnGUI.
+		string log = server.Player("live-fps", "wait 7\nshow\ntap http://itween.pixelplacement.com\nwait 1\nshow");
 		string fps = "Container Samples\n    Label text \"FPS : ([0-9]+\\.[0-9]{2})\"";
 		Assert.Matches(fps, PlayerRun.Show(log, 1));
 		Assert.Matches(fps, PlayerRun.Show(log, 2));
+		Assert.Matches("\n    GUILayout.Label \"iTween can spin, [^\n]*\"\n    GUILayout.Label \"iTween works with [^\n]*\"\n    GUILayout.Button \"http://itween.pixelplacement.com\"\n", PlayerRun.Show(log, 1));
+		Assert.Contains("OpenURL: http://itween.pixelplacement.com", log.Substring(log.IndexOf("> tap")));
+		// MoveSample goes 2 units on x and back, RotateSample a quarter turn on x and back, its
+		// easeInOutBack a tenth past either end; a second later both stand elsewhere.
+		string[] places = new string[2];
+		for(int i = 0; i < 2; i++) {
+			Match m = Regex.Match(PlayerRun.Show(log, i + 1), "\n    Transform position=\\((-?[0-9.]+), 0\\.0, 0\\.0\\) rotation=\\((-?[0-9.]+), 0\\.0, 0\\.0\\)\n");
+			Assert.True(m.Success, PlayerRun.Show(log, i + 1));
+			Assert.InRange(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0f, 2f);
+			Assert.InRange(float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture), -9.1f, 99.1f);
+			places[i] = m.Value;
+		}
+		Assert.NotEqual(places[0], places[1]);
 		Assert.DoesNotContain("Exception", log);
 	}
 }

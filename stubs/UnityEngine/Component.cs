@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (the parts of a
-// GameObject, their enabled flag, messages and coroutines).
+// Stand-in for the Unity engine: Component, Transform, Behaviour and MonoBehaviour (the parts of a
+// GameObject, its place, their enabled flag, messages and coroutines).
 using System;
 using System.Collections;
 using System.Reflection;
@@ -27,6 +27,17 @@ namespace UnityEngine
 					owner.name = value;
 				else
 					base.name = value;
+			}
+		}
+
+		/// <summary>Made when first asked for: an object that has none was never moved.</summary>
+		public Transform transform
+		{
+			get
+			{
+				if ((object)owner.place == null)
+					owner.place = new Transform { owner = owner };
+				return owner.place;
 			}
 		}
 
@@ -83,6 +94,13 @@ namespace UnityEngine
 			if ((object)owner != null)
 				owner.RemoveComponent(this);
 		}
+	}
+
+	/// <summary>The object's place. There are no parents' spaces here: both are the object's own.</summary>
+	public class Transform : Component
+	{
+		public Vector3 position;
+		public Vector3 eulerAngles;	// degrees
 	}
 
 	public class Behaviour : Component

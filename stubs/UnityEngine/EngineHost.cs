@@ -77,9 +77,15 @@ namespace UnityEngine
 
 			Engine.StepCoroutines(false);
 
+			Engine.drawn.Clear();
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
 				if (mb.live && mb.started)
+				{
+					Engine.drawing = mb.gameObject;
 					Engine.Call(mb, "OnGUI");
+				}
+			Engine.drawing = null;
+			Engine.click = null;
 
 			Engine.endOfFrame = true;
 			try
@@ -92,6 +98,33 @@ namespace UnityEngine
 			}
 			if (KeysDown != null)
 				KeysDown.Clear();
+		}
+
+		/// <summary>
+		/// What the engine draws of the object besides iGUI: the GUILayout items its OnGUI drew in the
+		/// last frame, then its place once it has a Transform (only what moves it makes one).
+		/// </summary>
+		public static List<string> Drawn(GameObject go)
+		{
+			List<string> lines = new List<string>();
+			List<string> items;
+			if (Engine.drawn.TryGetValue(go, out items))
+				lines.AddRange(items);
+			if ((object)go.place != null)
+				lines.Add("Transform position=" + go.place.position + " rotation=" + go.place.eulerAngles);
+			return lines;
+		}
+
+		/// <summary>A tap on a GUILayout button drawn in the last frame: its Button returns true on the next OnGUI. Returns whether one was drawn.</summary>
+		public static bool Click(string text)
+		{
+			foreach (List<string> items in Engine.drawn.Values)
+				if (items.Contains(Engine.Item("Button", text)))
+				{
+					Engine.click = text;
+					return true;
+				}
+			return false;
 		}
 	}
 
@@ -110,8 +143,28 @@ namespace UnityEngine
 		internal static float deltaTime;
 		internal static bool endOfFrame;
 		internal static readonly Stopwatch clock = Stopwatch.StartNew();
+		// GUILayout: the items each object drew in the last frame, the object whose OnGUI runs, and the button text tapped since.
+		internal static readonly Dictionary<GameObject, List<string>> drawn = new Dictionary<GameObject, List<string>>();
+		internal static GameObject drawing;
+		internal static string click;
 
 		static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+
+		internal static string Item(string kind, string text)
+		{
+			return "GUILayout." + kind + " \"" + (text ?? "").Replace("\r", "").Replace("\n", "\\n") + "\"";
+		}
+
+		/// <summary>A GUILayout item drawn by the object whose OnGUI runs.</summary>
+		internal static void Draw(string kind, string text)
+		{
+			List<string> items;
+			if ((object)drawing == null)
+				return;
+			if (!drawn.TryGetValue(drawing, out items))
+				drawn[drawing] = items = new List<string>();
+			items.Add(Item(kind, text));
+		}
 
 		/// <summary>Awake once, when the object is first active in the hierarchy (not inside a loading bracket).</summary>
 		internal static void TryAwake(MonoBehaviour mb)

@@ -12,6 +12,7 @@ namespace UnityEngine
 		readonly List<GameObject> childList = new List<GameObject>();
 		readonly List<Component> componentList = new List<Component>();
 		internal bool keepOnLoad;
+		internal Transform place;
 
 		public GameObject() : this("New Game Object")
 		{

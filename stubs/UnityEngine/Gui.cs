@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: immediate-mode GUI types (GUIContent, GUIStyle, GUIStyleState,
-// RectOffset, GUI, GUILayout). Nothing is drawn; the iGUI stand-in prints the screen as text.
+// RectOffset, GUI, GUILayout). Nothing is drawn; the iGUI stand-in prints the screen as text, with
+// the GUILayout items each object drew.
 using System;
 
 namespace UnityEngine
@@ -110,20 +111,26 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Items are listed in the order drawn (EngineHost.Drawn); rows only group them on a screen.</summary>
 	public static class GUILayout
 	{
 		public static void Label(string text)
 		{
+			Engine.Draw("Label", text);
 		}
 
 		public static void BeginHorizontal()
 		{
 		}
 
-		/// <summary>No pointer reaches the immediate GUI, so a button is never clicked.</summary>
+		/// <summary>True once, on the OnGUI after a tap on it (EngineHost.Click).</summary>
 		public static bool Button(string text)
 		{
-			return false;
+			Engine.Draw("Button", text);
+			if (Engine.click != text)
+				return false;
+			Engine.click = null;
+			return true;
 		}
 
 		public static void EndHorizontal()

@@ -3,7 +3,9 @@
 // Show() lists the visible elements (enabled, with every element above enabled, objects active),
 // one line each, two spaces of indent per level: type without "iGUI", object name, the label text
 // in quotes when not empty, "= value" for text/number fields, sliders, drop-down lists and progress
-// bars (value/max), "image=name" for images, "(passive)" on an element set passive itself.
+// bars (value/max), "image=name" for images, "(passive)" on an element set passive itself. After an
+// element's items come, one level deeper, what the engine drew of its object: the GUILayout labels
+// and buttons of its OnGUI, and its position and rotation once something moved it.
 // Popups come first, each from a line "[popup] ...": a popup is a visible iGUIWindow or iGUIPanel,
 // or a direct item of a root with a layer above 0 (drawn over the screens; a layer set on an
 // element inside a screen only orders it among its neighbours). The one drawn on top comes first:
@@ -108,6 +110,8 @@ namespace iGUI
 			foreach(iGUIElement c in shown(e))
 				if(!isPopup(c))
 					write(sb, c, depth + 1, "");
+			foreach(string l in EngineHost.Drawn(e.gameObject))
+				sb.Append(' ', depth * 2 + 2).Append(l).Append('\n');
 		}
 
 		static string line(iGUIElement e)
