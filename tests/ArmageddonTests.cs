@@ -21,7 +21,7 @@ public class ArmageddonTests
 		Assert.Contains("Texture ScreenShotTex", shaking);
 		Assert.DoesNotContain("Root iGUI Root", shaking);
 		string after = PlayerRun.Show(log, 4);
-		Assert.Matches("Button battleWith \"ArmageddonState \\d+s\"", after);
+		Assert.Matches("Button battleWith \"Armageddon \\d+s\"", after);
 		Assert.Contains("Textarea ScheduleNotifyText = \"Armageddon was started\"", after);
 		string state = PlayerRun.Show(log, 5);
 		Assert.Contains("SendData:CM_ARMAGEDDONSTATE", log);

@@ -146,7 +146,7 @@ public class Issue5JobsTests
 		Assert.Contains("Knight 1 Sales have been completed", sold);
 		Assert.Contains("Label gold \"10000\"", sold);
 		string explore = PlayerRun.LastShow(log);
-		Assert.Contains("\"ExploreCardDesc\"", explore);
+		Assert.Contains("\"Pick a hero card to help you explore, then tap Start.\"", explore);
 		Assert.DoesNotContain("HeroCardDesc", explore);
 	}
 

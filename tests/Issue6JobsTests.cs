@@ -73,7 +73,7 @@ public class Issue6BattleJobsTests
 		string log = server.Play("Raid1", "tap BattleBtn\nwait 1\ntap raidBtn\nwait 0.5\nshow\ntap btn\nwait 16\n"
 			+ "tap BattleBtn\nwait 1\ntap raidBtn\nwait 1\nshow\ntap BattleBtn\nwait 1\ntap attack4\nwait 0.5\ntap btnStart\nwait 3.5\n"
 			+ "tap BattleResult\nwait 0.5\nshow\ntap btn\ntap raidBtn\nwait 1\nshow");
-		Assert.Contains("MsgText = \"raidnotready\"", PlayerRun.Show(log, 1));
+		Assert.Contains("MsgText = \"No raid is on now. Wait for the next one.\"", PlayerRun.Show(log, 1));
 		Assert.Equal(2, PlayerRun.Count(log, "SendData:CM_GETRAIDSTATE"));
 		string page = PlayerRun.Show(log, 2);
 		Assert.Contains("Container Raid State", page);
@@ -176,7 +176,7 @@ public class Issue6CastleJobsTests
 		string log = server.Play("Pos1", "tap InfoBtn\nwait 1\ntap official_btn\nwait 1\nshow\n"
 			+ "tap btn_buy_medal\nwait 1\nshow\ntap btn\ntap btn_buy_gem\nwait 1\nshow\ntap btn_buy_gem\nwait 1\nshow");
 		string info = PlayerRun.Show(log, 1);
-		Assert.Contains("Label namek \"Pos1\"", info);
+		Assert.Contains("Label namek \"Baron\"", info);
 		Assert.Contains("Label collectRate \"0% -> 5%\"", info);
 		Assert.Contains("Button btn_buy_medal \"Medal\\n1EA\"", info);
 		Assert.Contains("Button btn_buy_gem \"Gem\\n5EA\"", info);
@@ -184,8 +184,8 @@ public class Issue6CastleJobsTests
 		Assert.Contains("MsgText = \"Not enough Medal\"", PlayerRun.Show(log, 2));
 		// 5 of its 10 crystals buy position 1; the next position is shown.
 		string bought = PlayerRun.Show(log, 3);
-		Assert.Contains("Label lbl_title \"Pos1(Pos1)\"", bought);
-		Assert.Contains("Label namek \"Pos2\"", bought);
+		Assert.Contains("Label lbl_title \"Pos1(Baron)\"", bought);
+		Assert.Contains("Label namek \"Count\"", bought);
 		Assert.Contains("Label collectRate \"5% -> 10%\"", bought);
 		Assert.Contains("Button btn_buy_gem \"Gem\\n10EA\"", bought);
 		Assert.Contains("Label crystal \"5\"", bought);
@@ -237,7 +237,7 @@ public class Issue6TradeJobsTests
 		Assert.Contains("MsgText = \"500 Gold\\n250 Nuke\\nCollected\"", collect);
 		// The countdown starts from the collect reply, not from when the list came.
 		Assert.Matches("Label sec_0 \"(5[789]|60)s\"", collect);
-		Assert.Contains("MsgText = \"FirstBatchCollectNotify\"", PlayerRun.Show(log, 2));
+		Assert.Contains("MsgText = \"Collect All gathers from all your allies at once.\"", PlayerRun.Show(log, 2));
 		Assert.Equal(1, PlayerRun.Count(log, "SendData:CM_COLLECTALLALLIANCE"));
 		Assert.Contains("MsgText = \"Collected from 1 colonies.", PlayerRun.Show(log, 3));
 		Assert.Contains("MsgText = \"1000 Gold\\n500 Nuke\\nCollected\"", PlayerRun.Show(log, 4));

@@ -22,20 +22,21 @@ public class Issue7JobsTests
 		Task<string> last = Task.Run(() => server.Player("live-t10", PlayerRun.Login("Tut10") + "tap okBtn\ntap CrystalBtn\nwait 2\nshow", "--prefs " + p10));
 
 		string log = first.Result;
-		Assert.Contains("Textarea iGUITextarea = \"t1start0\"", Section(log, "> show"));
+		Assert.Contains("Textarea iGUITextarea = \"Welcome, lord!", Section(log, "> show"));
 		Assert.DoesNotContain("CM_GETCASTLEINFO", log);	// InfoBtn is not the highlighted button
 		Assert.Contains("SendData:CM_STARTBUILDING", log);
-		Assert.Contains("\"t2start0\"", PlayerRun.LastShow(log));
+		Assert.Contains("Label lbl_title \"Collect\"", PlayerRun.LastShow(log));
 		Assert.Contains("i\tTutorial_step\t1", File.ReadAllText(p0));
 
 		string log7 = battle.Result;
-		Assert.Contains("\"t9start0\"", PlayerRun.LastShow(log7));
+		Assert.Contains("Label lbl_title \"Colonies\"", PlayerRun.LastShow(log7));
 		Assert.Contains("i\tTutorial_step\t8", File.ReadAllText(p7));
 
 		string log10 = last.Result;
 		Assert.Contains("All tutorial complete OK", log10);
-		Assert.Contains("Label lbl_title \"tsuccess\"", PlayerRun.LastShow(log10));
+		Assert.Contains("Label lbl_title \"Tutorial complete\"", PlayerRun.LastShow(log10));
 		Assert.Contains("i\tTutorial_complete\t1", File.ReadAllText(p10));
+		Assert.DoesNotMatch("\"t(\\d+(title|start\\d+|end\\d+)|success)\"", log + log7 + log10);	// no tutorial key shows as its name
 		Assert.DoesNotContain("Exception", log + log7 + log10);
 	}
 
@@ -118,7 +119,7 @@ public class Issue7JobsTests
 		string[] shows = log.Split("> show");
 		Assert.Contains("MsgText = \"Castle Name is incorrect\"", shows[1]);
 		Assert.DoesNotContain("CM_DELETECASTLE", shows[0]);
-		Assert.Contains("MsgText = \"castledeleted\"", shows[2]);
+		Assert.Contains("MsgText = \"Your castle has been deleted.\"", shows[2]);
 		Assert.Contains("recv CM_DELETECASTLE from live-del", server.Log);
 		Assert.Contains("Container ServerSelect", shows[3]);
 		Assert.Contains("Container Prologue", shows[4]);	// no castle any more

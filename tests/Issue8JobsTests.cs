@@ -315,10 +315,10 @@ public class Issue8NoticeJobsTests
 		Assert.Equal(2, log.Split("SendData:CM_RALRATIAGIFT").Length - 1);
 		Assert.Contains("send SM_RALRATIAGIFT result 600", server.Log);
 		Assert.Contains("send SM_RALRATIAGIFT result 602", server.Log);
-		Assert.Contains("Textarea MsgText = \"Jsondata is null\"", PlayerRun.Show(log, 1));
+		Assert.Contains("Textarea MsgText = \"The gift data is empty.\"", PlayerRun.Show(log, 1));
 		Assert.Contains("Textarea MsgText = \"Ralratia list is not match\"", PlayerRun.Show(log, 2));
 		Assert.Contains("Label crystal \"10\"", PlayerRun.Show(log, 2));
-		Assert.Contains("[Android] alert: reviewTitle: reviewReward [Yes] [later]", log);
+		Assert.Contains("[Android] alert: Rate the game: Enjoying the game? Please leave a review in the store. [Yes] [Later]", log);
 		string answered = log.Substring(log.IndexOf("> android AlertButtonClicked later"));
 		Assert.StartsWith("> android AlertButtonClicked later\n> android AlertButtonClicked Yes\nRemind First\nOpenURL: market://", answered);
 		Assert.Contains("> android AndroidEscape\nApplication.Quit", answered);
