@@ -69,22 +69,33 @@ public class Issue6BattleJobsTests
 	public void RaidIsNotReadyUntilTheBossAppearsThenItsPageShowsAttacksOnIt()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		// The boss is awaited for 15 ticks (30 s) from the server's start, then hunted.
-		string log = server.Play("Raid1", "tap BattleBtn\nwait 1\ntap raidBtn\nwait 0.5\nshow\ntap btn\nwait 16\n"
-			+ "tap BattleBtn\nwait 1\ntap raidBtn\nwait 1\nshow\ntap BattleBtn\nwait 1\ntap attack4\nwait 0.5\ntap btnStart\nwait 3.5\n"
-			+ "tap BattleResult\nwait 0.5\nshow\ntap btn\ntap raidBtn\nwait 1\nshow");
+		// The boss is awaited for 15 ticks (30 s) from the server's start, then hunted. Meanwhile 10
+		// crystals buy 10000 nuke, which summon 120 more Water Sprites: 1300 power.
+		string attack = "tap BattleBtn\nwait 1\ntap attack4\nwait 0.5\ntap btnStart\nwait 3.5\ntap BattleResult\nwait 0.5\n";
+		string log = server.Play("Raid1", "tap BattleBtn\nwait 1\ntap raidBtn\nwait 0.5\nshow\ntap btn\ntap nukePurchaseBtn\nwait 1\ntype nfield 10\ntap OK\nwait 2\n"
+			+ "tap btn\ntap ArmyBtn\nwait 2\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\ntap summonBtn\nwait 1\ntype summonCount 120\ntap OK\nwait 2\ntap MsgPopup/btn\nwait 4\n"
+			+ "tap BattleBtn\nwait 1\ntap raidBtn\nwait 1\nshow\n" + attack + "show\ntap btn\ntap raidBtn\nwait 1\nshow\n"
+			+ attack + "tap btn\n" + attack + "tap btn\ntap raidBtn\nwait 1\nshow\ntap affectBtn\nwait 1\nshow");
 		Assert.Contains("MsgText = \"raidnotready\"", PlayerRun.Show(log, 1));
-		Assert.Equal(2, PlayerRun.Count(log, "SendData:CM_GETRAIDSTATE"));
+		Assert.Equal(3, PlayerRun.Count(log, "SendData:CM_GETRAIDSTATE"));
 		string page = PlayerRun.Show(log, 2);
 		Assert.Contains("Container Raid State", page);
 		Assert.Contains("Label remainHP \"3000 troops left\"", page);
 		Assert.Contains("Label rank \"0\"", page);
 		// The boss row is the last of the list; an attack takes the army's power from its troops.
-		Assert.Contains("MsgText = \"100 damage to the Dragon. 2900 troops left.\"", PlayerRun.Show(log, 3));
+		Assert.Contains("MsgText = \"1300 damage to the Dragon. 1700 troops left.\"", PlayerRun.Show(log, 3));
 		string after = PlayerRun.Show(log, 4);
-		Assert.Contains("Label remainHP \"2900 troops left\"", after);
+		Assert.Contains("Label remainHP \"1700 troops left\"", after);
 		Assert.Contains("Label rank \"1\"", after);
-		Assert.Contains("Label score \"100\"", after);
+		Assert.Contains("Label score \"1,300\"", after);
+		// Two more attacks kill it: the castle that damaged it most gets an artifact of kind 1, which
+		// the raid page's artifact button lists.
+		string killed = PlayerRun.Show(log, 5);
+		Assert.Contains("Label remainHP \"0 troops left\"", killed);
+		Assert.Contains("Image raidResult image=raid_success", killed);
+		string artifacts = PlayerRun.Show(log, 6);
+		Assert.Contains("[popup] Panel ArtifactPopup", artifacts);
+		Assert.Matches("Image iGUIImage image=icon_raid_1\n\\s+Label iGUILabel \".* x1\"\n\\s+Textarea iGUITextarea = \"Raid boss kill, damage rank 1\"", artifacts);
 	}
 
 	[Fact]

@@ -247,8 +247,9 @@ public class Issue8NoticeJobsTests
 		Assert.True(def.WaitFor("> tap HomeBtn") && def.WaitFor("Packet Processed NM_RESEARCHINFO"));
 		def.Write("wait 0.5\nshow\nwait 0");
 		Assert.True(def.WaitFor("> wait 0\n"));
-		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2", "--prefs " + PlayerRun.Prefs());
+		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2\nshow", "--prefs " + PlayerRun.Prefs());
 		Assert.Contains("SendData:CM_ATTACK", attack);
+		Assert.Contains("Label gold \"5400\"", PlayerRun.LastShow(attack));	// the loot: 400 of the defender's 4000 gold
 		Task<string> ally = Task.Run(() => server.Player("live-bally", PlayerRun.Login("Bally"), "--prefs " + PlayerRun.Prefs()));
 		Assert.True(def.WaitFor("Packet Processed NM_BATTLENOTIFY", 2));
 		def.Write("wait 0.5\nshow\ntap Result\nshow\ntap Result\nshow");
@@ -264,6 +265,9 @@ public class Issue8NoticeJobsTests
 		// Ten Fire Imps against ten Water Sprites: equal power, the attacker wins.
 		string[] banner = { PlayerRun.Show(log, 2), PlayerRun.Show(log, 3), PlayerRun.Show(log, 4) };
 		Assert.Contains("Container BattleNotify\n    Button Result \"Result\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has been invaded\"", banner[0]);
+		Assert.Contains("Label gold \"3600\"", banner[0]);	// the top bar follows the finance notice
+		foreach(string notice in new[] { "NM_WEAKNATION", "NM_MONSTER", "NM_NEWMAIL" })
+			Assert.Contains("Packet Processed " + notice, log);
 		Assert.Contains("Button Result \"Close\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has defeated you\"", banner[1]);
 		Assert.DoesNotContain("BattleNotify", banner[2]);
 		Assert.Contains("Textarea ScheduleNotifyText = \"Bally has accepted the invitation\"", PlayerRun.Show(log, 5));

@@ -1115,7 +1115,7 @@ public class UserInfoScript : MonoBehaviour {
 		
 		bUpdatedOwnMonList = false;
 
-		if(StateChange.getInst().getCur().name.Contains("Monster")){
+		if(StateChange.getInst().getCur() == main.ArmyView.gameObject){	// the army screen only, not the home screen "MonsterWarz"
 			main.ArmyView.GetComponent<ArmyViewScript>().initOwnList();
 		}
 	}

@@ -163,7 +163,7 @@ namespace GameServer
 			{
 				p.ReadString(StrLen.MAX_COUNTRYCODELEN);
 				Out o = Out.R(PacketType.SM_SERVERLIST, 0).I(1);
-				o.S("Stand-in World", StrLen.MAX_CASTLENAMELEN).I(0).S("127.0.0.1", StrLen.MAX_CASTLENAMELEN).I(Program.GamePort)
+				o.S(WorldName, StrLen.MAX_CASTLENAMELEN).I(0).S("127.0.0.1", StrLen.MAX_CASTLENAMELEN).I(Program.GamePort)
 					.S(DateTime.Now.ToString("yyyy-MM-dd"), StrLen.MAX_CASTLENAMELEN).I(Castles.Count()).U(armaStatus == 1 ? (uint)Remain(armaEnd) : 0u).I(1);
 				return o;
 			}
@@ -178,6 +178,7 @@ namespace GameServer
 				if (!byLive.TryGetValue(live, out acc)) acc = NewAccount(live);
 				if (acc.conn != null && acc.conn != c) { Program.Log("replacing old connection of " + live); acc.conn.Close(); }
 				acc.conn = c; c.account = acc;
+				c.Send(new Out(PacketType.NM_WEAKNATION).I(WeakNation()));
 				if (!acc.hasCastle)
 				{
 					Out n = Out.R(PacketType.SM_LOGIN, 10003).I(WeakNation()).L(acc.idx);
@@ -403,6 +404,7 @@ namespace GameServer
 				// The client reads the finance after the reward and compares it with its own.
 				a.gold += (ulong)x.gold; a.nuke += (ulong)x.nuke; a.crystal += x.crystal;
 				x.require2 *= 2; x.gold *= 2; x.nuke *= 2; x.crystal *= 2; x.id += 10;
+				x.text = AchieveText(x);
 				if (x.require2 > 64) a.achieves.Remove(x);
 				return Fin(Out.R(PacketType.SM_COMPLETEACHIEVEMENT, 0), a);
 			}
@@ -662,6 +664,7 @@ namespace GameServer
 				if (how == 0) { if (a.goldstar < number) return Err(PacketType.SM_BUYCASTLEPOSITION, 901); a.goldstar -= number; }
 				else { if (a.crystal < number * 5) return Err(PacketType.SM_BUYCASTLEPOSITION, 902); a.crystal -= number * 5; }
 				a.position = number;
+				Push(a, new Out(PacketType.NM_CHANGEDRANKININFO).S(a.name + " rose to rank position " + number));
 				return Fin(Out.R(PacketType.SM_BUYCASTLEPOSITION, 0), a);
 			}
 			case PacketType.CM_PREPAREASYLUM:
@@ -702,7 +705,7 @@ namespace GameServer
 				int dragon = db.mons.Where(m => m.rlv <= MaxResearch).OrderByDescending(m => m.rlv).First().id;	// the Dragon, not a monster no research reaches
 				if (!a.mons.ContainsKey(dragon) || a.mons[dragon] < need) return Err(PacketType.SM_STARTARMAGEDDON, 202);
 				a.mons[dragon] -= need;
-				armaStatus = 1; armaNation = a.nation; armaEnd = DateTime.Now.AddSeconds(tick * 12);
+				armaStatus = 1; armaLord = a.idx; armaEnd = DateTime.Now.AddSeconds(tick * 12);
 				foreach (Account t in Castles.ToList()) Push(t, new Out(PacketType.NM_STARTEDARMAGEDDON).I(1).I(Remain(armaEnd)));	// the lord who started it too: his battle button shows the countdown
 				return Out.R(PacketType.SM_STARTARMAGEDDON, 0);
 			}
@@ -722,7 +725,9 @@ namespace GameServer
 			case PacketType.CM_GETBUFFS:
 			{
 				string desc = string.Format("ATK +{0}%  DEF +{1}%  Colonies {2}", IncomeOf(a, 2), IncomeOf(a, 3), a.colonies.Count);
-				return new Out(PacketType.SM_GETBUFFS).S(desc).I(0);
+				Out o = new Out(PacketType.SM_GETBUFFS).S(desc).I(a.artifacts.Count);
+				foreach (var kv in a.artifacts) o.I(kv.Key).I(kv.Value).S("Raid boss kill, damage rank " + (kv.Key < 6 ? kv.Key.ToString() : "6 or below"));
+				return o;
 			}
 			case PacketType.CM_GETCASHBUFFLIST:
 			{
@@ -939,6 +944,11 @@ namespace GameServer
 			for (int i = 0; i < theirs.Count; i++) t.mons[theirs[i].Key] -= enLost[i];
 			foreach (int k in a.mons.Where(kv => kv.Value <= 0).Select(kv => kv.Key).ToList()) a.mons.Remove(k);
 			foreach (int k in t.mons.Where(kv => kv.Value <= 0).Select(kv => kv.Key).ToList()) t.mons.Remove(k);
+			// The defender's changed rows (0: none left), before the battle notice that marks its list stale.
+			List<int> changed = theirs.Where((kv, i) => enLost[i] > 0).Select(kv => kv.Key).ToList();
+			Out mons = new Out(PacketType.NM_MONSTER).I(changed.Count);
+			foreach (int k in changed) mons.I(k).I(t.mons.ContainsKey(k) ? t.mons[k] : 0);
+			if (changed.Count > 0) Push(t, mons);
 
 			int bonus = win ? Prop(combat ? PropertyIdx.RANKSCORE_BATTLEWIN_COMBAT : PropertyIdx.RANKSCORE_BATTLEWIN_NOCOMBAT) : Prop(PropertyIdx.RANKSCORE_BATTLELOSE);
 			a.score += bonus;
@@ -946,6 +956,13 @@ namespace GameServer
 			if (win)
 			{
 				loot = t.gold / 10; t.gold -= loot; a.gold += loot;
+				if (loot > 0) { Push(a, Fin(new Out(PacketType.NM_UPDATEFINANCE), a)); Push(t, Fin(new Out(PacketType.NM_UPDATEFINANCE), t)); }
+				// A defeat of the lord who started the armageddon stops it.
+				if (armaStatus == 1 && t.idx == armaLord)
+				{
+					armaStatus = 0; armaNation = 0;
+					foreach (Account o in Castles.ToList()) Push(o, new Out(PacketType.NM_INTERRUPTEDARMAGEDDON).S(a.name, StrLen.MAX_CASTLENAMELEN).S(t.name, StrLen.MAX_CASTLENAMELEN));
+				}
 				if (!a.colonies.Contains(t.idx))
 				{
 					foreach (Account o in byIdx.Values) if (o.colonies.Remove(t.idx)) Push(o, OccupiedLost(o));

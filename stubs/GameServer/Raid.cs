@@ -61,6 +61,14 @@ namespace GameServer
 			long before = raidHp, dmg = Math.Min(atk, raidHp);
 			raidHp -= dmg;
 			raidScore[a.idx] = (raidScore.ContainsKey(a.idx) ? raidScore[a.idx] : 0) + (int)dmg;
+			// The kill: each castle that damaged the boss gets an artifact, its kind its damage rank (6 and below: 6).
+			if (raidHp == 0)
+				foreach (var kv in raidScore)
+				{
+					Account t;
+					int kind = Math.Min(6, 1 + raidScore.Values.Count(s => s > kv.Value));
+					if (byIdx.TryGetValue(kv.Key, out t)) t.artifacts[kind] = (t.artifacts.ContainsKey(kind) ? t.artifacts[kind] : 0) + 1;
+				}
 			MonRow boss = db.Mon(RaidBoss);
 			// The client keeps this and shows it once the result is closed (BattleViewScript.BossAttackMsg).
 			a.conn.Send(new Out(PacketType.NM_ERRORMESSAGE).S(string.Format("{0} damage to the {1}. {2} troops left.", dmg, boss.name, raidHp)));

@@ -85,6 +85,7 @@ namespace GameServer
 		public List<long> colonies = new List<long>();
 		public List<Notice> notices = new List<Notice>();
 		public List<Achieve> achieves = new List<Achieve>();
+		public SortedDictionary<int, int> artifacts = new SortedDictionary<int, int>();	// raid artifacts: kind 1-6, count
 		public int buffItem, buffValue;
 		public DateTime buffEnd;
 		public DateTime nationWallNext;
@@ -103,8 +104,10 @@ namespace GameServer
 		public readonly Dictionary<long, Account> byIdx = new Dictionary<long, Account>();
 		public readonly List<Post> nationWall = new List<Post>();
 		long nextIdx = 1001, nextId = 1;
-		// armageddon (the "lord of destruction"): status 0 idle, 1 running until armaEnd
+		// armageddon (the "lord of destruction"): status 0 idle, 1 running until armaEnd; armaNation the last winner
 		int armaStatus, armaNation;
+		long armaLord;
+		const string WorldName = "Stand-in World";
 		DateTime armaEnd;
 
 		public static readonly string[] Nations = { "", "Fire", "Water", "Earth", "Air" };
@@ -143,12 +146,12 @@ namespace GameServer
 		/// <summary>Starting values of a new castle.</summary>
 		void MakeCastle(Account a, string name, int nation)
 		{
-			a.hasCastle = true; a.name = name; a.nation = nation; a.intro = "";
+			a.name = name; a.nation = nation; a.intro = "";
 			a.score = 0; a.position = 0; a.goldstar = 0;
 			a.ap = a.maxAp = 30; a.apTick = DateTime.Now;
 			a.gold = 5000; a.nuke = 2000; a.crystal = 10;
 			a.nextCollect = DateTime.Now; a.nextCapital = DateTime.Now;
-			a.mons.Clear(); a.cards.Clear(); a.reports.Clear(); a.wall.Clear(); a.allies.Clear(); a.colonies.Clear(); a.notices.Clear();
+			a.mons.Clear(); a.cards.Clear(); a.reports.Clear(); a.wall.Clear(); a.allies.Clear(); a.colonies.Clear(); a.notices.Clear(); a.artifacts.Clear();
 			MonRow first = db.mons.Where(m => m.elemental == nation).OrderBy(m => m.rlv).FirstOrDefault();
 			if (first != null) a.mons[first.id] = 10;
 			a.cards.Add(new Card { idx = nextId++, id = db.heroes[0].id, star = 1, count = 1 });
@@ -158,16 +161,35 @@ namespace GameServer
 			a.market = null;
 			a.achieves.Clear();
 			int fm = first != null ? first.id : 1;
-			a.achieves.Add(new Achieve { id = 1, type = 400, condition = 1, require2 = 1, gold = 1000, text = "Build a Gold Mine" });
-			a.achieves.Add(new Achieve { id = 2, type = 200, condition = fm, require2 = 15, nuke = 500, text = "Own 15 " + (first != null ? first.name : "monsters") });
-			a.achieves.Add(new Achieve { id = 3, type = 300, condition = 1, require2 = 2, crystal = 5, text = "Own 2 common hero cards" });
-			a.achieves.Add(new Achieve { id = 4, type = 100, require2 = 1, gold = 5000, text = "Occupy a castle" });
+			a.achieves.Add(new Achieve { id = 1, type = 400, condition = 1, require2 = 1, gold = 1000 });
+			a.achieves.Add(new Achieve { id = 2, type = 200, condition = fm, require2 = 15, nuke = 500 });
+			a.achieves.Add(new Achieve { id = 3, type = 300, condition = 1, require2 = 2, crystal = 5 });
+			a.achieves.Add(new Achieve { id = 4, type = 100, require2 = 1, gold = 5000 });
+			foreach (Achieve x in a.achieves) x.text = AchieveText(x);
 			AddReport(a, "Welcome", "System", 0, "Welcome to your castle, lord of " + name + ".");
+			a.hasCastle = true;	// after the welcome report: the client has no home screen for its notice yet
+		}
+
+		/// <summary>A mission's text, stating its own requirement.</summary>
+		string AchieveText(Achieve x)
+		{
+			int n = x.require2;
+			switch (x.type)
+			{
+			case 100: return n == 1 ? "Occupy a castle" : "Occupy " + n + " castles";
+			case 200: MonRow m = db.Mon(x.condition); return "Own " + n + " " + (m != null ? m.name : "monsters");
+			case 300: return "Own " + n + " common hero cards";
+			}
+			BuildRow b = db.builds.Find(r => BuildIndex(r.category, r.kind) == x.condition - 1);
+			string what = b != null ? b.name : "building";
+			return n == 1 ? "Build a " + what : "Build " + n + " " + what + "s";
 		}
 
 		void AddReport(Account a, string title, string sender, long senderId, string text)
 		{
 			a.reports.Insert(0, new Report { id = nextId++, title = title, date = Now(), sender = sender, senderId = senderId, contents = text, kind = 1 });	// kind 1: a report (MailContentsScript finds its date in the report list)
+			int unread = a.reports.Count(r => !r.read);
+			if (a.hasCastle) Push(a, Out.R(PacketType.NM_NEWMAIL, 0).I(unread).I(unread).I(unread));	// the mail badge shows the second (new mail)
 		}
 
 		public IEnumerable<Account> Castles { get { return byIdx.Values.Where(a => a.hasCastle); } }
@@ -321,11 +343,13 @@ namespace GameServer
 							Push(a, ResearchOut(Out.R(PacketType.NM_RESEARCHINFO, 0), a, r));
 						}
 					if (a.exploring && now >= a.exEnd.AddSeconds(2)) Push(a, EndExplore(a));
+					if (a.buffItem != 0 && now >= a.buffEnd) { a.buffItem = 0; Push(a, CashBuffOut(Out.R(PacketType.NM_CASHBUFFINFO, 0), a)); }
 				}
 				if (armaStatus == 1 && now >= armaEnd)
 				{
-					armaStatus = 0;
-					foreach (Account a in Castles.ToList()) Push(a, new Out(PacketType.NM_ENDARMAGEDDON).I(armaNation));
+					// Not stopped: the world is destroyed and the nation ahead in the state screen's scores wins.
+					armaStatus = 0; armaNation = TopNation();
+					foreach (Account a in Castles.ToList()) { Push(a, new Out(PacketType.NM_WORLDDESTROYED).S(WorldName, StrLen.MAX_CASTLENAMELEN)); Push(a, new Out(PacketType.NM_ENDARMAGEDDON).I(armaNation)); }
 					// The winning nation's lords get a medal (a gold star), which buys castle positions.
 					foreach (Account a in Castles.Where(t => t.nation == armaNation).ToList()) { a.goldstar++; Push(a, Fin(new Out(PacketType.NM_ARMAGEDDONREWARD).I(1).I(0), a)); }
 				}
