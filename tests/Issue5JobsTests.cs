@@ -162,6 +162,8 @@ public class Issue5JobsTests
 		Assert.Contains("SendData:CM_COMPLETEACHIEVEMENT", log);
 		Assert.Contains("Reward\\nGold 1000", reward);
 		Assert.Contains("Label gold \"5500\"", reward);
+		// The follow-up asks twice as many, and its text says so.
+		Assert.Contains("Textarea child3 contents = \"Build 2 Gold Mines\"\n        Label child3 status \"1/2\"", reward);
 		Assert.DoesNotContain("Q1Image", PlayerRun.LastShow(log));
 	}
 

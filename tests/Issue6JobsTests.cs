@@ -200,6 +200,7 @@ public class Issue6CastleJobsTests
 		Assert.Contains("Label collectRate \"5% -> 10%\"", bought);
 		Assert.Contains("Button btn_buy_gem \"Gem\\n10EA\"", bought);
 		Assert.Contains("Label crystal \"5\"", bought);
+		Assert.Contains("ScheduleNotifyText = \"Pos1 rose to rank position 1\"", bought);	// the server's notice of the change
 		// Position 2 costs 10: refused.
 		Assert.Contains("MsgText = \"Not enough Crystal\"", PlayerRun.Show(log, 4));
 		Assert.Equal(3, PlayerRun.Count(log, "SendData:CM_BUYCASTLEPOSITION"));
