@@ -1,4 +1,5 @@
-// Armageddon from a new castle: the Dragon it needs comes from the map that holds only the Dragon.
+// Armageddon from a new castle: the Dragon it needs comes from the map that holds only the Dragon;
+// the first runs to its end, an Earth castle online beside it stops the second.
 using Xunit;
 
 public class ArmageddonTests
