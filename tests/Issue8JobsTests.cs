@@ -179,12 +179,14 @@ public class Issue8JobsTests
 	public void GoldAndNukeBoughtWithCrystalsUntilTooManyGivesError3()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		// 3 crystals for gold, then the shop's nuke row asks 9 (the field stops at the 7 left), then gold with none.
-		string log = Play(server, "live-res", "Res", "tap goldPurchaseBtn\nwait 1\ntype nfield 3\nshow\ntap OK\nwait 2\nshow\ntap btn\nwait 1\n"
+		// The nuke and gold buttons leave the home's Option (Cancel closes the first); 3 crystals for gold,
+		// then the shop's nuke row asks 9 (the field stops at the 7 left), then gold with none.
+		string log = Play(server, "live-res", "Res", "tap nukePurchaseBtn\nwait 1\ntap Cancel\ntap goldPurchaseBtn\nwait 1\ntype nfield 3\nshow\ntap OK\nwait 2\nshow\ntap btn\nwait 1\n"
 			+ "tap CrystalBtn\nwait 2\ntap buy2\nwait 1\ntype nfield 9\ntap OK\nwait 2\nshow\ntap btn\nwait 1\ntap goldPurchaseBtn\nwait 1\ntap OK\nwait 2\nshow");
 		string[] shows = log.Split("> show");
 		Assert.Contains("[popup] Panel ResourceBuyPopup \"Buy Gold\"", shows[1]);
 		Assert.Contains("Label lblResult \"3000\"", shows[1]);
+		Assert.DoesNotContain("Button BackBtn", shows[1]);
 		Assert.Contains("Textarea MsgText = \"3000 Gold\\nPurchased\"", shows[2]);
 		Assert.Contains("Label gold \"8000\"", shows[2]);
 		Assert.Contains("Textarea MsgText = \"7000 Nuke\\nPurchased\"", shows[3]);

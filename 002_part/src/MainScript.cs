@@ -302,11 +302,13 @@ public class MainScript : MonoBehaviour
 
 			// Popup type 1 is used for the gold button and 2 for the nuke button.
 			rbPopupScr.Open(1);
+			return;
 		} else if(name.Equals(nukePurchaseBtn.name)) {
 			GameObject resBuyPopup = GameObject.Find("ResourceBuyPopup");
 			ResourceBuyPopupScript rbPopupScr = resBuyPopup.GetComponent<ResourceBuyPopupScript>();
 		
 			rbPopupScr.Open(2);
+			return;
 		}
 		
 		if(name.Equals(BackBtn.name)) {
