@@ -229,9 +229,9 @@ static class Scenes
 		{ "ArmageddonRankviewScript.uitable", 20 }, { "RankViewScript.uitable", 20 }, { "RecommandPopupScript.uitable", 10 },
 		{ "ArmyViewScript.availMons", 20 }, { "ArmyViewScript.availNames", 20 },
 		{ "ChangeNationScript.eleBtn", 3 }, { "ChangeNationScript.users", 3 },
-		{ "CreateCastleScript.eleBtn", 4 }, { "CreateCastleScript.users", 4 }, { "MapViewScript.childBtn", 8 },
-		{ "MissionViewScript.mission_btn", 4 }, { "MissionViewScript.mission_desc", 4 },
-		{ "MissionViewScript.mission_reward", 4 }, { "MissionViewScript.mission_status", 4 },
+		{ "CreateCastleScript.eleBtn", 3 }, { "CreateCastleScript.users", 3 }, { "MapViewScript.childBtn", 8 },
+		{ "MissionViewScript.mission_btn", 0 }, { "MissionViewScript.mission_desc", 0 },	// the script makes its own
+		{ "MissionViewScript.mission_reward", 0 }, { "MissionViewScript.mission_status", 0 },
 	};
 
 	// Names the scene gave elements that the handlers compare, where they differ from the field:

@@ -162,6 +162,7 @@ public class Issue5JobsTests
 		Assert.Contains("SendData:CM_COMPLETEACHIEVEMENT", log);
 		Assert.Contains("Reward\\nGold 1000", reward);
 		Assert.Contains("Label gold \"5500\"", reward);
+		Assert.DoesNotContain("mission_", reward);	// the scene holds no rows of its own
 		Assert.DoesNotContain("Q1Image", PlayerRun.LastShow(log));
 	}
 

@@ -6,7 +6,9 @@ public class LoginTests
 	public void NewLiveIdCreatesCastleThenLogsStraightHome()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string first = server.Player("live-login", PlayerRun.Login("Stone", 2) + "show");
+		string first = server.Player("live-login", PlayerRun.Login("Stone", 2).Replace("tap createBtn", "show\ntap createBtn") + "show");
+		Assert.Contains("Label users2", PlayerRun.Show(first, 1));	// three nations
+		Assert.DoesNotContain("users3", PlayerRun.Show(first, 1));
 		string home = PlayerRun.LastShow(first);
 		Assert.Contains("SendData:CM_CREATECASTLE", first);
 		Assert.Contains("Container MonsterWarz", home);
