@@ -22,6 +22,7 @@ static class Scenes
 	class Spec
 	{
 		public string name, parent, owner;	// owner: the object its clicks go to, when not the screen it lies on
+		public string text;	// the label text the scene gave it
 		public Type element;
 		public Type[] scripts;
 		public bool active = true, enabled = true, init, complete, enable, click;
@@ -155,6 +156,12 @@ static class Scenes
 		l.Add(S("revengeBtn", "MailContents", typeof(iGUIButton)));	// MailContentsScript compares its name only
 		l.Add(S("MsgScroll", "MsgPopup", typeof(iGUIScrollView)));
 		l.Add(S("MsgText", "MsgScroll", typeof(iGUITextarea)));
+		// MsgPopup starts in the single OK layout (MsgPopupScript.set_button(0)).
+		l.Find(s => s.name == "MsgPopup").text = "Message";
+		l.Add(S("btn", "MsgPopup", typeof(iGUIButton)));
+		l.Last().text = "OK";
+		l.Add(S("move_jadeshop_btn", "MsgPopup", typeof(iGUIButton)));
+		l.Last().enabled = false;
 		l.Add(S("Result", "BattleNotify", typeof(iGUIButton)));
 		l.Add(S("BattleNotifyText", "BattleNotify", typeof(iGUITextarea)));
 		l.Add(S("ScheduleNotifyBtn", "ScheduleNotify", typeof(iGUIButton)));
@@ -193,7 +200,7 @@ static class Scenes
 		{ "SummonPopupScript.parent", "" }, { "SellPopupScript.parent", "" }, { "ExploreResultScript.parent", "" },
 		{ "ArtifactPopupScript.wnd", "" }, { "RecommandPopupScript.wnd", "" }, { "ArmyViewScript.availView", "availView" },
 		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
-		{ "revokeConfirm", "ResetPopup" }, { "armaPopup", "ResetPopup" }, { "AttackStandbyScript.resultView", "BattleResult" }, { "AttackStandbyScript.mainTab", "mainTab_Container" }, { "CastleInfoScript.cardSel", "Hero CardView" }, { "CastleInfoScript.official_view", "Official View" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "scrollv", "scrollv" },
+		{ "revokeConfirm", "ResetPopup" }, { "armaPopup", "ResetPopup" }, { "AttackStandbyScript.resultView", "BattleResult" }, { "AttackStandbyScript.mainTab", "mainTab_Container" }, { "CastleInfoScript.cardSel", "Hero CardView" }, { "CastleInfoScript.official_view", "Official View" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "MsgPopupScript.btn", "btn" }, { "MsgPopupScript.move_jadeshop_btn", "move_jadeshop_btn" }, { "scrollv", "scrollv" },
 		{ "BattleNotifyScript.container", "BattleNotify" }, { "middleCon", "middleCon" }, { "bottomCon", "bottomCon" }, { "ScheduleNotifyScript.container", "ScheduleNotify" },
 		{ "TutorialPopupScript.wnd", "Tutorial_popup" }, { "ResetPopupScript.wnd", "ResetPopup" }, { "ResetPopupScript.confirmPopup", "DeleteConfirm" },
 		{ "DeleteConfirm.pnl", "DeleteConfirm" }, { "MsgPopupScript.wnd", "MsgPopup" }, { "APChargePopupScript.wnd", "" },
@@ -286,6 +293,8 @@ static class Scenes
 			foreach(Type t in s.scripts)
 				go.AddComponent(t);
 			iGUIElement el = go.GetComponent<iGUIElement>();
+			if(s.text != null)
+				el.label.text = s.text;
 			if(s.init)
 				el.initAction = go.AddComponent<OnInit>();
 			if(s.complete)

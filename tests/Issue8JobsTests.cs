@@ -281,7 +281,8 @@ public class Issue8NoticeJobsTests
 		Assert.True(server.WaitFor("listening"));
 		string log = PlayerRun.Player(Args(lobby, "live-ann", PlayerRun.Prefs()), PlayerRun.Login("Ann") + "show\ntap btn\nwait 0.5\nshow");
 		Assert.Contains("Packet Processed NM_ANNOUNCEMENT", log);
-		Assert.Contains("[popup] Window MsgPopup\n  ScrollView MsgScroll\n    Textarea MsgText = \"Maintenance at 12:00\"", PlayerRun.Show(log, 1));
+		Assert.Contains("[popup] Window MsgPopup \"Message\"\n  ScrollView MsgScroll\n    Textarea MsgText = \"Maintenance at 12:00\"\n  Button btn \"OK\"\n", PlayerRun.Show(log, 1));
+		Assert.DoesNotContain("move_jadeshop_btn", PlayerRun.Show(log, 1));
 		Assert.DoesNotContain("[popup]", PlayerRun.Show(log, 2) + "\n> ");
 		Assert.Contains("send NM_ANNOUNCEMENT to live-ann", server.Log);
 		Assert.DoesNotContain("Exception", log);
