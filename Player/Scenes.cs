@@ -84,6 +84,8 @@ static class Scenes
 		// CrystalShop starts inactive too: its Awake, run when first shown, picks the billing
 		// events by TitleScript.clientOS, which TitleScript.Start sets after the scene's Awakes.
 		l.Find(s => s.name == "Help View").active = true;
+		l.Find(s => s.name == "UnitDetail").parent = "Monster List";	// sub-screens lie in the screen that shows them
+		l.Find(s => s.name == "MailContents").parent = "Mail View";
 		l.Find(s => s.name == "Alliance View").active = true;
 		l.Find(s => s.name == "MonsterWarz").init = true;
 		l.Find(s => s.name == "MonsterWarz").active = true;	// the home screen is shown by enabling it
@@ -166,7 +168,7 @@ static class Scenes
 		l.Add(S("BattleNotifyText", "BattleNotify", typeof(iGUITextarea)));
 		l.Add(S("ScheduleNotifyBtn", "ScheduleNotify", typeof(iGUIButton)));
 		l.Add(S("ScheduleNotifyText", "ScheduleNotify", typeof(iGUITextarea)));
-		l.Add(S("touchbox_draft", R, typeof(iGUIProgressBar)));
+		l.Add(S("touchbox_draft", "Monster List", typeof(iGUIProgressBar)));
 		l.Last().enabled = false;
 		l.Add(S("touchbox_unit_detail", R, typeof(iGUIProgressBar)));
 		l.Last().enabled = false;

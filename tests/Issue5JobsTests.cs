@@ -39,16 +39,17 @@ public class Issue5JobsTests
 	public void UnitDetailFromBothTabs()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Play("Detail", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\nshow\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\nshow");
+		string log = server.Play("Detail", "tap ArmyBtn\nwait 2\ntap ownMonster0\nwait 2\nshow\ntap AvailableBtn\nwait 2\ntap monThumb1\nwait 2\nshow\ntap BattleBtn\nwait 1\nshow");
 		Assert.Contains("SendData:CM_MONSTERINFO", log);
 		string own = ShowAfter(log, "tap ownMonster0");
 		Assert.Contains("Container UnitDetail", own);
 		Assert.Contains("Label monName \"Water Sprite\"", own);
 		Assert.Contains("Label ownCount \"10\"", own);
 		Assert.Contains("Button summonBtn \"Sell\"", own);
-		Assert.Contains("Button summonBtn \"Summon\"", PlayerRun.LastShow(log));
-		// The first available slot opens the monster it shows.
-		Assert.Contains("Label monName \"Water Sprite\"", PlayerRun.LastShow(log));
+		Assert.Contains("Button summonBtn \"Summon\"", ShowAfter(log, "tap monThumb1"));
+		// The first available slot opens the monster it shows; leaving the army closes it.
+		Assert.Contains("Label monName \"Water Sprite\"", ShowAfter(log, "tap monThumb1"));
+		Assert.DoesNotContain("UnitDetail", PlayerRun.LastShow(log));
 	}
 
 	[Fact]

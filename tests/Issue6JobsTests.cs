@@ -32,6 +32,7 @@ public class Issue6BattleJobsTests
 		string castle = PlayerRun.Show(log, 4);
 		Assert.Contains("Label castleName \"Ember\"", castle);
 		Assert.Contains("Button Attack \"Attack\"", castle);
+		Assert.DoesNotContain("MailContents", castle);	// the report closed with the mail view
 	}
 
 	[Fact]
