@@ -209,6 +209,18 @@ static class Scenes
 		{ "BattleNotifyPopupScript.wnd", "BattleNotifyWindow" }, { "BattleNotifyPopupScript.sv", "notifyList" },
 		{ "CastleInfoScript.collectBtn", "collectBtn" }, { "TutorialScript.collect_btn", "collectBtn" },
 		{ "CastleInfoScript.conqlist_btn", "conqlist_btn" }, { "TutorialScript.depend_more_btn", "conqlist_btn" },
+		{ "TutorialScript.recommand_ally_con", "RecommandAliencepopup" },
+	};
+
+	// Fields that point at an element another script's field holds: "Class.field" ->
+	// "Class.field" or "Class.field.index".
+	static readonly Dictionary<string, string> Shared = new Dictionary<string, string> {
+		{ "TutorialScript.explore_map8", "MapViewScript.childBtn.7" }, { "TutorialScript.explore_start", "MapViewScript.nextBtn" },
+		{ "TutorialScript.explore_complete", "ExploreDetailScript.completeBtn" }, { "TutorialScript.Market_refresh_btn", "MarketViewScript.refreshBtn" },
+		{ "TutorialScript.igui_charge_btn", "MainScript.CrystalBtn2" }, { "TutorialScript.research_start_btn", "ResearchDetailScript.reshBtn" },
+		{ "TutorialScript.army_draft_btn", "ArmyViewScript.availBtn" }, { "TutorialScript.army_lv1_btn", "ArmyViewScript.availMons.0" },
+		{ "TutorialScript.draft_btn", "UnitDetailScript.summonBtn" }, { "TutorialScript.item_use_btn", "HeroCardViewScript.btnOrder" },
+		{ "TutorialScript.recommand_close_btn", "RecommandPopupScript.close_btn" },
 	};
 
 	// Where the scene put elements that a script's field points at, when not under the script's
@@ -254,7 +266,7 @@ static class Scenes
 
 	// Textures the scene gave element arrays: "Class.field" -> the normal background.
 	static readonly Dictionary<string, string> Backgrounds = new Dictionary<string, string> {
-		{ "ArmyViewScript.availMons", "lock01" },
+		{ "ArmyViewScript.availMons", "lock01" }, { "MapViewScript.childBtn", "btn_map02_off" },
 	};
 
 	static string Name(string cls, string field, int i = -1)
@@ -313,6 +325,13 @@ static class Scenes
 			foreach(MonoBehaviour mb in objects[s.name].GetComponents<MonoBehaviour>())
 				if(IsScript(mb.GetType()))
 					Fill(mb, mb.gameObject, objects);
+		Func<string, object> script = n => objects.Values.Select(o => o.GetComponent(Type.GetType(n + ", Assembly-CSharp", true))).First(c => c != null);
+		foreach(KeyValuePair<string, string> s in Shared)
+			if(scene == "DWt1") {
+				string[] to = s.Key.Split('.'), from = s.Value.Split('.');
+				object src = script(from[0]), dst = script(to[0]), v = src.GetType().GetField(from[1]).GetValue(src);
+				dst.GetType().GetField(to[1]).SetValue(dst, from.Length > 2 ? ((Array)v).GetValue(int.Parse(from[2])) : v);
+			}
 		GVNetwork gv = specs.Count > 1 ? objects["GVNetwork"].GetComponent<GVNetwork>() : null;
 		if(gv != null)
 			gv.COMMERCIAL_IP = PurchaseLogAddress;
@@ -338,6 +357,8 @@ static class Scenes
 				continue;
 			// iGUI's generated code holds every widget as a hidden field; the scripts use only container2.
 			if(f.IsDefined(typeof(HideInInspector), false) && f.Name != "container2")
+				continue;
+			if(Shared.ContainsKey(cls + "." + f.Name))	// set once every script is filled
 				continue;
 			string place;
 			GameObject under = Places.TryGetValue(cls + "." + f.Name, out place) ? objects[place] : owner;
@@ -404,7 +425,7 @@ static class Scenes
 		Component c = go.AddComponent(t);
 		iGUIElement el = c as iGUIElement;
 		// Popups and row templates start hidden, as the scene held them, and so do the tutorial's
-		// copies of the buttons it highlights and the menu's Back (the home has nothing to go back to).
+		// highlights and the menu's Back (the home has nothing to go back to).
 		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn" || (name == "BackBtn" && owner.GetComponent<MainScript>() != null)
 			|| (owner.GetComponent<TutorialScript>() != null && under == owner && name != "touch_box_con")))
 			el.enabled = false;

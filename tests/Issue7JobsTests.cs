@@ -20,6 +20,11 @@ public class Issue7JobsTests
 		Task<string> first = Task.Run(() => server.Player("live-t0", PlayerRun.Login("Tut0") + "show\ntap okBtn\ntap InfoBtn\ntap BuildBtn\nwait 1\ntap build_0\nwait 1\ntap okBtn\nwait 1\nshow", "--prefs " + p0));
 		Task<string> battle = Task.Run(() => server.Player("live-t7", PlayerRun.Login("Tut7") + "tap okBtn\ntap BattleBtn\nwait 2\ntap HomeBtn\ntap BackBtn\ntap attack0\nwait 1\ntap herobtn0\nwait 4\ntap BattleResult\nwait 1\ntap okBtn\nwait 1\nshow", "--prefs " + p7));
 		Task<string> last = Task.Run(() => server.Player("live-t10", PlayerRun.Login("Tut10") + "tap okBtn\ntap CrystalBtn\nwait 2\nshow", "--prefs " + p10));
+		// Steps 3 to 6 (army, market, refresh, explore), whose highlights lie on the scene's own buttons.
+		string p3 = PlayerRun.Prefs("i\tTutorial_complete\t0\ni\tTutorial_step\t3\n");
+		Task<string> middle = Task.Run(() => server.Player("live-t3", PlayerRun.Login("Tut3") + "tap okBtn\ntap ArmyBtn\nwait 2\nshow\ntap AvailableBtn\nwait 2\n"
+			+ "tap monThumb1\nwait 2\ntap summonBtn\nwait 1\ntap OK\nwait 2\ntap btn\ntap okBtn\nwait 1\ntap okBtn\ntap MarketBtn\nwait 2\nshow\ntap okBtn\nwait 1\n"
+			+ "tap okBtn\nwait 1\ntap refreshBtn\nwait 2\ntap okBtn\nwait 1\ntap okBtn\ntap HomeBtn\nwait 1\ntap ExploreBtn\nwait 1\nshow", "--prefs " + p3));
 
 		string log = first.Result;
 		Assert.Contains("Textarea iGUITextarea = \"t1start0\"", Section(log, "> show"));
@@ -37,6 +42,14 @@ public class Issue7JobsTests
 		Assert.Contains("Label lbl_title \"tsuccess\"", PlayerRun.LastShow(log10));
 		Assert.Contains("i\tTutorial_complete\t1", File.ReadAllText(p10));
 		Assert.DoesNotContain("Exception", log + log7 + log10);
+
+		string log3 = middle.Result;
+		Assert.Contains("ProgressBar touchbox_mid", PlayerRun.Show(log3, 1));	// on the army's draft tab
+		Assert.Contains("\"t5end0\"", PlayerRun.Show(log3, 2));
+		Assert.DoesNotContain("touchbox_draft", PlayerRun.Show(log3, 2));	// the army's highlight left with the army
+		Assert.Contains("Button childBtn7", PlayerRun.LastShow(log3));
+		Assert.Contains("i\tTutorial_step\t6", File.ReadAllText(p3));
+		Assert.DoesNotContain("Exception", log3);
 	}
 
 	[Fact]
