@@ -22,6 +22,7 @@ static class Scenes
 	class Spec
 	{
 		public string name, parent, owner;	// owner: the object its clicks go to, when not the screen it lies on
+		public string text;	// the label text the scene gave it
 		public Type element;
 		public Type[] scripts;
 		public bool active = true, enabled = true, init, complete, enable, click;
@@ -83,6 +84,8 @@ static class Scenes
 		// CrystalShop starts inactive too: its Awake, run when first shown, picks the billing
 		// events by TitleScript.clientOS, which TitleScript.Start sets after the scene's Awakes.
 		l.Find(s => s.name == "Help View").active = true;
+		l.Find(s => s.name == "UnitDetail").parent = "Monster List";	// sub-screens lie in the screen that shows them
+		l.Find(s => s.name == "MailContents").parent = "Mail View";
 		l.Find(s => s.name == "Alliance View").active = true;
 		l.Find(s => s.name == "MonsterWarz").init = true;
 		l.Find(s => s.name == "MonsterWarz").active = true;	// the home screen is shown by enabling it
@@ -155,11 +158,17 @@ static class Scenes
 		l.Add(S("revengeBtn", "MailContents", typeof(iGUIButton)));	// MailContentsScript compares its name only
 		l.Add(S("MsgScroll", "MsgPopup", typeof(iGUIScrollView)));
 		l.Add(S("MsgText", "MsgScroll", typeof(iGUITextarea)));
+		// MsgPopup starts in the single OK layout (MsgPopupScript.set_button(0)).
+		l.Find(s => s.name == "MsgPopup").text = "Message";
+		l.Add(S("btn", "MsgPopup", typeof(iGUIButton)));
+		l.Last().text = "OK";
+		l.Add(S("move_jadeshop_btn", "MsgPopup", typeof(iGUIButton)));
+		l.Last().enabled = false;
 		l.Add(S("Result", "BattleNotify", typeof(iGUIButton)));
 		l.Add(S("BattleNotifyText", "BattleNotify", typeof(iGUITextarea)));
 		l.Add(S("ScheduleNotifyBtn", "ScheduleNotify", typeof(iGUIButton)));
 		l.Add(S("ScheduleNotifyText", "ScheduleNotify", typeof(iGUITextarea)));
-		l.Add(S("touchbox_draft", R, typeof(iGUIProgressBar)));
+		l.Add(S("touchbox_draft", "Monster List", typeof(iGUIProgressBar)));
 		l.Last().enabled = false;
 		l.Add(S("touchbox_unit_detail", R, typeof(iGUIProgressBar)));
 		l.Last().enabled = false;
@@ -193,13 +202,25 @@ static class Scenes
 		{ "SummonPopupScript.parent", "" }, { "SellPopupScript.parent", "" }, { "ExploreResultScript.parent", "" },
 		{ "ArtifactPopupScript.wnd", "" }, { "RecommandPopupScript.wnd", "" }, { "ArmyViewScript.availView", "availView" },
 		{ "HeroCardViewScript.sellPopup", "HeroSellPopup" }, { "resetPopup", "ResetPopup" },
-		{ "revokeConfirm", "ResetPopup" }, { "armaPopup", "ResetPopup" }, { "AttackStandbyScript.resultView", "BattleResult" }, { "AttackStandbyScript.mainTab", "mainTab_Container" }, { "CastleInfoScript.cardSel", "Hero CardView" }, { "CastleInfoScript.official_view", "Official View" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "scrollv", "scrollv" },
+		{ "revokeConfirm", "ResetPopup" }, { "armaPopup", "ResetPopup" }, { "AttackStandbyScript.resultView", "BattleResult" }, { "AttackStandbyScript.mainTab", "mainTab_Container" }, { "CastleInfoScript.cardSel", "Hero CardView" }, { "CastleInfoScript.official_view", "Official View" }, { "touchBox", "touchbox_draft" }, { "MsgPopupScript.msg", "MsgText" }, { "MsgPopupScript.btn", "btn" }, { "MsgPopupScript.move_jadeshop_btn", "move_jadeshop_btn" }, { "scrollv", "scrollv" },
 		{ "BattleNotifyScript.container", "BattleNotify" }, { "middleCon", "middleCon" }, { "bottomCon", "bottomCon" }, { "ScheduleNotifyScript.container", "ScheduleNotify" },
 		{ "TutorialPopupScript.wnd", "Tutorial_popup" }, { "ResetPopupScript.wnd", "ResetPopup" }, { "ResetPopupScript.confirmPopup", "DeleteConfirm" },
 		{ "DeleteConfirm.pnl", "DeleteConfirm" }, { "MsgPopupScript.wnd", "MsgPopup" }, { "APChargePopupScript.wnd", "" },
 		{ "BattleNotifyPopupScript.wnd", "BattleNotifyWindow" }, { "BattleNotifyPopupScript.sv", "notifyList" },
 		{ "CastleInfoScript.collectBtn", "collectBtn" }, { "TutorialScript.collect_btn", "collectBtn" },
 		{ "CastleInfoScript.conqlist_btn", "conqlist_btn" }, { "TutorialScript.depend_more_btn", "conqlist_btn" },
+		{ "TutorialScript.recommand_ally_con", "RecommandAliencepopup" },
+	};
+
+	// Fields that point at an element another script's field holds: "Class.field" ->
+	// "Class.field" or "Class.field.index".
+	static readonly Dictionary<string, string> Shared = new Dictionary<string, string> {
+		{ "TutorialScript.explore_map8", "MapViewScript.childBtn.7" }, { "TutorialScript.explore_start", "MapViewScript.nextBtn" },
+		{ "TutorialScript.explore_complete", "ExploreDetailScript.completeBtn" }, { "TutorialScript.Market_refresh_btn", "MarketViewScript.refreshBtn" },
+		{ "TutorialScript.igui_charge_btn", "MainScript.CrystalBtn2" }, { "TutorialScript.research_start_btn", "ResearchDetailScript.reshBtn" },
+		{ "TutorialScript.army_draft_btn", "ArmyViewScript.availBtn" }, { "TutorialScript.army_lv1_btn", "ArmyViewScript.availMons.0" },
+		{ "TutorialScript.draft_btn", "UnitDetailScript.summonBtn" }, { "TutorialScript.item_use_btn", "HeroCardViewScript.btnOrder" },
+		{ "TutorialScript.recommand_close_btn", "RecommandPopupScript.close_btn" },
 	};
 
 	// Where the scene put elements that a script's field points at, when not under the script's
@@ -229,9 +250,9 @@ static class Scenes
 		{ "ArmageddonRankviewScript.uitable", 20 }, { "RankViewScript.uitable", 20 }, { "RecommandPopupScript.uitable", 10 },
 		{ "ArmyViewScript.availMons", 20 }, { "ArmyViewScript.availNames", 20 },
 		{ "ChangeNationScript.eleBtn", 3 }, { "ChangeNationScript.users", 3 },
-		{ "CreateCastleScript.eleBtn", 4 }, { "CreateCastleScript.users", 4 }, { "MapViewScript.childBtn", 8 },
-		{ "MissionViewScript.mission_btn", 4 }, { "MissionViewScript.mission_desc", 4 },
-		{ "MissionViewScript.mission_reward", 4 }, { "MissionViewScript.mission_status", 4 },
+		{ "CreateCastleScript.eleBtn", 3 }, { "CreateCastleScript.users", 3 }, { "MapViewScript.childBtn", 8 },
+		{ "MissionViewScript.mission_btn", 0 }, { "MissionViewScript.mission_desc", 0 },	// the script makes its own
+		{ "MissionViewScript.mission_reward", 0 }, { "MissionViewScript.mission_status", 0 },
 	};
 
 	// Names the scene gave elements that the handlers compare, where they differ from the field:
@@ -245,7 +266,7 @@ static class Scenes
 
 	// Textures the scene gave element arrays: "Class.field" -> the normal background.
 	static readonly Dictionary<string, string> Backgrounds = new Dictionary<string, string> {
-		{ "ArmyViewScript.availMons", "lock01" },
+		{ "ArmyViewScript.availMons", "lock01" }, { "MapViewScript.childBtn", "btn_map02_off" },
 	};
 
 	static string Name(string cls, string field, int i = -1)
@@ -286,6 +307,8 @@ static class Scenes
 			foreach(Type t in s.scripts)
 				go.AddComponent(t);
 			iGUIElement el = go.GetComponent<iGUIElement>();
+			if(s.text != null)
+				el.label.text = s.text;
 			if(s.init)
 				el.initAction = go.AddComponent<OnInit>();
 			if(s.complete)
@@ -302,6 +325,13 @@ static class Scenes
 			foreach(MonoBehaviour mb in objects[s.name].GetComponents<MonoBehaviour>())
 				if(IsScript(mb.GetType()))
 					Fill(mb, mb.gameObject, objects);
+		Func<string, object> script = n => objects.Values.Select(o => o.GetComponent(Type.GetType(n + ", Assembly-CSharp", true))).First(c => c != null);
+		foreach(KeyValuePair<string, string> s in Shared)
+			if(scene == "DWt1") {
+				string[] to = s.Key.Split('.'), from = s.Value.Split('.');
+				object src = script(from[0]), dst = script(to[0]), v = src.GetType().GetField(from[1]).GetValue(src);
+				dst.GetType().GetField(to[1]).SetValue(dst, from.Length > 2 ? ((Array)v).GetValue(int.Parse(from[2])) : v);
+			}
 		GVNetwork gv = specs.Count > 1 ? objects["GVNetwork"].GetComponent<GVNetwork>() : null;
 		if(gv != null)
 			gv.COMMERCIAL_IP = PurchaseLogAddress;
@@ -327,6 +357,8 @@ static class Scenes
 				continue;
 			// iGUI's generated code holds every widget as a hidden field; the scripts use only container2.
 			if(f.IsDefined(typeof(HideInInspector), false) && f.Name != "container2")
+				continue;
+			if(Shared.ContainsKey(cls + "." + f.Name))	// set once every script is filled
 				continue;
 			string place;
 			GameObject under = Places.TryGetValue(cls + "." + f.Name, out place) ? objects[place] : owner;
@@ -393,7 +425,7 @@ static class Scenes
 		Component c = go.AddComponent(t);
 		iGUIElement el = c as iGUIElement;
 		// Popups and row templates start hidden, as the scene held them, and so do the tutorial's
-		// copies of the buttons it highlights and the menu's Back (the home has nothing to go back to).
+		// highlights and the menu's Back (the home has nothing to go back to).
 		if(el != null && (el is iGUIWindow || el is iGUIPanel || name.StartsWith("temp") || name.StartsWith("Temp") || name == "mineBtn" || (name == "BackBtn" && owner.GetComponent<MainScript>() != null)
 			|| (owner.GetComponent<TutorialScript>() != null && under == owner && name != "touch_box_con")))
 			el.enabled = false;
