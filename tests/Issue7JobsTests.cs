@@ -46,7 +46,7 @@ public class Issue7JobsTests
 
 		string log3 = middle.Result;
 		Assert.Contains("ProgressBar touchbox_mid", PlayerRun.Show(log3, 1));	// on the army's draft tab
-		Assert.Contains("\"t5end0\"", PlayerRun.Show(log3, 2));
+		Assert.Contains("\"The market sells monsters", PlayerRun.Show(log3, 2));
 		Assert.DoesNotContain("touchbox_draft", PlayerRun.Show(log3, 2));	// the army's highlight left with the army
 		Assert.Contains("Button childBtn7", PlayerRun.LastShow(log3));
 		Assert.Contains("i\tTutorial_step\t6", File.ReadAllText(p3));
