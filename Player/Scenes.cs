@@ -326,8 +326,8 @@ static class Scenes
 				if(IsScript(mb.GetType()))
 					Fill(mb, mb.gameObject, objects);
 		Func<string, object> script = n => objects.Values.Select(o => o.GetComponent(Type.GetType(n + ", Assembly-CSharp", true))).First(c => c != null);
-		foreach(KeyValuePair<string, string> s in Shared)
-			if(scene == "DWt1") {
+		if(scene == "DWt1")
+			foreach(KeyValuePair<string, string> s in Shared) {
 				string[] to = s.Key.Split('.'), from = s.Value.Split('.');
 				object src = script(from[0]), dst = script(to[0]), v = src.GetType().GetField(from[1]).GetValue(src);
 				dst.GetType().GetField(to[1]).SetValue(dst, from.Length > 2 ? ((Array)v).GetValue(int.Parse(from[2])) : v);
