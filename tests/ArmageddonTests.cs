@@ -54,7 +54,7 @@ public class ArmageddonTests
 		Assert.Contains("Armageddon is over. Earth won.", PlayerRun.Show(log, 7));
 		Assert.Contains("Medal awarded", PlayerRun.Show(stopLog, 1));
 		// The second is stopped by the Earth castle's won attack on the lord.
-		string stopped = "ScheduleNotifyText = \"The Armageddon attack by Stop on Arma2 was stopped.\"";
+		string stopped = "ScheduleNotifyText = \"Stop stopped the Armageddon of Arma2.\"";
 		Assert.Contains(stopped, PlayerRun.Show(stopLog, 2));
 		Assert.Contains(stopped, PlayerRun.Show(log, 8));
 		Assert.Equal(2, PlayerRun.Count(server.Log, "send NM_ENDARMAGEDDON"));

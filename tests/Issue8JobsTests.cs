@@ -249,7 +249,7 @@ public class Issue8NoticeJobsTests
 		using Live def = new Live("Player", Args(server.Lobby, "live-bdef", PlayerRun.Prefs()));
 		def.Write(PlayerRun.Login("Bdef") + "tap ResBtn\nwait 2\ntap btnResearch1\nwait 1\ntap reshBtn\nwait 1\ntap HomeBtn");
 		Assert.True(def.WaitFor("> tap HomeBtn") && def.WaitFor("Packet Processed NM_RESEARCHINFO"));
-		def.Write("wait 0.5\nshow\nwait 0");
+		def.Write("wait 0.5\nshow\ntap ArmyBtn\nwait 2\nwait 0");	// attacked on the army screen
 		Assert.True(def.WaitFor("> wait 0\n"));
 		string attack = server.Player("live-batk", PlayerRun.Login("Batk", 2) + "tap BattleBtn\nwait 2\ntap attack0\nwait 2\ntap btnStart\nwait 2\nshow", "--prefs " + PlayerRun.Prefs());
 		Assert.Contains("SendData:CM_ATTACK", attack);
@@ -270,6 +270,7 @@ public class Issue8NoticeJobsTests
 		string[] banner = { PlayerRun.Show(log, 2), PlayerRun.Show(log, 3), PlayerRun.Show(log, 4) };
 		Assert.Contains("Container BattleNotify\n    Button Result \"Result\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has been invaded\"", banner[0]);
 		Assert.Contains("Label gold \"3600\"", banner[0]);	// the top bar follows the finance notice
+		Assert.Contains("Label 3 \"Qty\"\n        Label 3 \" 7\"", banner[0]);	// the army list follows NM_MONSTER: 10 Water Sprites less 3
 		foreach(string notice in new[] { "NM_WEAKNATION", "NM_MONSTER", "NM_NEWMAIL" })
 			Assert.Contains("Packet Processed " + notice, log);
 		Assert.Contains("Button Result \"Close\"\n    Textarea BattleNotifyText = \"\"\n    Label invader \"Batk\"\n    Label lbl \"has defeated you\"", banner[1]);

@@ -1115,7 +1115,7 @@ public class UserInfoScript : MonoBehaviour {
 		
 		bUpdatedOwnMonList = false;
 
-		if(StateChange.getInst().getCur() == main.ArmyView.gameObject){	// the army screen only, not the home screen "MonsterWarz"
+		if(StateChange.getInst().getCur() == main.ArmyView.GetComponent<ArmyViewScript>().subObject.gameObject){	// the sub screen the army pushes, not the home screen "MonsterWarz"
 			main.ArmyView.GetComponent<ArmyViewScript>().initOwnList();
 		}
 	}
