@@ -119,7 +119,7 @@ public class Issue5JobsTests
 	{
 		using PlayerRun.Server server = new PlayerRun.Server(tickSeconds: 5);
 		string log = server.Play("Explore", "tap ExploreBtn\nwait 1\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap childBtn0\ntap nextBtn\nwait 2\n"
-			+ "tap herobtn0\nwait 1\nshow\ntap BackBtn\ntap BackBtn\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap ExploreBtn\ntap CompleteBtn\nwait 2\nshow\ntap OK\nwait 1\nshow");
+			+ "tap herobtn0\nwait 1\nshow\ntap BackBtn\ntap BackBtn\ntap nextBtn\nwait 1\nshow\ntap MsgPopup/btn\ntap ExploreBtn\ntap CompleteBtn\nwait 2\nescape\nwait 1\nshow\ntap OK\nwait 1\nshow");
 		Assert.Contains("Does not selected target area", ShowAfter(log, "tap ExploreBtn"));
 		Assert.Contains("SendData:CM_CARDLIST", log);
 		string detail = ShowAfter(log, "tap herobtn0");
@@ -131,6 +131,7 @@ public class Issue5JobsTests
 		Assert.Contains("Packet Processed NM_ENDEXPLORE", log);
 		Assert.Contains("[popup] Panel Explore Notify", result);
 		Assert.Contains("Label myMon \"Knight (1 star)\"", result);
+		Assert.Contains("Container mainTab_Container (passive)", result);	// Escape leaves the result's hold on the menus
 		Assert.DoesNotContain("Explore Notify", PlayerRun.LastShow(log));
 	}
 

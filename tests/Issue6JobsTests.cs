@@ -242,7 +242,7 @@ public class Issue6TradeJobsTests
 			+ "type iGUITextfield Moss\ntap InviteBtn\nwait 1\ntype iGUITextfield  \ntap InviteBtn\nwait 6\ntap deny_0\nwait 1\nshow\ntap btn\n"
 			+ "tap BatchCollectBtn\nwait 0.5\nshow\ntap btn\ntap BatchCollectBtn\nwait 1\nshow\ntap btn\n"
 			+ "tap capital_denyBtn\nwait 1\nshow\ntap btn\ntap order_1\nwait 0.5\nshow\ntap okBtn\nwait 1\nshow\n"
-			+ "tap RecommandBtn\nwait 1\nshow", 2);
+			+ "tap RecommandBtn\nwait 1\nshow\ntap close_btn\ntap order_0\nwait 0.5\ntap okBtn\nwait 1\ntap RecommandBtn\nwait 1\nshow", 2);
 		Assert.Equal(2, PlayerRun.Count(log, "SendData:CM_INVITEALLY"));	// the blank name is not sent
 		string collect = PlayerRun.Show(log, 1);
 		Assert.Contains("Label iGUILabel \"Boulder\"", collect);
@@ -261,6 +261,7 @@ public class Issue6TradeJobsTests
 		string suggested = PlayerRun.Show(log, 7);
 		Assert.Contains("[popup] Panel RecommandAliencepopup", suggested);
 		Assert.Contains("Button Moss \"Invite\"", suggested);
+		Assert.Contains("Button Boulder \"Invite\"", PlayerRun.Show(log, 8));	// a row the longer list adds can invite
 	}
 
 	[Fact]

@@ -158,16 +158,19 @@ public class Issue7JobsTests
 	public void EscapeClosesPopupGoesBackOrAsksToLeave()
 	{
 		using PlayerRun.Server server = new PlayerRun.Server();
-		string log = server.Player("live-esc", PlayerRun.Login("Esc1") + "tap BuildBtn\nwait 1\nescape\nwait 1\nshow\ntap InfoBtn\nwait 2\ntap deleteBtn\nescape\nwait 1\nshow\ntap HomeBtn\nwait 1\nescape\nwait 1\nshow\nandroid AndroidEscape\nwait 1", "--prefs " + PlayerRun.Prefs());
+		string log = server.Player("live-esc", PlayerRun.Login("Esc1") + "tap BuildBtn\nwait 1\ntap build_8\nwait 1\nescape\nwait 1\nescape\nwait 1\nshow\ntap InfoBtn\nwait 2\ntap deleteBtn\nescape\nwait 1\nshow\n"
+			+ "tap deleteBtn\ntap okBtn\ntype tf Wrong\ntap DeleteConfirm/btn\nwait 1\ntap MsgPopup/btn\nwait 1\nshow\ntap HomeBtn\nwait 1\nescape\nwait 1\nshow\nandroid AndroidEscape\nwait 1", "--prefs " + PlayerRun.Prefs());
 		string[] shows = log.Split("> show");
 		Assert.Contains("Label MenuName \"Home\"", shows[1]);
 		Assert.Contains("Button OptionBtn", shows[1]);
 		Assert.DoesNotContain("Button BackBtn", shows[1]);
 		Assert.DoesNotContain("[popup]", shows[2]);
 		Assert.Contains("Label MenuName \"Castle\"", shows[2]);
-		Assert.Contains("exit dialog: Are you sure you want to quit?", shows[2]);
-		Assert.Contains("Label MenuName \"Home\"", shows[3]);
-		Assert.Contains("Application.Quit", shows[3]);	// the dialog's Yes, as the Java side sends it
+		// The gold error closed by Escape is gone: OK on the next message neither acts on it nor shows that again.
+		Assert.DoesNotContain("[popup]", PlayerRun.Show(log, 3));
+		Assert.Contains("exit dialog: Are you sure you want to quit?", shows[3]);
+		Assert.Contains("Label MenuName \"Home\"", shows[4]);
+		Assert.Contains("Application.Quit", shows[4]);	// the dialog's Yes, as the Java side sends it
 		Assert.DoesNotContain("Exception", log);
 	}
 }

@@ -12,7 +12,8 @@ public class TitleTests
 		Assert.Contains("Container Title", title);
 		Assert.Contains("Button btn_touch_screen", title);
 		Assert.Contains("live login requested", log);
-		Assert.Contains("Try to connecting..127.0.0.1:" + port, log);
+		Assert.Equal(3, PlayerRun.Count(log, "Try to connecting..127.0.0.1:" + port));	// two retries, then the error
+		Assert.DoesNotContain("Exception:", log);
 		Assert.Contains("[popup] Window MsgPopup", log.Substring(log.LastIndexOf("> show")));
 		Assert.Contains("Server is not responding", log.Substring(log.LastIndexOf("> show")));
 	}

@@ -58,7 +58,7 @@ public class APChargePopupScript : MonoBehaviour{
 	}	
 	
 	void Update(){
-		if (Input.GetKeyDown (KeyCode.Escape)){		
+		if (Input.GetKeyDown (KeyCode.Escape) && wnd.enabled){		
 			exit_popup();
 		}
 	}

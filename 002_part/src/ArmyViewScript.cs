@@ -139,7 +139,8 @@ public class ArmyViewScript : MonoBehaviour {
 			monListType = 4;
 		if (UserInfoScript.availMonList != null) {
 			DBMon mon;
-			int count = UserInfoScript.availMonList.Count;
+			// Only the current element's units unlock slots, as OnClick indexes them.
+			int count = UserInfoScript.availMonList.FindAll(delegate(stAvailMonItem r) { return r.elemental == monListType; }).Count;
 			// Unit ids step by 4 across elements: slot i of element t is t + i*4. From slot 18 on,
 			// one id step is skipped. For element 2, slot 17 is 70 and slot 18 is 78, not 74.
 			for (int i = 0; i < MAX_MON_KIND; i ++) {
@@ -175,12 +176,12 @@ public class ArmyViewScript : MonoBehaviour {
 			}
 		}
 
-		// Tab buttons are swapped only when availBtn is enabled.
+		// Tab buttons are swapped to the available tab only when availBtn is enabled.
 		if(availBtn.enabled) {
-			availBtn.setEnabled(true);
-			availBtnFocus.setEnabled(false);
-			ownBtn.setEnabled(false);
-			ownBtnFocus.setEnabled(true);
+			availBtn.setEnabled(false);
+			availBtnFocus.setEnabled(true);
+			ownBtn.setEnabled(true);
+			ownBtnFocus.setEnabled(false);
 		}
 		availView.setEnabled(true);
 		monList.setEnabled(false);

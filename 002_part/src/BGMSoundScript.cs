@@ -89,8 +89,8 @@ public class BGMSoundScript : MonoBehaviour
         }
         else
         {
-			// Any other screen keeps the Title music if it is already playing.
-			if( audio.clip != null && audio.clip.name.Equals(bgmlist["Title"].name) )
+			// Any other screen but ArmageddonState keeps the Title music if it is already playing.
+			if( audio.clip != null && audio.clip.name.Equals(bgmlist["Title"].name) && !obj.name.Equals("ArmageddonState") )
 				return;
             
             if( obj.name.Equals("ArmageddonState") ) 

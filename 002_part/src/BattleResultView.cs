@@ -286,7 +286,7 @@ public class BattleResultView : MonoBehaviour {
 		lbMyArmy = title.addElement<iGUILabel>();
 		lbMyArmy.setPositionAndSize(LScr.Get(new Rect(200, 31, 64, 20)));
 		lbMyArmy.label.text = Language.Get("Enemy Forces");
-		lbMyArmy.style.normal.textColor = new Color(64.0f/255.0f, 221.0f/225.0f, 116.0f/255.0f);
+		lbMyArmy.style.normal.textColor = new Color(64.0f/255.0f, 221.0f/255.0f, 116.0f/255.0f);
 		lbMyArmy.style.font = null;
 		lbMyArmy.style.alignment = TextAnchor.UpperRight;
 

@@ -100,6 +100,8 @@ public class ConquerViewScript : MonoBehaviour
 				capital_remain.label.text = string.Empty;
 			}
 		}
+		// As in init, no alliance data (or no rows built yet) leaves nothing to count down.
+		if ( UserInfoScript.Alliance == null || remain == null ) return;
 		for ( int i = 0; i < MAX_ALLIANCE && i < UserInfoScript.Alliance.Length; i ++ ) {
 			if ( UserInfoScript.Alliance[i].useridx > 0 ) {
 				if ( UserInfoScript.Alliance[i].status == (int)ALLYSTATUS.eALLIED ) {
@@ -404,6 +406,7 @@ public class ConquerViewScript : MonoBehaviour
 
 
 		int capital_y = 0;
+		bcapital = false;
 		// This check runs again below before the capital row is built. capital_y adds one row
 		// height of 51 so the ally rows start under the capital row.
 		if ( UserInfoScript.userInfo.castle.elemental == UserInfoScript.rank1_nation_name ) {

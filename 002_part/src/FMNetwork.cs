@@ -80,7 +80,8 @@ public class FMNetwork : MonoBehaviour
 
         if (sendQue.Count > 0)
         {
-            Packet send = sendQue.Dequeue();
+            Packet send;
+            lock (sendQue) send = sendQue.Dequeue();
             PacketType recvType = (PacketType)System.BitConverter.ToInt32(send.Buffer, 4);
             if (recvType != PacketType.CM_ENDBUILDINGSCHEDULE
                 && recvType != PacketType.CM_ENDRESEARCHSCHEDULE
@@ -102,7 +103,8 @@ public class FMNetwork : MonoBehaviour
 
         if (recvQue.Count > 0)
         {
-            Packet recv = recvQue.Dequeue();
+            Packet recv;
+            lock (recvQue) recv = recvQue.Dequeue();
             PacketType recvType = (PacketType)recv.ReadInt();
             if (PacketProcessTable.ContainsKey(recvType))
             {
@@ -314,6 +316,7 @@ public class FMNetwork : MonoBehaviour
         try
         {
             sock.EndConnect(ar);
+            retryTime = 0;
             sock.BeginReceive(recvBuffer, 0, recvBuffer.Length, 0, new AsyncCallback(ReceiveComplete), null);
             if (bLobbyConnect)
             {
@@ -371,7 +374,7 @@ public class FMNetwork : MonoBehaviour
                         if (readBytes >= len)
                         {
                             Packet p = new Packet(recvBuffer, 4, len - 4);
-                            recvQue.Enqueue(p);
+                            lock (recvQue) recvQue.Enqueue(p);
 
                             tempBuffer.Initialize();
                             Array.Copy(recvBuffer, len, tempBuffer, 0, readBytes - len);
@@ -422,7 +425,7 @@ public class FMNetwork : MonoBehaviour
         tmp.WriteInt(p.PacketLen + 4);  // toLenBuffer
         tmp.AddPacket(p);
 
-        sendQue.Enqueue(tmp);
+        lock (sendQue) sendQue.Enqueue(tmp);
     }
 
     void Send(Packet p)
@@ -485,7 +488,7 @@ public class FMNetwork : MonoBehaviour
         if(sock != null)
         {
             isBusy = false;
-            sock.Disconnect(false);
+            if (sock.Connected) sock.Disconnect(false);
             sock = null;
             bReconnect=false;
             Debug.Log("Socket Closed...");

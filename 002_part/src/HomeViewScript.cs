@@ -210,6 +210,8 @@ public class HomeViewScript : MonoBehaviour
 			lbl_nullshow.label.text = Language.Get("Thumbnull_desc");
 			armyThumb.image = ((Texture2D)Resources.Load(showMonster.ToString("monster/monster_none")));
 			btn_army_name.setEnabled(false);
+			// A list that returns makes a new pick, which shows the thumbnail and name again.
+			showMonster = 0;
 		}
 
 		// A request flag on UserInfoScript shows the logo once and is then cleared.

@@ -135,8 +135,8 @@ public class LScr
 	}
 	
     /// <summary>
-    /// The parent rect is first scaled as a relative rect; the child width is a fraction of it and
-    /// is multiplied by scale again.
+    /// The parent rect is first scaled as a relative rect; the child size is a fraction of it, and
+    /// x and y place the child within the parent's free space as scaling(ref Rect) does.
     /// </summary>
     public static void scaling( Rect parentRt, ref Rect rt )
 	{
@@ -145,8 +145,8 @@ public class LScr
 		scaling( ref parentRt );
 		Rect r = rt;
 
-		r.width = rt.width*parentRt.width*scale;
-		r.height = rt.height*parentRt.height*scale;
+		r.width = rt.width*parentRt.width;
+		r.height = rt.height*parentRt.height;
 
 		if ( rt.x == 1 )
 		{
@@ -154,7 +154,7 @@ public class LScr
 		}
 		else
 		{
-			r.x = x() + (parentRt.width-r.width);
+			r.x = parentRt.x + ((parentRt.width-r.width) * rt.x);
 		}
 
 		if ( rt.y == 1 )
@@ -163,7 +163,7 @@ public class LScr
 		}
 		else
 		{
-			r.y = y() + (parentRt.height-r.height);
+			r.y = parentRt.y + ((parentRt.height-r.height) * rt.y);
 		}
 		
 		rt = r;

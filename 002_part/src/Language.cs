@@ -59,8 +59,8 @@ public class Language
 
 		foreach ( string line in text ) {
 			string []kv = line.Split('\t');
-			// A line without a tab throws here, so the file must not end with a stray line lacking
-			// one.
+			// A line without a tab, such as what follows a final line break, holds no entry.
+			if ( kv.Length < 2 ) continue;
 			kv[1] = kv[1].Replace('$', '\n');
 			
 			// A later duplicate key overwrites the earlier value.
@@ -103,6 +103,7 @@ public class Language
 		
 		foreach ( string line in text ) {
 			string []kv = line.Split('\t');
+			if ( kv.Length < 2 ) continue;
 			kv[1] = kv[1].Replace('$', '\n');
 			
 			if ( Mission_pack.ContainsKey(kv[0].Trim()) ) {

@@ -76,12 +76,12 @@ public class MsgPopupScript : MonoBehaviour
 		instance = this;
 		MainScript.FontReplace( gameObject );
 		
-		// Screen.height/480 is integer division, so the offset only scales by whole steps: a 960
-		// pixel screen doubles it, while 720 leaves it unchanged.
+		// The offset scales with the screen height: a 960 pixel screen doubles it, 720 gives 1.5
+		// times.
 		if( Screen.height > 480 )
 		{	
 			Vector2 content_off = parent.style.contentOffset;
-			content_off.y = content_off.y * ( Screen.height/480);
+			content_off.y = content_off.y * ( Screen.height/480f);
 			parent.style.contentOffset = content_off;
 		}
 		
@@ -157,9 +157,6 @@ public class MsgPopupScript : MonoBehaviour
 		
 		stPopupMSG m = new stPopupMSG();
 		m.err = err;
-		// Called before the queue check, so the button layout follows the newest error even while
-		// an older message is still shown.
-		set_button(err);
 		
 
 		string msg = string.Empty;
@@ -291,6 +288,8 @@ public class MsgPopupScript : MonoBehaviour
 		// earlier one is dismissed.
 		if(!parent.enabled)
 		{
+			// The button layout follows the message shown; a queued one sets it when it comes up.
+			set_button(err);
 			this.msg.value = msg;
 			parent.setEnabled(true);
 			// Disables the rest of the interface while the popup is up; OnClick and exit_popup
@@ -309,11 +308,10 @@ public class MsgPopupScript : MonoBehaviour
 		m.msg = szMsg;
 		m.bNotice = false;
 		
-		set_button( m.err );
-		
 		msgs.Enqueue(m);
 		if(!parent.enabled)
 		{
+			set_button( m.err );
 			this.msg.value = szMsg;
 			StateChange.getInst().setEnable(false);
 			parent.setEnabled(true);
@@ -335,11 +333,10 @@ public class MsgPopupScript : MonoBehaviour
 		m.msg = szMsg;
 		m.bNotice = false;
 		
-		set_button( m.err );
-		
 		msgs.Enqueue(m);
 		if(!parent.enabled)
 		{
+			set_button( m.err );
 			this.msg.value = szMsg;
 			StateChange.getInst().setEnable(false);
 			parent.setEnabled(true);
@@ -476,6 +473,7 @@ public class MsgPopupScript : MonoBehaviour
 			if(msgs.Count > 0)
 			{
 				m = (stPopupMSG)msgs.Peek();
+				set_button(m.err);
 				msg.value = m.msg;
 				recalcRect = true;
 				if(m.bNotice)
@@ -543,11 +541,12 @@ public class MsgPopupScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the window without dequeuing, so any pending messages stay queued for the next time
-	/// it opens.
+	/// Closes the window and drops the queued messages with it, so the next message opens it
+	/// afresh.
 	/// </summary>
 	public void exit_popup()
 	{
+		msgs.Clear();
 		parent.setEnabled(false);
 		StateChange.getInst().setEnable(true);
 		// Help View's scroll view comes back as on OnClick (the support info hides it).

@@ -122,6 +122,7 @@ public class RecommandPopupScript : MonoBehaviour {
 				// The invite button takes the player's name so that OnClick can send it and find
 				// the button again with GameObject.Find.
 				uitable[i].invite_btn.name = Match_ally_list[i].name;
+				uitable[i].invite_btn.setEnabled(true);
 			}
 			else
 			{
@@ -129,7 +130,7 @@ public class RecommandPopupScript : MonoBehaviour {
 				uitable[i].name.label.text = string.Empty;
 				uitable[i].score.label.text = string.Empty;
 				uitable[i].ally.label.text = string.Empty;
-				// Filled rows never re-enable their button here; refresh_invite_btn does that.
+				// Empty rows hide their button; filled rows show it again above.
 				uitable[i].invite_btn.setEnabled(false);
 			}
 		}

@@ -134,12 +134,8 @@ public class ResearchDetailScript : MonoBehaviour {
 		remainTime.label.text = string.Empty;
 		
 		
-		// Depends on the name being "<key>  Lv <n>"; the part before the first space is looked up
-		// again, so a key containing a space would be cut short. A label without a space makes
-		// IndexOf return -1 and Remove throws.
-		string name = researchName.label.text;//	Tactics  Lv 1
-		int split_idx = name.IndexOf(' ');
-		researchName.label.text = Language.Get(name.Remove(split_idx ,name.Length-split_idx)) + "  Lv " + UserInfoScript.researchInfo[researchidx].lv;
+		// The name is looked up from the topic's key, as SetSelResearch does, not from the shown text.
+		researchName.label.text = Language.Get(ResearchViewScript.szResearch[researchidx]) + "  Lv " + UserInfoScript.researchInfo[researchidx].lv;
 			
 		
 		// Runs before the nextMon==0 check, so DBLocal.Monster is called even with 0.

@@ -106,7 +106,7 @@ public class ResourceBuyPopupScript : MonoBehaviour
 
     void Update()
     { 
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && wnd.enabled)
         {
             exit_popup();
         }

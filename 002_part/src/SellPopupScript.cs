@@ -59,7 +59,7 @@ public class SellPopupScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && parent.enabled)
         {
             exit_popup();
         }

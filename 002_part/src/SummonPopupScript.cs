@@ -60,7 +60,7 @@ public class SummonPopupScript : MonoBehaviour
 
 	void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape) && parent.enabled)
 		{
 			exit_popup();
 		}

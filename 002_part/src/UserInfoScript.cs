@@ -417,6 +417,7 @@ public class UserInfoScript : MonoBehaviour {
 				MainScript.net.SendData(packet);
 			}
 			bTryReconnect = false;
+			reconnectDelay = 0;
 			// Counting this login makes any later call take the reconnect path.
 			reconnectTimes++;
 		}
@@ -1006,10 +1007,11 @@ public class UserInfoScript : MonoBehaviour {
 
 		Debug.Log("msg : "+msg);
 		// Split always returns at least one element, so this branch always runs. An empty msg
-		// still yields one item read from an empty string.
+		// gives one empty part, which adds no item.
 		string []spl = msg.Split(',');
 		if(spl.Length > 0){
 			for(int i=0;i<spl.Length;i++){
+				if(spl[i].Length == 0) continue;
 				item.Read(spl[i]);
 				CrystalShopScript.cashItem.Add(item);
 			}
