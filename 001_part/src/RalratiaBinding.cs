@@ -502,7 +502,7 @@ public class RalratiaBinding
 		return result;
 	}
 	
-	public static void tayjoyConnect()
+	public static void tapjoyConnect()
 	{
 #if !UNITY_EDITOR
 		if( Application.platform == RuntimePlatform.IPhonePlayer )
@@ -569,7 +569,7 @@ public class RalratiaBinding
 #endif
 	}
 	
-	public static void facebookSLogSignIn()
+	public static void facebookLogSignIn()
 	{
 #if !UNITY_EDITOR
 				if( Application.platform == RuntimePlatform.IPhonePlayer )
