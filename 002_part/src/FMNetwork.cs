@@ -200,14 +200,14 @@ public class FMNetwork : MonoBehaviour
         PacketProcessTable.Add(PacketType.NM_INTERRUPTEDARMAGEDDON, new PacketReceiver(NM_INTERRUPTEDARMAGEDDON));
 
         PacketProcessTable.Add(PacketType.SM_GETPROPERTY, new PacketReceiver(SM_GETPROPERTY));
-        PacketProcessTable.Add(PacketType.SM_CREATECASTLE, new PacketReceiver(SM_CREATECASTLE));//要_03
-        PacketProcessTable.Add(PacketType.SM_RANKING, new PacketReceiver(SM_RANKING));//要_04
-        PacketProcessTable.Add(PacketType.SM_DELETECASTLE, new PacketReceiver(SM_DELETECASTLE));// 要_05
-        PacketProcessTable.Add(PacketType.SM_ARMAGEDDONSTATE, new PacketReceiver(SM_ARMAGEDDONSTATE));// 要_06
-        PacketProcessTable.Add(PacketType.NM_ENDARMAGEDDON, new PacketReceiver(NM_ENDARMAGEDDON));// 要_07
-        PacketProcessTable.Add(PacketType.NM_ARMAGEDDONREWARD, new PacketReceiver(NM_ARMAGEDDONREWARD));// 要_08
-        PacketProcessTable.Add(PacketType.NM_ANNOUNCEMENT, new PacketReceiver(NM_ANNOUNCEMENT));// 要_09
-        PacketProcessTable.Add(PacketType.NM_UPDATEFINANCE, new PacketReceiver(NM_UPDATEFINANCE));// 仕様不要_12
+        PacketProcessTable.Add(PacketType.SM_CREATECASTLE, new PacketReceiver(SM_CREATECASTLE));
+        PacketProcessTable.Add(PacketType.SM_RANKING, new PacketReceiver(SM_RANKING));
+        PacketProcessTable.Add(PacketType.SM_DELETECASTLE, new PacketReceiver(SM_DELETECASTLE));
+        PacketProcessTable.Add(PacketType.SM_ARMAGEDDONSTATE, new PacketReceiver(SM_ARMAGEDDONSTATE));
+        PacketProcessTable.Add(PacketType.NM_ENDARMAGEDDON, new PacketReceiver(NM_ENDARMAGEDDON));
+        PacketProcessTable.Add(PacketType.NM_ARMAGEDDONREWARD, new PacketReceiver(NM_ARMAGEDDONREWARD));
+        PacketProcessTable.Add(PacketType.NM_ANNOUNCEMENT, new PacketReceiver(NM_ANNOUNCEMENT));
+        PacketProcessTable.Add(PacketType.NM_UPDATEFINANCE, new PacketReceiver(NM_UPDATEFINANCE));
 
 
         PacketProcessTable.Add(PacketType.SM_CHECKPURCHASESTATE, new PacketReceiver(SM_CHECKPURCHASESTATE));
@@ -248,7 +248,6 @@ public class FMNetwork : MonoBehaviour
 		
 		PacketProcessTable.Add(PacketType.SM_GETARMARANK, new PacketReceiver(SM_GETARMARANK));
 
-		//sm_33
         PacketProcessTable.Add(PacketType.SM_GETNATIONWALL, new PacketReceiver(SM_GETNATIONWALL));
         PacketProcessTable.Add(PacketType.SM_WRITENATIONWALL, new PacketReceiver(SM_WRITENATIONWALL));
 		
@@ -2072,7 +2071,6 @@ public class FMNetwork : MonoBehaviour
             MsgPopupScript.instance.setError(result);
         }
     }
-	//sm_33
 	
 	void SM_GETNATIONWALL(Packet p)
 	{
