@@ -29,7 +29,7 @@ public class FMNetwork : MonoBehaviour
 
     private bool bLobbyConnect = true;
     bool bCheckTimeOut = false;
-    private int retryTime = 0;
+    private int retryCount = 0;
 
     private string deviceid;
     private string mobilianceURL;
@@ -55,7 +55,7 @@ public class FMNetwork : MonoBehaviour
 
     void OnApplicationPause(bool pause)
     {
-        retryTime = 0;
+        retryCount = 0;
         bCheckTimeOut = false;
         timeout =0;
     }
@@ -82,16 +82,16 @@ public class FMNetwork : MonoBehaviour
         {
             Packet send;
             lock (sendQue) send = sendQue.Dequeue();
-            PacketType recvType = (PacketType)System.BitConverter.ToInt32(send.Buffer, 4);
-            if (recvType != PacketType.CM_ENDBUILDINGSCHEDULE
-                && recvType != PacketType.CM_ENDRESEARCHSCHEDULE
-                && recvType != PacketType.CM_ENDEXPLORINGSCHEDULE
-                && recvType != PacketType.CM_SYNCAP
-                && recvType != PacketType.CM_GETBATTLENOTIFY
-                && recvType != PacketType.CM_PURCHASECANCELLED_TSTORE
-                && recvType != PacketType.CM_PURCHASECANCELLED_OZSTORE
-				&& recvType != PacketType.CM_PURCHASECANCELLED_OLLEH
-                && recvType != PacketType.CM_PURCHASECANCELLED_GLOBALGOOGLEMARKET)
+            PacketType sendType = (PacketType)System.BitConverter.ToInt32(send.Buffer, 4);
+            if (sendType != PacketType.CM_ENDBUILDINGSCHEDULE
+                && sendType != PacketType.CM_ENDRESEARCHSCHEDULE
+                && sendType != PacketType.CM_ENDEXPLORINGSCHEDULE
+                && sendType != PacketType.CM_SYNCAP
+                && sendType != PacketType.CM_GETBATTLENOTIFY
+                && sendType != PacketType.CM_PURCHASECANCELLED_TSTORE
+                && sendType != PacketType.CM_PURCHASECANCELLED_OZSTORE
+				&& sendType != PacketType.CM_PURCHASECANCELLED_OLLEH
+                && sendType != PacketType.CM_PURCHASECANCELLED_GLOBALGOOGLEMARKET)
             {
                 isBusy = true;
             }
@@ -315,7 +315,7 @@ public class FMNetwork : MonoBehaviour
         try
         {
             sock.EndConnect(ar);
-            retryTime = 0;
+            retryCount = 0;
             sock.BeginReceive(recvBuffer, 0, recvBuffer.Length, 0, new AsyncCallback(ReceiveComplete), null);
             if (bLobbyConnect)
             {
@@ -470,8 +470,8 @@ public class FMNetwork : MonoBehaviour
 
     void retryConnect()
     {
-        retryTime++;
-        if (retryTime < 3)
+        retryCount++;
+        if (retryCount < 3)
         {
             Connect(lastConnectedIP, lastConnectedPort);
         }
@@ -1406,19 +1406,19 @@ public class FMNetwork : MonoBehaviour
         int result = p.ReadInt();
         if (result == 0)
         {
-            stFinance beforeReward = new stFinance();
-            beforeReward.Read(ref p);
+            stFinance afterReward = new stFinance();
+            afterReward.Read(ref p);
             string message = Language.Get("Reward");
-            if (beforeReward.gold - UserInfoScript.userInfo.finance.gold > 0)
-                message += "\r\n" + Language.Get("Gold") + " " + (beforeReward.gold - UserInfoScript.userInfo.finance.gold).ToString();
-            if (beforeReward.nuke - UserInfoScript.userInfo.finance.nuke > 0)
-                message += "\r\n" + Language.Get("Nuke") + " " + (beforeReward.nuke - UserInfoScript.userInfo.finance.nuke).ToString();
-            if (beforeReward.crystal - UserInfoScript.userInfo.finance.crystal > 0)
-                message += "\r\n" + Language.Get("Crystal") + " " + (beforeReward.crystal - UserInfoScript.userInfo.finance.crystal).ToString();
+            if (afterReward.gold - UserInfoScript.userInfo.finance.gold > 0)
+                message += "\r\n" + Language.Get("Gold") + " " + (afterReward.gold - UserInfoScript.userInfo.finance.gold).ToString();
+            if (afterReward.nuke - UserInfoScript.userInfo.finance.nuke > 0)
+                message += "\r\n" + Language.Get("Nuke") + " " + (afterReward.nuke - UserInfoScript.userInfo.finance.nuke).ToString();
+            if (afterReward.crystal - UserInfoScript.userInfo.finance.crystal > 0)
+                message += "\r\n" + Language.Get("Crystal") + " " + (afterReward.crystal - UserInfoScript.userInfo.finance.crystal).ToString();
             MsgPopupScript.instance.setMessage(message);
             Packet getAchievement_reqSend = new Packet(PacketType.CM_GETACHIEVEMENT);
             SendData(getAchievement_reqSend);
-            UserInfoScript.userInfo.finance = beforeReward;
+            UserInfoScript.userInfo.finance = afterReward;
             
          }
         else
@@ -1683,12 +1683,12 @@ public class FMNetwork : MonoBehaviour
 
     void NM_MONSTER(Packet p)
     {
-        int result = p.ReadInt();
-        if (result <= 0)
+        int recvCount = p.ReadInt();
+        if (recvCount <= 0)
             return;
 
-        stAvailMon[] newMonsters = new stAvailMon[result];
-        for (int i = 0; i < result; i++)
+        stAvailMon[] newMonsters = new stAvailMon[recvCount];
+        for (int i = 0; i < recvCount; i++)
             newMonsters[i].Read(ref p);
         user.updateOwnMon(newMonsters);
     }
