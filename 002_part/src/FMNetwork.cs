@@ -1920,7 +1920,7 @@ public class FMNetwork : MonoBehaviour
                 string message = Language.Get("MATCHINGALLY Nothing");
                 if (!TutorialScript.tutorial_complete)
                 {
-                    if (TutorialPopupScript.tutorial_step == 9)
+                    if (TutorialPopupScript.tutorial_step == TutorialPopupScript.TUTORIAL_STEP.TUTORIAL_STEP_CONQUEREWINDOW)
                     {
                         tutoPopup.tutorial_step_finish = true;
                         tutoPopup.Open(TutorialPopupScript.tutorial_step);
