@@ -314,8 +314,7 @@ public class MainScript : MonoBehaviour
 		if(name.Equals(BackBtn.name)) {
 			StateChange.getInst().setBack();
 			// Back stays visible only while StateChange still has a view to return to.
-			bool b = StateChange.getInst().hasBack();
-			BackBtn.setEnabled(b);
+			BackBtn.setEnabled(StateChange.getInst().hasBack());
 			OptionBtn.setEnabled(!BackBtn.enabled);
 			OptionImg.setEnabled(!BackBtn.enabled);
 			return;
@@ -416,9 +415,9 @@ public class MainScript : MonoBehaviour
 			StateChange.getInst().setNext(OptionView.gameObject, false);
 			
 			// Makes sure the Help View scroll view is enabled each time options open.
-			if(!((iGUIElement)GameObject.Find("Help View").GetComponent<OptionViewScript>().sv).enabled)
+			if(!GameObject.Find("Help View").GetComponent<OptionViewScript>().sv.enabled)
 			{
-				((iGUIElement)GameObject.Find("Help View").GetComponent<OptionViewScript>().sv).setEnabled(true);
+				GameObject.Find("Help View").GetComponent<OptionViewScript>().sv.setEnabled(true);
 			}
 		} else if(name.Equals(top_btnLogout.name)) {
 			if (StateChange.getInst().isEnabled ()) {
@@ -531,11 +530,11 @@ public class MainScript : MonoBehaviour
 	/// </summary>
 	public static int ToInt(string sval) {
 		int len = sval.Length;
-		int val = 0, base4 = 1;
+		int val = 0, place = 1;
 		char[] sv = sval.ToCharArray();
 		for(int i = len-1; i >= 0; i --) {
-			val+=(((int)sv[i])-48)*base4;
-			base4 *= 10;
+			val+=(((int)sv[i])-48)*place;
+			place *= 10;
 		}
 		return val;
 	}
