@@ -207,9 +207,9 @@ public class BattleResultView : MonoBehaviour {
 			if(UserInfoScript.LordOfD.status == 1)
 			{
 				if(r.isGiveUp > 0)
-					ta2.value = string.Format(Language.Get("BattleReward_win_gwar"), UserInfoScript.PPT.prop[26]);
+					ta2.value = string.Format(Language.Get("BattleReward_win_gwar"), UserInfoScript.PPT.prop[(int)PropertyIdx.ARMAGEDDON_SCORE_ATK_WIN_NOCOMBAT]);
 				else
-					ta2.value = string.Format(Language.Get("BattleReward_win_gwar"), UserInfoScript.PPT.prop[25]);
+					ta2.value = string.Format(Language.Get("BattleReward_win_gwar"), UserInfoScript.PPT.prop[(int)PropertyIdx.ARMAGEDDON_SCORE_ATK_WIN_COMBAT]);
 
 				if(r.bonusScore > 0)
 					ta2.value += "\n" + string.Format(Language.Get("rank1 bonus"), r.bonusScore.ToString()); 
@@ -218,9 +218,9 @@ public class BattleResultView : MonoBehaviour {
 			{
 				// A normal win uses prop 22 for a give-up and 21 otherwise.
 				if(r.isGiveUp > 0)
-					ta2.value = string.Format(Language.Get("BattleReward_win"), UserInfoScript.PPT.prop[22]);
+					ta2.value = string.Format(Language.Get("BattleReward_win"), UserInfoScript.PPT.prop[(int)PropertyIdx.RANKSCORE_BATTLEWIN_NOCOMBAT]);
 				else
-					ta2.value = string.Format(Language.Get("BattleReward_win"), UserInfoScript.PPT.prop[21]);
+					ta2.value = string.Format(Language.Get("BattleReward_win"), UserInfoScript.PPT.prop[(int)PropertyIdx.RANKSCORE_BATTLEWIN_COMBAT]);
 			}
 			
 		} 
