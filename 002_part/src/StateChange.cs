@@ -30,8 +30,7 @@ public class StateChange
 	/// </summary>
 	public StateChange()
 	{
-		GameObject tmp = GameObject.Find("MenuName");
-		menuName = tmp.GetComponent<iGUILabel>();
+		menuName = GameObject.Find("MenuName").GetComponent<iGUILabel>();
 
 		bgm = GameObject.Find("BGMSound").GetComponent<BGMSoundScript>();
 		
@@ -354,10 +353,10 @@ public class StateChange
 			}
 		}
 		
-		GameObject obj2 = (GameObject)stateStack.Peek();
+		GameObject home = (GameObject)stateStack.Peek();
 		
-		obj2.SetActiveRecursively(true);
-		obj2.GetComponent<iGUIElement>().setEnabled(true);
+		home.SetActiveRecursively(true);
+		home.GetComponent<iGUIElement>().setEnabled(true);
 		menuName.label.text = ((GameObject)stateStack.Peek()).name;
 		int idx = menuName.label.text.IndexOf(' ');
 		if(idx>0)
@@ -367,7 +366,7 @@ public class StateChange
 		menuName.label.text = Language.Get(menuName.label.text);
 
 		changeOption.Clear();
-		bgm.Play(obj2);
+		bgm.Play(home);
 	}
 	
 	public bool hasBack()
