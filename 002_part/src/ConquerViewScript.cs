@@ -332,7 +332,7 @@ public class ConquerViewScript : MonoBehaviour
 		iGUI.iGUITextarea txtarea = olist.addElement<iGUI.iGUITextarea>();
 		txtarea.setPositionAndSize( LScr.Get ( new Rect( 5, 0, 310, 65)));
 		txtarea.value = Language.Get("allianceDesc");
-		txtarea.style.normal.background = (Texture2D)CommonTexture.Get("paper_01");
+		txtarea.style.normal.background = CommonTexture.Get("paper_01");
 		// Fonts are left null here. MainScript.FontReplace at the end of CreateList is relied on
 		// to assign them.
 		txtarea.style.font = null;
@@ -488,7 +488,7 @@ public class ConquerViewScript : MonoBehaviour
 		denyBtn[i] = olist.addElement<iGUI.iGUIButton>();
 		// The Japanese layout widens the buttons to 70 and shifts them. isJapanese is never set
 		// true in this file, so the default positions apply.
-		denyBtn[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 180, (int)py+4, isJapanese ? 70 : 56, 32 )));
+		denyBtn[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 180, py+4, isJapanese ? 70 : 56, 32 )));
 		denyBtn[i].label.text = Language.Get("Decline");
 		denyBtn[i].style.font = null;
 		denyBtn[i].style.fixedHeight = 0;
@@ -500,7 +500,7 @@ public class ConquerViewScript : MonoBehaviour
 		denyBtn[i].onClick = tempBtn.onClick;
 		
 		orderBtn[i] = olist.addElement<iGUI.iGUIButton>();
-		orderBtn[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 235 : 255, (int)py+4, isJapanese ? 70 : 56, 32 )));
+		orderBtn[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 235 : 255, py+4, isJapanese ? 70 : 56, 32 )));
 		orderBtn[i].label.text = Language.Get("Invite");
 		orderBtn[i].style.font = null;
 		orderBtn[i].style.fixedHeight = 0;
@@ -512,7 +512,7 @@ public class ConquerViewScript : MonoBehaviour
 		orderBtn[i].onClick = tempBtn.onClick;
 		
 		remain[i] = olist.addElement<iGUI.iGUILabel>();
-		remain[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 182, (int)py+29, 50, 20) ));
+		remain[i].setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 182, py+29, 50, 20) ));
 		remain[i].label.text = Language.Get("Avail");
 		remain[i].style.font = null;
 		remain[i].style.alignment = TextAnchor.LowerCenter;
@@ -570,7 +570,7 @@ public class ConquerViewScript : MonoBehaviour
 		capital_occupiedCount.layer = 1;
 		
 		capital_denyBtn = olist.addElement<iGUI.iGUIButton>();
-		capital_denyBtn.setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 180, (int)py+4, isJapanese ? 70 : 56, 32 )));
+		capital_denyBtn.setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 180, py+4, isJapanese ? 70 : 56, 32 )));
 		capital_denyBtn.label.text = Language.Get("Decline");
 		capital_denyBtn.style.font = null;
 		capital_denyBtn.style.fixedHeight = 0;
@@ -596,7 +596,7 @@ public class ConquerViewScript : MonoBehaviour
 		capital_orderBtn.onClick = tempBtn.onClick;
 		
 		capital_remain = olist.addElement<iGUI.iGUILabel>();
-		capital_remain.setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 182, (int)py+29, 50, 20) ));
+		capital_remain.setPositionAndSize( LScr.Get( new Rect( isJapanese ? 200 : 182, py+29, 50, 20) ));
 		capital_remain.label.text = Language.Get("Avail");
 		capital_remain.style.font = null;
 		capital_remain.style.alignment = TextAnchor.LowerCenter;
