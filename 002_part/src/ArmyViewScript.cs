@@ -194,26 +194,26 @@ public class ArmyViewScript : MonoBehaviour {
 	/// </summary>
 	public void initOwnList() {
 		int i = 0;
-		stAvailMon list;
+		stAvailMon info;
 		DBMon mon;
 		do {
 			if(i < UserInfoScript.ownMonList.Count) {
-				list = UserInfoScript.ownMonList[i];
-				mon = DBLocal.Monster(list.monidx);
+				info = UserInfoScript.ownMonList[i];
+				mon = DBLocal.Monster(info.monidx);
 				
 				// When the row already shows this unit's name, only the quantity and total-power
 				// labels are refreshed. The thumbnail, element icon and unit power are kept from
 				// before.
-				if(((iGUI.iGUIElement)ownMon[i].name).label.text.Equals(mon.name)) {
-						((iGUI.iGUIElement)ownMon[i].count).label.text = " " + list.owncount;
-						((iGUI.iGUIElement)ownMon[i].count_text).label.text = Language.Get("Qty");
-						((iGUI.iGUIElement)ownMon[i].totalpower).label.text = " " + (mon.power * list.owncount);
-						((iGUI.iGUIElement)ownMon[i].totalpower_text).label.text = Language.Get("Total Power");
+				if(ownMon[i].name.label.text.Equals(mon.name)) {
+						ownMon[i].count.label.text = " " + info.owncount;
+						ownMon[i].count_text.label.text = Language.Get("Qty");
+						ownMon[i].totalpower.label.text = " " + (mon.power * info.owncount);
+						ownMon[i].totalpower_text.label.text = Language.Get("Total Power");
 				} else {
-					((iGUI.iGUIElement)ownMon[i].name).label.text = mon.name;
-					ownMon[i].thumb.image = CommonTexture.Get(list.monidx.ToString("monster/mon_00"));
-					((iGUI.iGUIElement)ownMon[i].count).label.text = " " + list.owncount;
-					((iGUI.iGUIElement)ownMon[i].count_text).label.text = Language.Get("Qty");
+					ownMon[i].name.label.text = mon.name;
+					ownMon[i].thumb.image = CommonTexture.Get(info.monidx.ToString("monster/mon_00"));
+					ownMon[i].count.label.text = " " + info.owncount;
+					ownMon[i].count_text.label.text = Language.Get("Qty");
 					
 					// Korean uses the base element icon. Other languages load a variant with the
 					// language code added to the name.
@@ -223,10 +223,10 @@ public class ArmyViewScript : MonoBehaviour {
 						ownMon[i].elemental.image = (Texture2D)Resources.Load(mon.elemental.ToString("nation_00_" + Language.lang));
 					}
 
-					((iGUI.iGUIElement)ownMon[i].power).label.text = " " + mon.power;
-					((iGUI.iGUIElement)ownMon[i].power_text).label.text = Language.Get("Power");
-					((iGUI.iGUIElement)ownMon[i].totalpower).label.text = " " + (mon.power * list.owncount);
-					((iGUI.iGUIElement)ownMon[i].totalpower_text).label.text = Language.Get("Total Power");
+					ownMon[i].power.label.text = " " + mon.power;
+					ownMon[i].power_text.label.text = Language.Get("Power");
+					ownMon[i].totalpower.label.text = " " + (mon.power * info.owncount);
+					ownMon[i].totalpower_text.label.text = Language.Get("Total Power");
 				}
 				ownCon[i].setEnabled(true);
 			} else {
@@ -236,7 +236,7 @@ public class ArmyViewScript : MonoBehaviour {
 		} while(i < MAX_MON_KIND);
 		// Scroll height is the 70-unit header plus 67 per owned row. Three units give 70 + 201 =
 		// 271, scaled by LScr.
-		monList.areaHeight = LScr.Get (((float)(70 + 67 * UserInfoScript.ownMonList.Count)));
+		monList.areaHeight = LScr.Get (70 + 67 * UserInfoScript.ownMonList.Count);
 		monList.scrollPosition.y = 0f;
 		monList.refreshRect ();
 		if (availBtnFocus.enabled) {
