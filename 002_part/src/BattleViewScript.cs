@@ -101,7 +101,7 @@ public class BattleViewScript : MonoBehaviour {
 			{
 				// The status is reset first so this zero-time branch fires only once while the
 				// reply is pending.
-				UserInfoScript.Raid.status = 0;
+				UserInfoScript.Raid.status = (int)eRaidState.eRaidState_Peace;
 
 				// request raid
 				Packet outdata = new Packet(PacketType.CM_BATTLELIST);
@@ -115,7 +115,7 @@ public class BattleViewScript : MonoBehaviour {
 			// need update
 			if(UserInfoScript.Raid.GetRemainTime() == 0)
 			{
-				UserInfoScript.Raid.status = 0;
+				UserInfoScript.Raid.status = (int)eRaidState.eRaidState_Peace;
 
 				// request raid
 				Packet outdata = new Packet(PacketType.CM_BATTLELIST);
@@ -155,12 +155,12 @@ public class BattleViewScript : MonoBehaviour {
 		{
 			// Statuses 0 and 1 both mean there is nothing to show yet. Any other status asks the
 			// server for the raid state.
-			if(UserInfoScript.Raid.status == 0)
+			if(UserInfoScript.Raid.status == (int)eRaidState.eRaidState_Peace)
 			{
 				MsgPopupScript.instance.setMessage(Language.Get(("raidnotready")));
 				return;
 			}
-			if(UserInfoScript.Raid.status == 1)
+			if(UserInfoScript.Raid.status == (int)eRaidState.eRaidState_WaitForAppearance)
 			{
 				MsgPopupScript.instance.setMessage(Language.Get(("raidnotready")));
 				return;
@@ -231,16 +231,16 @@ public class BattleViewScript : MonoBehaviour {
 		castleList.removeAll();
 
 		// make menu
-		iGUITextarea nameText = castleList.addElement<iGUITextarea>();
-		nameText.setPositionAndSize(LScr.Get(new Rect(5, 0, 310, 65)));
-		nameText.value = string.Format(Language.Get("BattleDesc"), UserInfoScript.GetProperty(PropertyIdx.BATTLE_AP), UserInfoScript.GetProperty(PropertyIdx.ARMAGEDDON_TIME));
-		nameText.style.normal.background = CommonTexture.Get("paper_01");
-		nameText.style.font = null;
-		nameText.style.alignment = TextAnchor.MiddleCenter; //center alignment
-		nameText.style.normal.textColor = new Color(0,0,0); //draw text black
-		nameText.labelWidth = 0;
-		nameText.readOnly = true;
-		nameText.layer = 1;
+		iGUITextarea descText = castleList.addElement<iGUITextarea>();
+		descText.setPositionAndSize(LScr.Get(new Rect(5, 0, 310, 65)));
+		descText.value = string.Format(Language.Get("BattleDesc"), UserInfoScript.GetProperty(PropertyIdx.BATTLE_AP), UserInfoScript.GetProperty(PropertyIdx.ARMAGEDDON_TIME));
+		descText.style.normal.background = CommonTexture.Get("paper_01");
+		descText.style.font = null;
+		descText.style.alignment = TextAnchor.MiddleCenter; //center alignment
+		descText.style.normal.textColor = new Color(0,0,0); //draw text black
+		descText.labelWidth = 0;
+		descText.readOnly = true;
+		descText.layer = 1;
 		
 		// make element
 		for(int j = 0 ; j < UserInfoScript.BattleList.Count ; j ++) makeButton(UserInfoScript.BattleList[j], j);
@@ -332,20 +332,20 @@ public class BattleViewScript : MonoBehaviour {
 			txt.layer = 1;
 
 			// Any elemental other than Water, Earth or Air falls back to icon 1.
-			int both = 1;
-			if(item.elemental.Equals("Water")) both = 2;
-			else if(item.elemental.Equals("Earth")) both = 3;
-			else if(item.elemental.Equals("Air")) both = 4;
+			int nation = 1;
+			if(item.elemental.Equals("Water")) nation = 2;
+			else if(item.elemental.Equals("Earth")) nation = 3;
+			else if(item.elemental.Equals("Air")) nation = 4;
 
 			img = item_row.addElement<iGUIImage>();
 			img.setPositionAndSize(LScr.Get(new Rect(10, 7, 38, 38)));
-			img.image = CommonTexture.Get("thumb_elemental_txt_" + both);
-			if(Language.lang != "kr") img.image = CommonTexture.Get("thumb_elemental_txt_" + both+ "_" + Language.lang);
+			img.image = CommonTexture.Get("thumb_elemental_txt_" + nation);
+			if(Language.lang != "kr") img.image = CommonTexture.Get("thumb_elemental_txt_" + nation+ "_" + Language.lang);
 			// If the castle's elemental matches UserInfoScript.weaknation, the "_weak" variant of
 			// the icon is shown.
-			if(both == UserInfoScript.weaknation) {
-				img.image = CommonTexture.Get("thumb_elemental_txt_" + both + "_weak");
-				if(Language.lang != "kr") img.image = CommonTexture.Get("thumb_elemental_txt_" + both + "_weak_" + Language.lang);
+			if(nation == UserInfoScript.weaknation) {
+				img.image = CommonTexture.Get("thumb_elemental_txt_" + nation + "_weak");
+				if(Language.lang != "kr") img.image = CommonTexture.Get("thumb_elemental_txt_" + nation + "_weak_" + Language.lang);
 			}
 			img.name = "3";
 			img.layer = 1;
