@@ -303,8 +303,8 @@ public class MissionViewScript : MonoBehaviour {
 
 	private bool checkMission(stAchievement ach, ref string output) {
 		int i = 0;
-		List<stCardListItem> list;
-		List<stCardListItem> list2;
+		List<stCardListItem> cards;
+		List<stCardListItem> starCards;
 
 		switch((ACHIEVE)ach.type)
 		{
@@ -358,38 +358,38 @@ public class MissionViewScript : MonoBehaviour {
 			// ranges; otherwise it is a specific card id.
 			if(ach.condition < 100)
 			{
-				list = null;
+				cards = null;
 				switch(ach.condition)
 				{
 				case 1 :
-					list = UserInfoScript.CardList.FindAll(r=>r.id < 105);
+					cards = UserInfoScript.CardList.FindAll(r=>r.id < 105);
 					break;
 				case 2 :
-					list = UserInfoScript.CardList.FindAll(r=>r.id < 110 && r.id >= 105);
+					cards = UserInfoScript.CardList.FindAll(r=>r.id < 110 && r.id >= 105);
 					break;
 				case 3 :
-					list = UserInfoScript.CardList.FindAll(r=>r.id >= 110 && r.id < 115);
+					cards = UserInfoScript.CardList.FindAll(r=>r.id >= 110 && r.id < 115);
 					break;
 				case 4 :
-					list = UserInfoScript.CardList.FindAll(r=>r.id >= 115 && r.id < 120);
+					cards = UserInfoScript.CardList.FindAll(r=>r.id >= 115 && r.id < 120);
 					break;
 				case 5 :
-					list = UserInfoScript.CardList.FindAll(r=>r.id == 120);
+					cards = UserInfoScript.CardList.FindAll(r=>r.id == 120);
 					break;
 				}
 				
-				if(list != null)
+				if(cards != null)
 				{
 					// require1 > 0 limits the count to cards with exactly that star count.
 					if(ach.require1 > 0)
 					{
-						list2 = list.FindAll(r => r.starcount == ach.require1);
+						starCards = cards.FindAll(r => r.starcount == ach.require1);
 						// FindAll returns an empty list, not null, so with no matches this branch
 						// still runs and shows 0/require2.
-						if(list2 != null)
+						if(starCards != null)
 						{
 							i = 0;
-							foreach(stCardListItem item in list2)
+							foreach(stCardListItem item in starCards)
 							{
 								i += item.owncount;
 							}
@@ -411,7 +411,7 @@ public class MissionViewScript : MonoBehaviour {
 					else
 					{
 						i = 0;
-						foreach(stCardListItem item in list)
+						foreach(stCardListItem item in cards)
 						{
 							i += item.owncount;
 						}
@@ -429,9 +429,9 @@ public class MissionViewScript : MonoBehaviour {
 			}
 			else
 			{
-				list = UserInfoScript.CardList.FindAll(r=>r.id == ach.condition);
+				cards = UserInfoScript.CardList.FindAll(r=>r.id == ach.condition);
 				i = 0;
-				foreach(stCardListItem item in list)
+				foreach(stCardListItem item in cards)
 				{
 					i += item.owncount;
 				}
