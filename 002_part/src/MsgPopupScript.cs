@@ -433,7 +433,7 @@ public class MsgPopupScript : MonoBehaviour
 			{
 				Application.Quit();
 			}
-			else if(m.err == 3 && btnName.Equals(move_jadeshop_btn.name)){ //no enough crystal move to jade shop
+			else if(m.err == (int)NETWORK_ERROR.NEED_MORE_CRYSTAL && btnName.Equals(move_jadeshop_btn.name)){ //no enough crystal move to jade shop
 				StateChange.getInst().resetHome();
 				
 				//if activate changing nation
@@ -524,7 +524,7 @@ public class MsgPopupScript : MonoBehaviour
 	/// </summary>
 	void set_button(int err)
 	{
-		if( err == 3 )
+		if( err == (int)NETWORK_ERROR.NEED_MORE_CRYSTAL )
 		{
 			btn.positionAndSize.x = 0.1f;
 			move_jadeshop_btn.setEnabled( true );
