@@ -68,7 +68,7 @@ public class ResetPopupScript : MonoBehaviour
 					StateChange.getInst().setEnable(true);
 				}
 				break;  
-			case 2:
+			case RESETPOPUPTYPE.REQUEST_REVOKE:
 				{
 					Packet pkt = new Packet(PacketType.CM_DISMISSALLY);
 					pkt.WriteLong(revokeTarget);
@@ -134,7 +134,7 @@ public class ResetPopupScript : MonoBehaviour
 			setScrollView(Language.Get("armageddonDesc"));
 			okBtn.label.text = Language.Get("Start");
 			break;
-		case 2: // Cancel
+		case RESETPOPUPTYPE.REQUEST_REVOKE: // Cancel
 			wnd.label.text = Language.Get("Cancel");
 			setScrollView(Language.Get("Allycanceldesc"));
 			okBtn.label.text = Language.Get("Yes");
@@ -221,10 +221,8 @@ public class ResetPopupScript : MonoBehaviour
 	public int GetDay_value(int datetime)
 	{
 		Debug.Log ("datetime : " + datetime);
-		int day_type;
-		day_type = datetime / 86400;
 
-		return day_type;
+		return datetime / 86400;
 	}
 
 	void font_reset()
