@@ -342,7 +342,7 @@ public class TutorialScript : MonoBehaviour {
 					tpopup.Open(TutorialPopupScript.tutorial_step);
 				}
 				break;
-			case 9:
+			case TutorialPopupScript.TUTORIAL_STEP.TUTORIAL_STEP_CONQUEREWINDOW:
 				if(!main.ConquerView.enabled)
 				{
 					touchbox_mid.setEnabled(false);
