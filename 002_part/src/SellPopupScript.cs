@@ -74,7 +74,7 @@ public class SellPopupScript : MonoBehaviour
         if (bMonster)
         {
             // Monsters sell for half the unit price per item, and never for less than 1.
-            price.label.text = Mathf.Max( 1, (int)(v * unitPrice * 0.5f) + 0).ToString();
+            price.label.text = Mathf.Max( 1, (int)(v * unitPrice * 0.5f)).ToString();
         }
         else
         {
