@@ -26,9 +26,9 @@ public class OfficialViewScript : MonoBehaviour {
 	
 	void OnInit()
 	{
-		iGUIContainer parent = gameObject.GetComponent<iGUIContainer>();
+		iGUIContainer container = gameObject.GetComponent<iGUIContainer>();
 		
-		LScr.scaling(ref parent);
+		LScr.scaling(ref container);
 
 		MainScript.FontReplace( gameObject );
 	}

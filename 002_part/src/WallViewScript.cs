@@ -43,9 +43,9 @@ public class WallViewScript : MonoBehaviour {
 	// Use this for initialization
     void OnInit()
     {
-        iGUIContainer _gameObject = gameObject.GetComponent<iGUIContainer>();
+        iGUIContainer container = gameObject.GetComponent<iGUIContainer>();
         // Scale the root container before children are looked up and laid out.
-        LScr.scaling(ref _gameObject);
+        LScr.scaling(ref container);
 
         ta = GetComponentInChildren<iGUITextarea>();
         writebtn = GetComponentInChildren<iGUIButton>();
