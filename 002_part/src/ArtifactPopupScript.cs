@@ -68,19 +68,19 @@ public class ArtifactPopupScript : MonoBehaviour {
 
 		// An empty buff description shows "None" instead.
 		if (_buffs.buffDesc.Length > 0) {
-			iGUI.iGUITextarea label1 = sv.addElement<iGUI.iGUITextarea> ();
-			label1.setPositionAndSize(LScr.Get(new Rect(30, 30, 250, 100)));
-			label1.value = _buffs.buffDesc;
+			iGUI.iGUITextarea desc = sv.addElement<iGUI.iGUITextarea> ();
+			desc.setPositionAndSize(LScr.Get(new Rect(30, 30, 250, 100)));
+			desc.value = _buffs.buffDesc;
 			Debug.Log(_buffs.buffDesc);
-			label1.style.normal.background = null;
-			label1.labelWidth = 0;
-			label1.readOnly = true;
-			label1.style.normal.textColor = new Color(1, 1, 1);
-			MainScript.SetFont (ref label1.style, 15);
-			GUIContent gc = new GUIContent(label1.value);
+			desc.style.normal.background = null;
+			desc.labelWidth = 0;
+			desc.readOnly = true;
+			desc.style.normal.textColor = new Color(1, 1, 1);
+			MainScript.SetFont (ref desc.style, 15);
+			GUIContent gc = new GUIContent(desc.value);
 			// The text area is resized to fit its wrapped text, so the next entry starts below it.
-			label1.positionAndSize.height = label1.style.CalcHeight(gc, label1.positionAndSize.width);
-			h += label1.positionAndSize.height + LScr.Get (10);
+			desc.positionAndSize.height = desc.style.CalcHeight(gc, desc.positionAndSize.width);
+			h += desc.positionAndSize.height + LScr.Get (10);
 		} else {
 			label = sv.addElement<iGUI.iGUILabel>();
 			label.setPositionAndSize(LScr.Get(new Rect(30, 30, 100, 20)));
@@ -92,11 +92,11 @@ public class ArtifactPopupScript : MonoBehaviour {
 
 		if (_buffs.artifactCount > 0) {
 			for (int i = 0; i < _buffs.artifactCount; i ++) {
-				iGUI.iGUIImage b1 = sv.addElement<iGUI.iGUIImage>();
+				iGUI.iGUIImage icon = sv.addElement<iGUI.iGUIImage>();
 				// Artifact rows are placed at the running h. These rects are already in scaled
 				// units, so only the sizes go through LScr.Get.
-				b1.setPositionAndSize(new Rect(LScr.Get (10), h, LScr.Get (16), LScr.Get (16)));
-				b1.image = (Texture2D)Resources.Load("icon_raid_" + _buffs.artifact[i].kind);
+				icon.setPositionAndSize(new Rect(LScr.Get (10), h, LScr.Get (16), LScr.Get (16)));
+				icon.image = (Texture2D)Resources.Load("icon_raid_" + _buffs.artifact[i].kind);
 				
 				label = sv.addElement<iGUI.iGUILabel>();
 				label.setPositionAndSize(new Rect(LScr.Get (30), h, LScr.Get (100), LScr.Get (20)));
@@ -110,17 +110,17 @@ public class ArtifactPopupScript : MonoBehaviour {
 				label.labelColor = artifactColor[_buffs.artifact[i].kind - 1];
 				h += LScr.Get (25);
 				
-				iGUI.iGUITextarea label1 = sv.addElement<iGUI.iGUITextarea>();
-				label1.setPositionAndSize(new Rect(LScr.Get (30), h, LScr.Get (250), LScr.Get (50)));
-				label1.value = _buffs.artifact[i].desc;
-				label1.style.normal.background = null;
-				label1.labelWidth = 0;
-				label1.readOnly = true;
-				label1.style.normal.textColor = new Color(1, 1, 1);
-				MainScript.SetFont (ref label1.style, 13);
-				GUIContent gc = new GUIContent(label1.value);
-				label1.positionAndSize.height = label1.style.CalcHeight(gc, label1.positionAndSize.width);
-				h += label1.positionAndSize.height + LScr.Get (10);
+				iGUI.iGUITextarea desc = sv.addElement<iGUI.iGUITextarea>();
+				desc.setPositionAndSize(new Rect(LScr.Get (30), h, LScr.Get (250), LScr.Get (50)));
+				desc.value = _buffs.artifact[i].desc;
+				desc.style.normal.background = null;
+				desc.labelWidth = 0;
+				desc.readOnly = true;
+				desc.style.normal.textColor = new Color(1, 1, 1);
+				MainScript.SetFont (ref desc.style, 13);
+				GUIContent gc = new GUIContent(desc.value);
+				desc.positionAndSize.height = desc.style.CalcHeight(gc, desc.positionAndSize.width);
+				h += desc.positionAndSize.height + LScr.Get (10);
 			}
 		}
 		sv.areaHeight = h;
