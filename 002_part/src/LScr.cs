@@ -211,10 +211,10 @@ public class LScr
 	/// </summary>
 	public static float GetModifiedHeight( ref iGUIContainer con, ref iGUIScrollView sv )
 	{
-		float ret = con.positionAndSize.height - (con.positionAndSize.height * sv.positionAndSize.height);
-		float pos = ret * sv.positionAndSize.y;
-		float id = con.positionAndSize.y;
+		float freeSpace = con.positionAndSize.height - (con.positionAndSize.height * sv.positionAndSize.height);
+		float pos = freeSpace * sv.positionAndSize.y;
+		float conY = con.positionAndSize.y;
 		
-		return pos + id;
+		return pos + conY;
 	}
 }

@@ -134,7 +134,7 @@ public class MailViewScript : MonoBehaviour {
 
 	public void font_reset()
 	{
-		float width = LScr.Scale();
+		float scale = LScr.Scale();
 		
 		iGUIPanel igui_panel = gameObject.GetComponent<iGUIPanel>();
 		if(igui_panel != null) {
