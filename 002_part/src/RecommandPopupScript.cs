@@ -158,7 +158,7 @@ public class RecommandPopupScript : MonoBehaviour {
 			gameObject.SetActiveRecursively(false);
 			StateChange.getInst().setEnable(true);
 			
-			if(TutorialScript.tutorial_complete == false && TutorialPopupScript.tutorial_step == 9) {
+			if(TutorialScript.tutorial_complete == false && TutorialPopupScript.tutorial_step == TutorialPopupScript.TUTORIAL_STEP.TUTORIAL_STEP_CONQUEREWINDOW) {
 				GameObject.Find("Tutorial_popup").GetComponent<TutorialPopupScript>().tutorial_step_finish = true;
 				GameObject.Find("Tutorial_popup").GetComponent<TutorialPopupScript>().Open(TutorialPopupScript.tutorial_step);
 			}
