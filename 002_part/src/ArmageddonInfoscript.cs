@@ -114,17 +114,17 @@ public class ArmageddonInfoScript : MonoBehaviour
 		}
 
 		//n성 차지 가능사용자
-		int idx2;
+		int myNationIdx;
 		// Any elemental other than Fire or Water, including an unexpected value, maps to the third
 		// nation.
 		if(UserInfoScript.userInfo.castle.elemental.Equals("Fire")){
-			idx2 = 0;
+			myNationIdx = 0;
 		}else if(UserInfoScript.userInfo.castle.elemental.Equals("Water")){
-			idx2 = 1;
+			myNationIdx = 1;
 		}else{
-			idx2 = 2;
+			myNationIdx = 2;
 		}
-		myMax.label.text = string.Format(Language.Get("myMax"), info.usercount[idx2]);
+		myMax.label.text = string.Format(Language.Get("myMax"), info.usercount[myNationIdx]);
 		myRank.label.text = info.myrank.ToString() + " " +Language.Get("Rank");
 		myScore.label.text = info.myscore.ToString() + " " +Language.Get("Pts.");
 	}

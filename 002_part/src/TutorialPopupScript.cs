@@ -98,7 +98,7 @@ public void Open(int kind)
 	wnd.setEnabled(true);
 }
 
-private void setScrollView(string lang)
+private void setScrollView(string desc)
 {
 	lbl_title.style.font = null;
 	MainScript.SetFont(ref lbl_title.style, 16);
@@ -106,7 +106,7 @@ private void setScrollView(string lang)
 	float height = LScr.Get(10f);
 	iGUITextarea lbl = sv.addElement<iGUITextarea>();
 	lbl.setPositionAndSize(LScr.Get(new Rect(0, 0, 220, 200)));
-	lbl.value = lang;
+	lbl.value = desc;
 	lbl.style.normal.background = null;
 	lbl.labelWidth = 0;
 	lbl.readOnly = true;
