@@ -20,8 +20,8 @@ public class MapViewScript : MonoBehaviour
 	int def_map_count = 4;
 	void OnInit()
 	{
-		iGUIContainer del_object = gameObject.GetComponent<iGUIContainer>();
-		LScr.scaling(ref del_object);
+		iGUIContainer container = gameObject.GetComponent<iGUIContainer>();
+		LScr.scaling(ref container);
 		selMapName.label.text = Language.Get("Not Selected");
 		recommendPwr.label.text = " -";
 		gainResource.label.text = " -";	
@@ -42,7 +42,7 @@ public class MapViewScript : MonoBehaviour
 		}
 		// When the property table holds 20 entries or fewer, the map count falls back to 4. The
 		// loop below expects childBtn to have at least map_count entries.
-		if(UserInfoScript.PPT.size <= 20) {
+		if(UserInfoScript.PPT.size <= (int)PropertyIdx.MAP_COUNT) {
 			map_count = def_map_count;
 		} else {
 			map_count = UserInfoScript.GetProperty(PropertyIdx.MAP_COUNT);
