@@ -25,7 +25,7 @@ public class FPSScript : MonoBehaviour {
 		if( timeleft <= 0f )
 		{
 			// display two fractional digits (f2 format)
-			text.label.text = "FPS : " + ((float)( accum / frames)).ToString("f2");
+			text.label.text = "FPS : " + (accum / frames).ToString("f2");
 			// Resets after each 0.5 second window; the fraction carried past zero is dropped.
 			timeleft = upinterval;
 			accum = 0f;

@@ -28,7 +28,7 @@ public class GradeMark : MonoBehaviour {
 		delay += Time.deltaTime;
 		// From 3 seconds on the second image is set again every frame until 5 seconds, when
 		// loading begins.
-		if(delay >= (float)(3f + next_delay))
+		if(delay >= 3f + next_delay)
 		{		
 		Rect pos = new Rect(0f,0f, (float)Screen.width, (float)Screen.height);		
 		pos.width = LScr.Get(181f);
@@ -39,10 +39,10 @@ public class GradeMark : MonoBehaviour {
 		pos.y = (Screen.height - (pos.height - LScr.Get(50f))) / 2f ;
 		ci.pixelInset = pos;
 		
-		ci.texture = (Texture)(Texture2D)Resources.Load("ci_fm");					
+		ci.texture = (Texture2D)Resources.Load("ci_fm");					
 		}
 		
-		if(delay >= (float)(5f + next_delay))
+		if(delay >= 5f + next_delay)
 		{
 			bStart = true;
 			StartCoroutine("StartGame");

@@ -68,8 +68,8 @@ public class SummonPopupScript : MonoBehaviour
 		// Each frame the price and time labels are recalculated from the count; for example, 3
 		// units at a price of 50 gives 150.
 		int count = (int)summonCount.value;
-		nuke.label.text = ((int)(count * unitPrice)).ToString();
-		time.label.text = ((int)(count * unitTime)).ToString();
+		nuke.label.text = (count * unitPrice).ToString();
+		time.label.text = (count * unitTime).ToString();
 
 		if (TutorialPopupScript.tutorial_step == 3) 
 		{
