@@ -8,8 +8,8 @@ public class MainTabScript : MonoBehaviour
 	/// </summary>
 	void OnInit()
 	{
-		iGUIContainer del_object = gameObject.GetComponent<iGUIContainer>();
-		LScr.scaling(ref del_object);
+		iGUIContainer container = gameObject.GetComponent<iGUIContainer>();
+		LScr.scaling(ref container);
 		MainScript.FontReplace(gameObject);	
 	}
 }

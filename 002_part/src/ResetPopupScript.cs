@@ -181,14 +181,14 @@ public class ResetPopupScript : MonoBehaviour
 	/// Sizes the text area to the measured text height and sets the scroll area to that height plus
 	/// 10 scaled units above and below, so long text scrolls.
 	/// </summary>
-	void setScrollView(string lang)
+	void setScrollView(string desc)
 	{
 	    float areaHeight = LScr.Get(10f);
 
 		iGUITextarea cont;
         cont = sv.addElement<iGUITextarea>();
         cont.setPositionAndSize(LScr.Get(new Rect(20, 30, 210, 100)));
-		cont.value = lang;
+		cont.value = desc;
 		cont.style.normal.background = null;
 		cont.labelWidth = 0;
 		cont.readOnly = true;

@@ -48,8 +48,8 @@ public class WallView_Nation_Script : MonoBehaviour {
 	// Use this for initialization
     void OnInit()
     {
-        iGUIContainer _gameObject = gameObject.GetComponent<iGUIContainer>();
-        LScr.scaling(ref _gameObject);
+        iGUIContainer container = gameObject.GetComponent<iGUIContainer>();
+        LScr.scaling(ref container);
 
         ta = GetComponentInChildren<iGUITextarea>();
 
